@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaves exactly like Watcher.
+/// </summary>
+public class A12 : Watcher
+{
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class AR234 : BomberAircraft
+{
+    public override void Regression ()
+    {
+        base.Regression ();
+        // The move component is deactivated when the unit is recycled.
+        if (moveComponent != null)
+            moveComponent.Inactivate ();
+    }
+
+    protected override void EquipMoveComponent()
+    {
+        // An existing MC_Aircraft is reused and is only added if it is missing.
+        moveComponent = GetComponent<MC_Aircraft>();
+        if (moveComponent == null)
+            moveComponent = gameObject.AddComponent<MC_Aircraft>();
+		moveComponent.StartMove(targetPoint, curMoveDirection,this);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the gun transform name differs from HeavyGun.
+/// </summary>
+public class HAUBITZE : HeavyGun
+{
+    protected override string GetGunTransName()
+    {
+        return "gun";
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the B25 behaviour unchanged.
+/// </summary>
+public class HE111 : B25
+{
+}

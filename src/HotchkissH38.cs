@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the gun transform name differs from SimpleTank.
+/// </summary>
+public class HotchkissH38 : SimpleTank
+{
+    protected override string GetGunTransName()
+    {
+        return "gun";
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class InGameUpgradeButton : MonoBehaviour {
+	#region UI Components
+	public UIButton upgradeBtn;
+	#endregion
+
+	void OnLevelUp() {
+	}
+
+	// Use this for initialization
+	void Start () {
+	}
+}

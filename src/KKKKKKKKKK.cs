@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class KKKKKKKKKK {
+	/// <summary>
+	/// Empty static constructor.
+	/// </summary>
+	static KKKKKKKKKK()
+	{
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class PlugInManager : MonoBehaviour
+{
+    public static PlugInManager Instance;
+
+    public GameObject Android;
+    public GameObject iOS;
+
+    void Awake()
+    {
+        if (PlugInManager.Instance != null && PlugInManager.Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        PlugInManager.Instance = this;
+        DontDestroyOnLoad(gameObject);
+
+        Destroy(this.iOS);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the Watcher behaviour unchanged.
+/// </summary>
+public class STORCH : Watcher
+{
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+// Shows a summary of what iTween can do.
+public class SampleInfo : MonoBehaviour{
+	void OnGUI (){
+		GUILayout.Label("iTween can spin, shake, punch, move, handle audio, fade color and transparency \nand much more with each task needing only one line of code.");
+		// The label and link button share one row; the EndHorizontal below must pair with this
+		// call.
+		GUILayout.BeginHorizontal();
+		GUILayout.Label("iTween works with C#, JavaScript and Boo. For full documentation and examples visit:");
+		if(GUILayout.Button("http://itween.pixelplacement.com")){
+			Application.OpenURL("http://itween.pixelplacement.com");
+		}
+		GUILayout.EndHorizontal();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaves exactly like RifleMan.
+/// </summary>
+public class Sniper : RifleMan
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TestClearComponents : MonoBehaviour
+{
+    // Use this for initialization
+    void Start() {
+    }
+}

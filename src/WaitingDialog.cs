@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to MessageDialog; only the type differs.
+/// </summary>
+public class WaitingDialog : MessageDialog
+{
+
+}
