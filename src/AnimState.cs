@@ -300,7 +300,8 @@ public enum FightResult
 {
     Lose = -1,
     Planish = 0,
-    Win = 1
+    Win = 1,
+    Interrupt = 2
 }
 public enum MovePathType
 {

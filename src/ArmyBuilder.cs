@@ -39,7 +39,7 @@ public class ArmyBuilder: MonoBehaviour{
 			
 			List<string> extraUnits = GroupData.Intance.GetExtraUnit(_unitCode,_isA,_unitLevel);
 			
-			if(_initPointType == InitPointType.CollectPoint){
+			if(_initPointType == InitPointType.Random){
 				_initPos.y = RoadManager.GetRandomY();
 			}
 			// The spawn point is clamped so the whole column fits on the road. With separateDis 10
@@ -74,7 +74,7 @@ public class ArmyBuilder: MonoBehaviour{
 				allCreateUnit.Add(bu);
 			}
 		}else{
-			if(_initPointType == InitPointType.CollectPoint){
+			if(_initPointType == InitPointType.Random){
 				_initPos.y = RoadManager.GetRandomY();
 			}
 			BasicUnit bu = UnitFactory2D.Instance.CreateUnit(_unitCode, _isA, _unitLevel, _initPos,Quaternion.identity);
@@ -88,7 +88,7 @@ public class ArmyBuilder: MonoBehaviour{
 		// create visual mark
 		if(!_unitCode.Contains("F1")){
 			ExplosionManager.instance.MakeMarkSmoke(DataUtil.GetVisableZ(_tarPos));
-			if(GlobalStateKeeper.Instance.IsInState(GlobalState.PVP))
+			if(GlobalStateKeeper.Instance.IsPVP())
 				NetworkManager_F.Instance.SendCreateSupportMark(_tarPos);
 		}
 		

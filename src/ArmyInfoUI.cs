@@ -106,7 +106,7 @@ public class ArmyInfoUI : MonoBehaviour
             {
                 case "HP":
                     // Soldiers are scaled against 1100 HP and every other category against 3000.
-                    if (armyCat == ArmyCategory.SOLDIER)
+                    if (armyCat == ArmyCategory.SOLDIERS)
                     {
                         maxValue = 1100f;                        
                     }

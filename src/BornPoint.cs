@@ -33,7 +33,7 @@ public class BornPoint : MonoBehaviour {
 		bh.isTrigger = true;
 		lastDetecedTime = Time.realtimeSinceStartup;
 		
-		if(!GlobalStateKeeper.Instance.IsInState(GlobalState.Debug))
+		if(!GlobalStateKeeper.Instance.IsInState(GameState.DEBUG))
 		{
 			BattleSite battleSideA = BattleManager.Inst.GetBattleSite(true);
 			
@@ -49,10 +49,10 @@ public class BornPoint : MonoBehaviour {
 			// Endless missions.
 			if(battleSite != battleSideA)
 			{
-				bool isPvp = GlobalStateKeeper.Instance.IsInState(GlobalState.PVP);
+				bool isPvp = GlobalStateKeeper.Instance.IsPVP();
 				if(isPvp)
 				{
-					bool isHost = GlobalStateKeeper.Instance.IsInState(GlobalState.IsHost);
+					bool isHost = GlobalStateKeeper.Instance.IsInState(GameState.IS_HOST);
 					if(!isHost)
 					{
 						isNeedToBuildCamp = false;
@@ -130,7 +130,7 @@ public class BornPoint : MonoBehaviour {
 	// Update is called once per frame
 	private void Update () {
 		// serverUpdate
-		if (!GlobalStateKeeper.Instance.IsInState(GlobalState.IsServer)) {
+		if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_HOST)) {
 			return;
 		}
 		// Checks run at most once per second of real time, so they ignore time scale.
@@ -187,7 +187,7 @@ public class BornPoint : MonoBehaviour {
 		// own line are ignored.
 		if (battleSite != BattleManager.Inst.GetBattleSite(_unit.IsA)) {
 			isOut = true;
-			if (GlobalStateKeeper.Instance.IsInState(GlobalState.Debug)) {
+			if (GlobalStateKeeper.Instance.IsInState(GameState.DEBUG)) {
 				_unit.Retired();
 				return isOut;
 			}

@@ -111,7 +111,7 @@ public class Bullet2D : MonoBehaviour
         Invoke("SelfDestroy", 2.0f);
         
         // Reset on every SetUp because pooled objects keep old values.
-        if (tarUnit.Category == ArmyCategory.SOLDIER)
+        if (tarUnit.Category == ArmyCategory.SOLDIERS)
         {
             needBlood = true;
         }

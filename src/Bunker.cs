@@ -22,7 +22,7 @@ public class Bunker : DefenseUnit
 	public override void ResetFaceDir(UnitDirection _faceDir)
 	{
 		// NULL is rejected and leaves the previous facing and gun selection untouched.
-		if(_faceDir == UnitDirection.NULL)
+		if(_faceDir == UnitDirection.INIT)
 		{
 			Debug.LogError("Do not set init move direction ! You need not do this any more!");
 			return;

@@ -11,7 +11,7 @@ public class Doctor : MonoBehaviour {
 	{
 		GeneralUnit gu = other.GetComponent<GeneralUnit> ();
 		// A unit that is already dying is never added, so it is never healed.
-		if (gu != null && gu.Category == UnitCategory.Human && gu.CurState!=UnitState.Die) {
+		if (gu != null && gu.Category == ArmyCategory.SOLDIERS && gu.CurState!=UnitState.Die) {
 			gu.InHeal (0);
 			healingLists.Add (gu);
 		}
@@ -21,7 +21,7 @@ public class Doctor : MonoBehaviour {
 	{
 		GeneralUnit gu = other.GetComponent<GeneralUnit> ();
 		// No Die check here, so a unit that died while inside is still released when it leaves.
-		if (gu != null && gu.Category == UnitCategory.Human) {
+		if (gu != null && gu.Category == ArmyCategory.SOLDIERS) {
 			gu.OutHeal ();
 			healingLists.Remove (gu);
 		}

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Exchange_Item : MonoBehaviour
 {
-    public ExchangePack product = ExchangePack.GoldX100;
+    public ExchangePack product = ExchangePack.SilverPack1;
     public SpriteText text_Value, text_Cost, text_ProductName;
     public UIButton btn_exchange;
     private ExchangeData eData;

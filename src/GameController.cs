@@ -172,7 +172,7 @@ public class GameController : MonoBehaviour{
         maskObject.SetActive(true);
         maskObject.transform.position = _point;
         maskPointList.AddFirst(_point);
-        if(!GlobalStateKeeper.Instance.IsInState(StateMetaCode.InMenu) && ModelCamera.Instance) ModelCamera.Instance.StopListen();
+        if(!GlobalStateKeeper.Instance.IsInState(GameState.CITY) && ModelCamera.Instance) ModelCamera.Instance.StopListen();
         return maskObject;
     }
 
@@ -182,7 +182,7 @@ public class GameController : MonoBehaviour{
             maskObject.transform.position = maskPointList.First.Value;
         }
         else{
-            if(!GlobalStateKeeper.Instance.IsInState(StateMetaCode.InMenu) && ModelCamera.Instance) ModelCamera.Instance.StartListen();
+            if(!GlobalStateKeeper.Instance.IsInState(GameState.CITY) && ModelCamera.Instance) ModelCamera.Instance.StartListen();
             if(maskObject != null) maskObject.SetActive(false);
         }
     }

@@ -95,15 +95,15 @@ public class GameEndUI : BasePanel
 
 	private void OnTapHome()
 	{
-		if(GlobalStateKeeper.Instance.IsInState(BattleState.VS_IOS))
+		if(GlobalStateKeeper.Instance.IsInState(GameState.GAMECENTER))
 		{
 			GCSessionController.inst.Disconnect();
 		}
-		else if(GlobalStateKeeper.Instance.IsInState(BattleState.VS_ANDROID))
+		else if(GlobalStateKeeper.Instance.IsInState(GameState.GOOGLEPLAY))
 		{
 			GPGSController.inst.Disconnect();
 		}
-		else if(GlobalStateKeeper.Instance.IsInState(BattleState.VS_MY_GAME_SERVER))
+		else if(GlobalStateKeeper.Instance.IsInState(GameState.PHOTON))
 		{
 			PhotonNetwork.Disconnect();
 		}
@@ -133,7 +133,7 @@ public class GameEndUI : BasePanel
 		// Practice, ResourceLimit and TimeLimit hide Play Again and centre the Home button at x =
 		// 0.
 		bool ifResultHide = false;
-		if(GlobalStateKeeper.Instance.IsInState(BattleState.PRACTICE))
+		if(GlobalStateKeeper.Instance.IsInState(GameState.PRACTICE))
 		{
 			ifResultHide = true;
 		}
@@ -299,7 +299,7 @@ public class GameEndUI : BasePanel
 	
 	private void ShowSubMissionResult()
 	{
-		bool ifPracticeMode = GlobalStateKeeper.Instance.IsInState(BattleState.PRACTICE);
+		bool ifPracticeMode = GlobalStateKeeper.Instance.IsInState(GameState.PRACTICE);
 		try
 		{
 			if(!ifPracticeMode)

@@ -81,7 +81,7 @@ public class GamePanelUI : MonoBehaviour
         //to make sure the panel will not leper on the screen
         if (!GameUIMgr.IsFightPanelLocked)
         {
-            if (GameController.Instance.deviceModel == GameController.DeviceModel.Iphone4)
+            if (GameController.Instance.deviceModel == DeviceModel.Phone)
             {
                 // On this device model the panel is shifted by downOffset, which is 40 units down
                 // by default.

@@ -44,7 +44,7 @@ public class GamePausePanel : BasePanel
 
         // In the tutorial, quit leads to the main menu and restart is offered; in other games it
         // surrenders and help is offered instead.
-        if (GlobalStateKeeper.Instance.IsInState((long)GlobalStateFlag.STUDY))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE))
         {
             txt_quit.Text = "MAIN MENU";
             btn_Help.gameObject.SetActive(false);
@@ -56,7 +56,7 @@ public class GamePausePanel : BasePanel
             btn_Help.gameObject.SetActive(true);
             btn_Restart.gameObject.SetActive(false);
         }
-        if (GlobalStateKeeper.Instance.IsInState((long)GlobalStateFlag.MultiPlayer))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE))
         {
             missionText.Text = LanguageManager.Inst.GetText("PVP Match");
             goalText.Text = LanguageManager.Inst.GetText("Goal: Destroy the opponent's base!");
@@ -69,7 +69,7 @@ public class GamePausePanel : BasePanel
                 var mr = MissionManager.Instance.GetMissionRecord(MissionManager.Instance.CurMission);
                 missionText.Text = LanguageManager.Inst.GetText(MissionManager.Instance.CurMissionType.ToString()) + LanguageManager.Inst.GetText(" LV ") + mr.GetMissionLevel();
             }
-            else if(MissionManager.Instance.CurMissionType == MissionType.Mission)
+            else if(MissionManager.Instance.CurMissionType == MissionType.Normal)
             {
                 var relation = MissionRelation.GetMissionRelation(Player.Instance.Country, MissionManager.Instance.CurMission);
                 string act = MissionRelation.GetCityName(relation.CityID);
@@ -113,7 +113,7 @@ public class GamePausePanel : BasePanel
 
         isActive = true;
 
-        bool isMulit = GlobalStateKeeper.Instance.IsInState((long)GlobalStateFlag.MultiPlayer);
+        bool isMulit = GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE);
         // Only single player freezes time; a multiplayer match keeps running while this is open.
         if (!isMulit)
             Time.timeScale = 0f;
@@ -182,7 +182,7 @@ public class GamePausePanel : BasePanel
 
     private void OnQuitTap()
     {
-        if (GlobalStateKeeper.Instance.IsInState((long)GlobalStateFlag.STUDY))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE))
         {
             OnDismiss();
             FightingManager.Inst.EndFight();
@@ -198,7 +198,7 @@ public class GamePausePanel : BasePanel
         OnDismiss();
         FightingManager.Inst.EndFight();
         
-        bool isStudy = GlobalStateKeeper.Instance.IsInState((long)GlobalStateFlag.STUDY);
+        bool isStudy = GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE);
         if (isStudy)
         {
             TeachingManager.StartTutorial();

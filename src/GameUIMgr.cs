@@ -59,7 +59,7 @@ public class GameUIMgr : MonoBehaviour
 	/// </summary>
 	public Vector3 FocusPosition{
 		get{ 
-			if(GameController.Instance.deviceModel == DeviceModel.iPad)
+			if(GameController.Instance.deviceModel == DeviceModel.Pad)
 			{
 				return transform.position + downOffset;
 			}			

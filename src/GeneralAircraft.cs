@@ -84,7 +84,7 @@ public class GeneralAircraft : GeneralUnit
 
         // A repeat of the current direction changes nothing, so isRetreating is kept.
         if (curMoveDirection == _moveDir) return;
-        if (_moveDir == UnitDirection.OMNI)
+        if (_moveDir == UnitDirection.INIT)
         {
             Debug.LogError("Do not set init move direction ! You need not do this any more!");
             return;

@@ -37,7 +37,7 @@ public class GeneralUnit : StateableUnit
         // Every unit begins the match at level 0 and the badge is shown for that level; outside
         // the Regular state the badge object is then deactivated.
         SetInGameLevel( 0 );
-        if ( !GlobalStateKeeper.Instance.IsInState( State.Regular ) ) {
+        if ( !GlobalStateKeeper.Instance.IsInState( GameState.IN_BATTLE ) ) {
             levelSpr.gameObject.SetActive( false );
         }
     }
@@ -118,9 +118,9 @@ public class GeneralUnit : StateableUnit
         attackerInfo = new AttackerInfo2D( this );
         levelUpNeedHit = BasicAttrManager.instance.GetInGameLevelUpData( unitCode );
 
-        bool isInSingle = GlobalStateKeeper.Instance.IsInState( State.Single );
-        bool isInBackGround = GlobalStateKeeper.Instance.IsInState( State.BackGround );
-        bool isInMassive = GlobalStateKeeper.Instance.IsInState( State.Massive );
+        bool isInSingle = GlobalStateKeeper.Instance.IsInState( GameState.SINGLE_PLAYER );
+        bool isInBackGround = GlobalStateKeeper.Instance.IsInState( GameState.BACKGROUND );
+        bool isInMassive = GlobalStateKeeper.Instance.IsInState( GameState.MASSIVE );
         // In Single mode no unit is network-owned: isONA marks a remote copy driven by the peer,
         // isOA marks a local unit whose state is sent out. Both are only set in Massive mode.
         isShowPath = isA && !isInSingle;
@@ -195,7 +195,7 @@ public class GeneralUnit : StateableUnit
             if ( onFireTime > 0 ) {
                 OnFireCutHealth();
             }
-            if ( category == ArmyCategory.GROUND ) {
+            if ( category != ArmyCategory.AIRFORCE ) {
                 AutoRecoverHealth();
             }
         } else {
@@ -209,7 +209,7 @@ public class GeneralUnit : StateableUnit
 
         UpdateAffectMgr();
 
-        if ( GlobalStateKeeper.Instance.IsInState( State.Regular ) )
+        if ( GlobalStateKeeper.Instance.IsInState( GameState.IN_BATTLE ) )
         {
             // The shadow is looked up once per unit, once unitCode is set. The second path covers
             // prefabs that nest the shadow under Sprs.
@@ -307,10 +307,10 @@ public class GeneralUnit : StateableUnit
     {
         // The first call, while the direction is still NULL, sets the layer depths once even if no
         // rotation follows.
-        if ( faceDirection == UnitDirection.NULL )  //just for init layerOrder
+        if ( faceDirection == UnitDirection.INIT )  //just for init layerOrder
             ResetLayerOrder();
 
-        if ( _faceDir == UnitDirection.NULL ) {
+        if ( _faceDir == UnitDirection.INIT ) {
             Debug.LogError( "Do not set init move direction ! You need not do this any more!" );
             return;
         }
@@ -518,8 +518,8 @@ public class GeneralUnit : StateableUnit
                 healthBar.RefreshValue();
 
             //in network state and I am not a sender
-            if ( !GlobalStateKeeper.Instance.IsInState( State.Massive )
-                || GlobalStateKeeper.Instance.IsInState( State.BackGround ) ) {
+            if ( !GlobalStateKeeper.Instance.IsInState( GameState.MASSIVE )
+                || GlobalStateKeeper.Instance.IsInState( GameState.BACKGROUND ) ) {
                 UnitManager2D.Instance.DispatchUnitBeAttack( _attacker, this );
             }
 

@@ -69,7 +69,7 @@ public class General_Soldier_2D : GroundMovableUnit
 
         if ( curMoveDirection == _moveDir ) return;
 
-        if ( _moveDir == UnitDirection.NULL ) {
+        if ( _moveDir == UnitDirection.INIT ) {
             Debug.LogError( "Do not set init move direction ! You need not do this any more!" );
             return;
         }

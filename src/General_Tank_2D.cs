@@ -45,7 +45,7 @@ public class General_Tank_2D : GroundMovableUnit
         base.ResetMoveDir( _moveDir );
         if ( curMoveDirection == _moveDir ) return;
 
-        if ( _moveDir == UnitDirection.NULL ) {
+        if ( _moveDir == UnitDirection.INIT ) {
             Debug.LogError( "Do not set init move direction ! You need not do this any more!" );
             return;
         }

@@ -80,7 +80,7 @@ public class GroundMovableUnit : MovableUnit
 				|| NetworkManager_F.SYNPATHTYPE == SynPointType.Type5)
 			{
 				if(synTrans == null){
-					synTrans = gameObject.AddComponent<SynTrans2D>() as SynTrans;	
+					synTrans = gameObject.AddComponent<SynTrans2D>() as SynTrans2D;	
 				}
 			}
 		}
@@ -524,7 +524,7 @@ public class GroundMovableUnit : MovableUnit
 		if (NearEnemyCnt() > 0)
 		{
 			StartIdle();
-		}else if (GlobalStateKeeper.Instance.IsInState(GlobalState.Idle))
+		}else if (GlobalStateKeeper.Instance.IsInState(GameState.IDLE))
 		{
 			this.StartMove();
 		}else{
@@ -607,12 +607,12 @@ public class GroundMovableUnit : MovableUnit
 		// Assumes the FOOT and ARMOR categories map to power[0] and power[1].
 		if (attackAttribute.power[1] >= attackAttribute.power[0])
 		{
-			if (curTar.Category == ArmyCategory.FOOT && targetTar.Category == ArmyCategory.ARMOR)
+			if (curTar.Category == ArmyCategory.SOLDIERS && targetTar.Category == ArmyCategory.ARMOR)
 			{
 				return true;
 			}
 		}else{
-			if (curTar.Category == ArmyCategory.ARMOR && targetTar.Category == ArmyCategory.FOOT)
+			if (curTar.Category == ArmyCategory.ARMOR && targetTar.Category == ArmyCategory.SOLDIERS)
 			{
 				return true;
 			}

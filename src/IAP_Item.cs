@@ -3,7 +3,7 @@ using System.Collections;
 
 public class IAP_Item : MonoBehaviour
 {
-    public IAPProductName product = IAPProductName.PACK1;
+    public IAPProductName product = IAPProductName.DiamondPack1;
     public SpriteText text_Value, text_Cost, text_ProductName;
     public UIButton btn_purchase;
 

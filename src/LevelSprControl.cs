@@ -17,7 +17,7 @@ public class LevelSprControl : MonoBehaviour {
     void OnEnable()
     {
         // In multiplayer battles the badge switches itself off as soon as it is enabled.
-        if (GlobalStateKeeper.Instance.IsInState( GameStateType.BATTLE_MULTIPLAYER))
+        if (GlobalStateKeeper.Instance.IsInState( GameState.IS_ONLINE_MODE))
         {
             gameObject.SetActive(false);
         }

@@ -95,12 +95,12 @@ public class Loading : MonoBehaviour {
 			GameController.Instance.ClearMaskPointsRecord ();
 		}
 
-		GlobalStateKeeper.Instance.ExitState (GlobalState.CanTalk);
+		GlobalStateKeeper.Instance.ExitState (GameState.CAN_TALK);
 		if (LoadingUtil.toLoadScene == LoadingUtil.MAIN_MENU_SCENE) {
-			GlobalStateKeeper.Instance.EnterState (GlobalState.InMainMenu);
+			GlobalStateKeeper.Instance.EnterState (GameState.CITY);
 			GlobalStateKeeper.Instance.ExitState (1182);
 		} else {
-			GlobalStateKeeper.Instance.ExitState (GlobalState.InMainMenu);
+			GlobalStateKeeper.Instance.ExitState (GameState.CITY);
 		}
 		
 		StartCoroutine (_Load (LoadingUtil.toLoadScene));
@@ -127,7 +127,7 @@ public class Loading : MonoBehaviour {
 	IEnumerator _Load (string _toLoadScene) {
 		bool isLoadBattleScene = SceneManager.IsInBattleScene (_toLoadScene);
 		if (!isLoadBattleScene) {
-			GlobalStateKeeper.Instance.ExitState (GlobalState.GameStarted);
+			GlobalStateKeeper.Instance.ExitState (GameState.IN_BATTLE);
 		}
 		// Waits for the loading camera's Start so the loading screen shows before the heavy
 		// preload begins.
@@ -148,7 +148,7 @@ public class Loading : MonoBehaviour {
 			yield return null;
 		}
 		if (isLoadBattleScene) {
-			GlobalStateKeeper.Instance.EnterState (GlobalState.GameStarted);
+			GlobalStateKeeper.Instance.EnterState (GameState.IN_BATTLE);
 		}
 		yield return new WaitForSeconds (1.5f);
 		// Destroying this object also stops the preload coroutines it started.
@@ -183,8 +183,8 @@ public class Loading : MonoBehaviour {
 			StartCoroutine (InitPoolUnit (equipedUnit [i]));
 		}
 
-		bool isCrossBattle = GlobalStateKeeper.Instance.IsInState (GlobalState.InBattleCross);
-		bool isGuideBattle = GlobalStateKeeper.Instance.IsInState (GlobalState.InBattleGuide);
+		bool isCrossBattle = GlobalStateKeeper.Instance.IsInState (GameState.IN_BATTLE_CROSS);
+		bool isGuideBattle = GlobalStateKeeper.Instance.IsInState (GameState.IS_TUTORIAL_MODE);
 
 		if (isCrossBattle) {
 			equipedUnit = BasicAttrManager.instance.GetCodeList (oppCountry);

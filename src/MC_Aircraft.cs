@@ -36,7 +36,7 @@ public class MC_Aircraft : MonoBehaviour
         isArrived = false;
         enabled = false;
     }
-    public void StartMove(Vector3 _tarPoint, UnitDirection _dir, BasicUnit _unit, float _arriveDistance)
+    public void StartMove(Vector3 _tarPoint, UnitDirection _dir, BasicUnit _unit, float _arriveDistance = 1000)
     {
         StartCoroutine(StartMove_Real( _tarPoint, _dir, _unit, _arriveDistance ));
 

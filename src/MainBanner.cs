@@ -120,7 +120,7 @@ public class MainBanner : MonoBehaviour
         {
             int old_val = 0;
             int.TryParse(this.text_gold.Text, out old_val);
-            NumberIncreaseEffect.IncreaseToOnSpriteText(this.text_gold, old_val, Player.Instance.Gold);
+            NumberIncreaseEffect.IncreaseToOnSpriteText(this.text_gold, old_val, Player.Instance.Gold, 1f, null);
         }
     }
 
@@ -130,7 +130,7 @@ public class MainBanner : MonoBehaviour
         {
             int old_val = 0;
             int.TryParse(this.text_silver.Text, out old_val);
-            NumberIncreaseEffect.IncreaseToOnSpriteText(this.text_silver, old_val, Player.Instance.Silver);
+            NumberIncreaseEffect.IncreaseToOnSpriteText(this.text_silver, old_val, Player.Instance.Silver, 1f, null);
         }
     }
     void OnPlayerLevelRefresh()

@@ -171,7 +171,7 @@ public class MapControl2 : MonoBehaviour
 		// world units to pixels at the same scale.
 		Camera camera = Camera.main.camera;
 		viewCamera.orthographicSize = camera.orthographicSize;
-		if(GameController.Instance.deviceModel == DeviceModel.DM_960X540)
+		if(GameController.Instance.deviceModel == DeviceModel.Phone)
 		{
 			viewCamera.transform.position -= OutUIMgr.Instance.downOffset;
 		}

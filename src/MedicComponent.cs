@@ -11,7 +11,7 @@ public class MedicComponent : AreaEffectComponent {
 		base.Init(_owner);
 		availableCategory.Add(owner.Category);
 		
-		if(_owner.Category == ArmyCategory.Infantry){
+		if(_owner.Category == ArmyCategory.SOLDIERS){
 			// Infantry owners heal, and any other category repairs. A tech bonus is added on top
 			// of the base rate.
 			medicValue = (int)EtceteraValue.medicRecoverRate;
@@ -22,7 +22,7 @@ public class MedicComponent : AreaEffectComponent {
 		TechRecord tr = TechnologyManager.Instance.GetTechRecord(unitCode);
 		if(tr!= null){
 			if(!tr.IsEmpty()){
-				if(_owner.Category == ArmyCategory.Infantry){
+				if(_owner.Category == ArmyCategory.SOLDIERS){
 					medicValue += tr.GetExtraAttr(TechnologyType.MEDIC);
 				}else{
 					medicValue += tr.GetExtraAttr(TechnologyType.REPAIR);

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum HelpIconType
-{
-    None,
-    OneFingerAim,
-    OneFingerHoriz,
-    TwoFingerHoriz,
-    TwoFingerVerti
-}
 /// <summary>
 /// Shows and hides by activating its GameObject, with no mask or panel queue. At most one help icon
 /// is visible at a time.

@@ -126,7 +126,7 @@ public class MiddleBornPoint : MonoBehaviour
 	{
 		// Only the host spawns the tower. Other peers pick up the result through SendTowerBind and
 		// BindTowerUnit.
-		if( GlobalStateKeeper.Instance.IsInState(GLOBAL_STATE.HOST) )
+		if( GlobalStateKeeper.Instance.IsInState(GameState.IS_HOST) )
 		{
 			BuildTower( buildingUnit.IsA );
 		}
@@ -192,7 +192,7 @@ public class MiddleBornPoint : MonoBehaviour
 		if( Level > 1 ) return ;
 		
 		BasicUnit triggerUnit = other.GetComponent<BasicUnit>();
-		if( triggerUnit != null && triggerUnit.Category == UnitCategory.TOWER )
+		if( triggerUnit != null && triggerUnit.Category == ArmyCategory.ARMOR )
 		{
 			// IsONA units never capture or build.
 			if( triggerUnit.IsONA )

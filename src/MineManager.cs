@@ -120,7 +120,7 @@ public class MineManager : MonoBehaviour {
 		RegistMine( mineComp );
 		
 		// Only a networked game that is not single player broadcasts the new mine.
-		if( GlobalStateKeeper.Instance.IsInState( GLOBAL_STATE.LAN ) && !GlobalStateKeeper.Instance.IsInState( GLOBAL_STATE.SINGLE_PLAYER ) )
+		if( GlobalStateKeeper.Instance.IsInState( GameState.IS_ONLINE_MODE ) && !GlobalStateKeeper.Instance.IsInState( GameState.SINGLE_PLAYER ) )
 		{
 			NetworkManager_F.Instance.SendCreateMine( FormatCreateMessage( _pos, _rot, Mine.MINE_POWER, mineComp.UniqueID ) );
 		}

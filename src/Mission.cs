@@ -144,7 +144,7 @@ public class Mission : MonoBehaviour {
 			,missionID);
 		
 		//判断解锁逻辑
-		if(missionRecord.GetMissionState() == MissionStateType.UnOpend)
+		if(missionRecord.GetMissionState() == MissionStateType.Close)
 		{
 			bool hasOpen = true;
 			if(missionRelation != null)
@@ -211,7 +211,7 @@ public class Mission : MonoBehaviour {
 	void RefreshNormal()
 	{
 		MissionRecord missionRecord = MissionManager.Instance.GetMissionRecord(missionID);
-		if(missionRecord.GetMissionState() == MissionStateType.UnOpend)
+		if(missionRecord.GetMissionState() == MissionStateType.Close)
 		{
 			HideAll();
 			return;
@@ -240,7 +240,7 @@ public class Mission : MonoBehaviour {
 	void RefreshResourceLimit()
 	{
 		MissionRecord missionRecord = MissionManager.Instance.GetMissionRecord(missionID);
-		if(missionRecord.GetMissionState() == MissionStateType.UnOpend)
+		if(missionRecord.GetMissionState() == MissionStateType.Close)
 		{
 			HideAll();
 			return;
@@ -276,7 +276,7 @@ public class Mission : MonoBehaviour {
 	void RefreshTimeLimit()
 	{
 		MissionRecord missionRecord = MissionManager.Instance.GetMissionRecord(missionID);
-		if(missionRecord.GetMissionState() == MissionStateType.UnOpend)
+		if(missionRecord.GetMissionState() == MissionStateType.Close)
 		{
 			HideAll();
 			return;
@@ -333,7 +333,7 @@ public class Mission : MonoBehaviour {
 		{
 			MissionRecord missionRecord = MissionManager.Instance.GetMissionRecord(missionID);
 			
-			if(missionRecord.GetMissionState() == MissionStateType.UnOpend)
+			if(missionRecord.GetMissionState() == MissionStateType.Close)
 				return;
 
 			// Guards against re-running the selection animation when the same mission is broadcast

@@ -560,7 +560,7 @@ public class MissionManager
 
         // Any state other than Locked counts as selectable. A locked mission becomes selectable
         // only when every pre-mission is Completed. It is not marked Open here.
-        if (record.GetMissionState() == MissionStateType.Locked)
+        if (record.GetMissionState() == MissionStateType.Close)
         {
             //search relation info
             MissionRelation relation = MissionRelation.GetMissionRelation(GlobalStateKeeper.Instance.PlayerCountry,_missionID);
@@ -608,7 +608,7 @@ public class MissionManager
         // nothing higher is unlocked. For example, unlocked "3", "12" and "7" give "12".
         foreach (MissionRecord record in missionRecord.Values)
         {
-            if (record.GetMissionState() != MissionStateType.Locked)
+            if (record.GetMissionState() != MissionStateType.Close)
             {
                 string missionID = record.GetMissionID();
                 if (GetMissionType(missionID) == MissionType.Normal)
@@ -767,7 +767,7 @@ public class MissionManager
         // Clears the previous results and the level-up flag so each fight starts from empty lists.
         ClearSubmissionResult();
 
-        bool isOnline = GlobalStateKeeper.Instance.IsInState(GameModeEnum.ONLINE);
+        bool isOnline = GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE);
 
         if (isOnline) 
         {
@@ -959,7 +959,7 @@ public class MissionManager
         int totalLostNum = PlayerCommander2D.Instance.TotalLostNum;
         int totalFightTime = PlayerCommander2D.Instance.TotalFightTime;
         int totalRecourceCost = PlayerCommander2D.Instance.TotalRecourceCost;
-        bool isOnline = GlobalStateKeeper.Instance.IsInState(GameModeEnum.ONLINE);
+        bool isOnline = GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE);
 
         List<MissionSubtask> satisfiedSubtasks = CalcSatisfiedSubtask(_additionData,
                                                     totalKillNum, totalLostNum, totalFightTime, totalRecourceCost);

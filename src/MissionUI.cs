@@ -107,7 +107,7 @@ public class MissionUI : BasePanel
         bool _canStart = true;
         if (_mr == null)
             _canStart = false;
-        else if(_mr.GetMissionState() == MissionStateType.UnLock)
+        else if(_mr.GetMissionState() == MissionStateType.Open)
         {
             MissionRelation _mrn = MissionRelation.GetMissionRelation(GlobalStateKeeper.Instance.PlayerCountry, selectedMissionID);
             if (_mrn == null)

@@ -10,7 +10,7 @@ public class MovableUnit : GeneralUnit
 
     void LateUpdate()
     {
-        if ( GlobalStateKeeper.Instance.IsInState( State.InBattle ) )
+        if ( GlobalStateKeeper.Instance.IsInState( GameState.IN_BATTLE ) )
         {
             // During battle, the position is snapped to valid ground each frame after movement. It
             // is also stored for the sound calls.

@@ -14,13 +14,13 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         get
         {
-            if (GlobalStateKeeper.Instance.IsInState(GlobalState.OFFLINE))
+            if (GlobalStateKeeper.Instance.IsInState(GameState.OFFLINE))
                 return Time.timeSinceLevelLoad;
-            else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_PHOTON))
+            else if (GlobalStateKeeper.Instance.IsInState(GameState.PHOTON))
                 return PhotonNetwork.time;
-            else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GKM) || GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GKS))
+            else if (GlobalStateKeeper.Instance.IsInState(GameState.GAMECENTER) || GlobalStateKeeper.Instance.IsInState(GameState.GAMECENTER))
                 return Time.realtimeSinceStartup - GCSessionController.inst.connectedTime;
-            else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GPGS))
+            else if (GlobalStateKeeper.Instance.IsInState(GameState.GOOGLEPLAY))
                 return Time.realtimeSinceStartup - GPGSController.inst.connectedTime;
             return Time.timeSinceLevelLoad;
         }
@@ -219,7 +219,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
     public void SendUnitDestroy(BasicUnit _unit, DestroyType _destroyTye)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.PLAYING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
 
         string _ID = _unit.gameObject.name;
@@ -293,7 +293,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     #region [SynArmy]
     public void SendCreateUnit(string _unitCode, int _armyLevel, Vector3 _startPos, string _armyUniqueName)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.PLAYING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         //_data=unitCode+armyLevel+startPos+armyUniqueName
         string _data = _unitCode + "|" + _armyLevel + "|" + _startPos.x + "|" + _startPos.y + "|" + _startPos.z + "|" + _armyUniqueName;
@@ -316,7 +316,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     //for online AutoDeploy
     public void SendCreateUnitWithTarPos(string _unitCode, int _armyLevel, Vector3 _startPos, Vector3 _tarPos, string _armyUniqueName)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.PLAYING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         //_data=unitCode+armyLevel+startPos+tarPos++armyUniqueName
         string _data = _unitCode + "|" + _armyLevel + "|" + _startPos.x + "|" + _startPos.y + "|" + _startPos.z + "|" + _tarPos.x + "|" + _tarPos.y + "|" + _tarPos.z + "|" + _armyUniqueName;
@@ -341,7 +341,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     #region [AirSuport]
     public void SendCreateSupportMark(Vector3 _tarPos)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.PLAYING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         string _data = _tarPos.x + "|" + _tarPos.y + "|" + _tarPos.z;
         SendMessageToAllPeersReliably("GetCreateSupportMark", _data);
@@ -363,7 +363,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     //SynState
     public void SendCreateMine(string _data)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.PLAYING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         SendMessageToAllPeersReliably("GetCreateMine", _data);
     }
@@ -454,7 +454,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     #region [GAMERESULT]
     public void SendGameResult(OnlineFightResult _result)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.PLAYING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         //send
         string _data;
@@ -468,7 +468,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string[] _results = _data.Split('|');
         int _int = int.Parse(_results[0]);
-        MultiplayGameStateKeeper.WaitState _waitState = (MultiplayGameStateKeeper.WaitState)(int.Parse(_results[1]));
+        WaitState _waitState = (WaitState)(int.Parse(_results[1]));
         OnlineFightResult _result = (OnlineFightResult)_int;
         int _fightTime = int.Parse(_results[2]);
         Debug.Log("OnlineFightResult >>>" + _data + "        remote waitState :" + _waitState + "   totalFightTime :" + _fightTime);
@@ -477,8 +477,8 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
         switch (_waitState)
         {
-            case MultiplayGameStateKeeper.WaitState.Wait: FightingManager.Inst.WaitState = MultiplayGameStateKeeper.WaitState.BeWait; break;
-            case MultiplayGameStateKeeper.WaitState.Cancel: FightingManager.Inst.WaitState = MultiplayGameStateKeeper.WaitState.BeCancel; break;
+            case WaitState.Wait: FightingManager.Inst.WaitState = WaitState.BeWait; break;
+            case WaitState.Cancel: FightingManager.Inst.WaitState = WaitState.BeCancel; break;
         }
 
         switch (_result)
@@ -496,7 +496,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
                 string _message = "OPPONENT SURRENDERED!";
                 GameUIMgr.Instance.PopMessageDialog(0.5f, LanguageManager.Inst.GetText(_message), 40);
                 FightingManager.Inst.EndFight();
-                FightingManager.Inst.FinishGameDelay(MultiplayGameStateKeeper.FightResult.Win, 2f);
+                FightingManager.Inst.FinishGameDelay(FightResult.Win, 2f);
                 break;
             default: FightingManager.Inst.GamePlanish(); break;
         }
@@ -652,21 +652,21 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
     private void SendMessageToAllPeersReliably(string methodName, string param)
     {
-        if (GlobalStateKeeper.Instance.IsInState(GlobalState.OFFLINE))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.OFFLINE))
         {
             MethodInfo _method = this.GetType().GetMethod(methodName);
             _method.Invoke(this, new object[] { param });
         }
-        else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_PHOTON))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.PHOTON))
         {
             if (!PhotonNetwork.offlineMode && PhotonNetwork.connected)
                 photonView.RPC(methodName, PhotonTargets.Others, param);
         }
-        else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GKM))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.GAMECENTER))
         {
             GameCenterMultiplayerBinding.sendMessageToAllPeers(gameObject.name, methodName, param, true);
         }
-        else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GPGS))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.GOOGLEPLAY))
         {
             GPGSController.inst.SendMessageToAllPeerReliable(this.gameObject.name, methodName, param);
         }
@@ -674,21 +674,21 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
     private void SendMessageToAllPeersUnreliably(string methodName, string param)
     {
-        if (GlobalStateKeeper.Instance.IsInState(GlobalState.OFFLINE))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.OFFLINE))
         {
             MethodInfo _method = this.GetType().GetMethod(methodName);
             _method.Invoke(this, new object[] { param });
         }
-        else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_PHOTON))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.PHOTON))
         {
             if (!PhotonNetwork.offlineMode && PhotonNetwork.connected)
                 photonView.RPC(methodName, PhotonTargets.Others, param);
         }
-        else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GKM))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.GAMECENTER))
         {
             GameCenterMultiplayerBinding.sendMessageToAllPeers(gameObject.name, methodName, param, false);
         }
-        else if (GlobalStateKeeper.Instance.IsInState(GlobalState.ONLINE_GPGS))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.GOOGLEPLAY))
         {
             GPGSController.inst.SendMessageToAllPeerUnReliable(this.gameObject.name, methodName, param);
         }

@@ -233,7 +233,7 @@ public class ObstacleManager
     {
         // Any direction other than LEFT heads for the RIGHT born point; the target keeps the
         // start's height.
-        BattleSite _site = _direction == UnitDirection.LEFT ? BattleSite.LEFT : BattleSite.RIGHT;
+        BattleSite _site = _direction == UnitDirection.LEFT ? BattleSite.Left : BattleSite.Right;
 
         Transform _transform = BornPointMgr.Instance.GetOriBornPoint(_site);
         Vector3 _endPoint = _transform.position;
@@ -267,7 +267,7 @@ public class ObstacleManager
         while (ObstacleManager.Instance.DetectObstaclePolygon(_originPoint, _ignoreObsType) != null)
         {
             //根据出生的位置判断单位该往前面还是往后面移动
-            int _bornX = _site == BattleSite.LEFT ? -10 : 10;
+            int _bornX = _site == BattleSite.Left ? -10 : 10;
             _originPoint.x += _bornX;
         }
         return _originPoint;

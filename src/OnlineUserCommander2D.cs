@@ -97,7 +97,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
                 unit.SetLastReceivedSynPosTimestamp(timeStampF);
             }
         } else {
-            if( UnitManager2D.Instance.IsDestroyed(unitID) == false ) {
+            if( UnitManager2D.Instance.IsDestroyed(unitID, false) == false ) {
                 UnitNetMessageCacheManager.Instance.CacheUnitMessage(unitID,"GetClearPath",_data,timeStampF);
             }
         }
@@ -121,7 +121,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
                 unit.SetLastReceivedSynPosTimestamp(_timeStampF);
             }
         } else {
-            if( UnitManager2D.Instance.IsDestroyed(unitID) == false ) {
+            if( UnitManager2D.Instance.IsDestroyed(unitID, false) == false ) {
                 UnitNetMessageCacheManager.Instance.CacheUnitMessage(unitID,"GetAddPathPoints",_data,_timeStampF);
             }
         }
@@ -144,7 +144,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
                 unit.SetLastReceivedSynPosTimestamp(_timeStampF);
             }
         } else {
-            if( UnitManager2D.Instance.IsDestroyed(unitID) == false ) {
+            if( UnitManager2D.Instance.IsDestroyed(unitID, false) == false ) {
                 UnitNetMessageCacheManager.Instance.CacheUnitMessage(unitID,"GetSetPathPoints",_data,_timeStampF);
             }
         }
@@ -212,7 +212,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
     }
 
     private void OnGameStart() {
-        if( GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_solo) ) {
+        if( GlobalStateKeeper.Instance.IsInState(GameState.NET_SOLO) ) {
             if( NetworkManager_F.SYNPATHTYPE == SynPointType.Type2 ) {
                 PhotonNetwork.sendRateOnSerialize = 5;
                 CreateTransInspetor();
@@ -230,8 +230,8 @@ public class OnlineUserCommander2D : MonoBehaviour {
                 PhotonNetwork.sendRateOnSerialize = SEND_NEXT_POINT_RATE;
                 CreateNextPointInspetor();
             }
-        } else if( GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_single)
-            ||GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_robot) ) {
+        } else if( GlobalStateKeeper.Instance.IsInState(GameState.SINGLE_PLAYER)
+            ||GlobalStateKeeper.Instance.IsInState(GameState.ROBOT) ) {
             if(NetworkManager_F.SYNPATHTYPE == SynPointType.Type6) {
                 float t = 1f/SEND_NEXT_POINT_RATE;
                 InvokeRepeating("SendNextPointData",t,t);
@@ -240,7 +240,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
     }
 
     void SendNextPointData() {
-        if( GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_in_battle) ) {
+        if( GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE|GameState.IS_IN_FIGHT) ) {
             NetworkManager_F.Instance.SendNextWayPoint();
         }
     }

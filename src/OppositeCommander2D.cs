@@ -65,11 +65,11 @@ public class OppositeCommander2D : MonoBehaviour
     private IEnumerator _WaitingForFight()
     {
         yield return new WaitForSeconds(1.5f);
-        if (!GlobalStateKeeper.Instance.IsInState(EntityType.PVP))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE))
         {
             ReadyToFight();
         }
-        else if (GlobalStateKeeper.Instance.IsInState(EntityType.AIBATTLE))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.ROBOT))
         {
             Invoke("ReadyToFight", Random.Range(0.5f, 3f));
         }
@@ -122,14 +122,14 @@ public class OppositeCommander2D : MonoBehaviour
         EffectSpeedArea.ClearRecord();
 
         //在此添加AI
-        if (GlobalStateKeeper.Instance.IsInState(EntityType.UGCBATTLE))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.UGC_BATTLE))
         {
             //不添加AI
         }
-        else if (GlobalStateKeeper.Instance.IsInState(EntityType.PVP))
+        else if (GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE))
         {
             gameObject.AddComponent<SoldierCmdControl>();
-            if (GlobalStateKeeper.Instance.IsInState(EntityType.AIBATTLE))
+            if (GlobalStateKeeper.Instance.IsInState(GameState.ROBOT))
             {
                 gameObject.AddComponent<AI_Robot>();
             }
@@ -171,7 +171,7 @@ public class OppositeCommander2D : MonoBehaviour
         //提示用户输入失效，战斗开始后即开启
         UIManager.instance.blockInput = true;
 
-        GlobalStateKeeper.Instance.EnterState(EntityType.PREFIGHT);
+        GlobalStateKeeper.Instance.EnterState(GameState.IN_BATTLE);
         fightTimeKeeper = GetComponent<FightTimeKeeper>();
     }
 

@@ -161,7 +161,7 @@ public class OutUIMgr : MonoBehaviour {
 	{
 		get 
 		{
-			if(GameController.Instance.deviceModel == DeviceModel.phone)
+			if(GameController.Instance.deviceModel == DeviceModel.Phone)
 			{
 				return transform.position + downOffset;
 			}
@@ -203,7 +203,7 @@ public class OutUIMgr : MonoBehaviour {
 		{
 			// Returning from a room wait with a live connection goes straight back to the join
 			// room panel instead of the main screen.
-			if(GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.State.WAIT_JOIN_ROOM) && GlobalStateKeeper.Instance.IsConnected)
+			if(GlobalStateKeeper.Instance.IsInState(GameState.WAIT_JOIN_ROOM) && GlobalStateKeeper.Instance.IsConnected)
 			{
 				Instance.GotoJoinRoomPanel();
 			}

@@ -250,7 +250,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 
 			BattleManager.Inst.PrepareNetBattle (GameController.NetworkMode.Photon, true);
 
-			bool isRobot = GlobalStateKeeper.Instance.IsInState (GlobalStateKeeper.ROBOT_ROOM);
+			bool isRobot = GlobalStateKeeper.Instance.IsInState (GameState.ROBOT);
 
 			// In a robot match nobody else is listening, so only the local client loads the level.
 			if (!isRobot)
@@ -348,7 +348,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 				VirtualPlayer robotPlayer = CreateRobotPlayer ();
 				AddVirtualPlayer (robotPlayer);
 				robotRoom = true;
-				GlobalStateKeeper.Instance.EnterState (GlobalStateKeeper.ROBOT_ROOM);
+				GlobalStateKeeper.Instance.EnterState (GameState.ROBOT);
 				RefreshOtherPlayer ();
 			}
 		}
@@ -399,7 +399,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 	[RPC]
 	public void Remote_StartGame (string levelName)
 	{
-		if (GlobalStateKeeper.Instance.IsInState (GlobalStateKeeper.IN_BATTLE)) {
+		if (GlobalStateKeeper.Instance.IsInState (GameState.IN_BATTLE)) {
 			return;
 		}
 			
@@ -418,7 +418,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 		if (robotRoom)
 			return;
 		robotRoom = false;
-		GlobalStateKeeper.Instance.ExitState (GlobalStateKeeper.ROBOT_ROOM);
+		GlobalStateKeeper.Instance.ExitState (GameState.ROBOT);
 		RefreshOtherPlayer ();
 	}
 
@@ -435,12 +435,12 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 	public void OnConnectedToPhoton ()
 	{
 		robotRoom = false;
-		GlobalStateKeeper.Instance.ExitState (GlobalStateKeeper.ROBOT_ROOM);
+		GlobalStateKeeper.Instance.ExitState (GameState.ROBOT);
 	}
 
 	private void OnFailedToConnectToPhoton ()
 	{
-		if (GlobalStateKeeper.Instance.IsInState (GlobalStateKeeper.ROBOT_ROOM))
+		if (GlobalStateKeeper.Instance.IsInState (GameState.ROBOT))
 			return;
 		robotRoom = false;
 		RemotePlayerManager.Inst.SetRemoteConnect (false);
@@ -548,11 +548,11 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 		Debug.Log ("OnPhotonPlayerDisconnected");
 		RemotePlayerManager.Inst.SetRemoteConnect (false);
 
-		bool isInBattle = GlobalStateKeeper.Instance.IsInState (GlobalStateKeeper.IN_BATTLE);
+		bool isInBattle = GlobalStateKeeper.Instance.IsInState (GameState.IN_BATTLE);
 
 		if (isInBattle) {
-			bool isWaitOtherPlayer = GlobalStateKeeper.Instance.IsInState (GlobalStateKeeper.WAIT_OTHER_PLAYER_START);
-			bool isRobot = GlobalStateKeeper.Instance.IsInState (GlobalStateKeeper.ROBOT_ROOM);
+			bool isWaitOtherPlayer = GlobalStateKeeper.Instance.IsInState (GameState.WAIT_OTHER_PLAYER_START);
+			bool isRobot = GlobalStateKeeper.Instance.IsInState (GameState.ROBOT);
 			if (isWaitOtherPlayer && !isRobot && PhotonNetwork.room != null) {
 				PhotonNetwork.room.open = false;
 			}

@@ -521,7 +521,7 @@ public class PlayerCommander2D : MonoBehaviour
 
     private void UnitStartedEnd (BasicUnit _unit)
     {
-        if(GlobalStateKeeper.Instance.IsInState(EntityType.UGCBATTLE))
+        if(GlobalStateKeeper.Instance.IsInState(GameState.UGC_BATTLE))
         {
             return ;
         }
@@ -552,14 +552,14 @@ public class PlayerCommander2D : MonoBehaviour
 
     private void UnitDestroy(BasicUnit _bo)
     {
-        if (GlobalStateKeeper.Instance.IsInState(EntityType.EDITEMAP))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.EDIT_MAP))
         {
             return;
         }
         bool _isLastOne = GroupManager.Instance.IsLastOne(_bo);
         if (_bo.IsA)
         {
-            if (_isLastOne && _bo.DestroyType == UnitDestroyType.Normal)
+            if (_isLastOne && _bo.DestroyType == DestroyType.Killed)
             {
                 RecordTeammateKilledInfo(_bo.UnitCode, _bo.Level);
                 CalcTotalUnitExpLost();
@@ -569,7 +569,7 @@ public class PlayerCommander2D : MonoBehaviour
         }
         else
         {
-            if (_isLastOne && _bo.DestroyType == UnitDestroyType.Normal)
+            if (_isLastOne && _bo.DestroyType == DestroyType.Killed)
             {
                 RecordEnemyKilledInfo(_bo.UnitCode, _bo.Level);
                 if (!GlobalStateKeeper.Instance.IsPVP())

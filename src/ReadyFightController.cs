@@ -16,7 +16,7 @@ public class ReadyFightController : MonoBehaviour
 
     void Start()
     {
-        if (GlobalStateKeeper.Instance.IsInState(GlobalState.FinishLoading))
+        if (GlobalStateKeeper.Instance.IsInState(GameState.IN_BATTLE))
         {
             StartCoroutine(_BringIn());
         }
@@ -40,7 +40,7 @@ public class ReadyFightController : MonoBehaviour
 
         // The waiting dialog appears only if the opponent is not ready yet, but _BringOut runs
         // either way.
-        if (!GlobalStateKeeper.Instance.IsInState(GlobalState.RemotePlayerReadyToFight))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.REMOTE_READY_TO_FIGHT))
         {
             StartWaitingPanel();
         }
@@ -60,14 +60,14 @@ public class ReadyFightController : MonoBehaviour
 
     private IEnumerator _BringOut()
     {
-        while (!GlobalStateKeeper.Instance.IsInState(GlobalState.RemotePlayerReadyToFight))
+        while (!GlobalStateKeeper.Instance.IsInState(GameState.REMOTE_READY_TO_FIGHT))
         {
             // wait for remote player
             yield return null;
             // Time is added after each frame's yield. The wait ends once the total passes 30 s.
             waitTime += Time.deltaTime;
 
-            bool isRobot = GlobalStateKeeper.Instance.IsInState(GlobalState.Robot);
+            bool isRobot = GlobalStateKeeper.Instance.IsInState(GameState.ROBOT);
             bool isConnected = GlobalStateKeeper.Instance.IsConnected;
             // Robot matches have no remote link, so a lost connection only ends the wait against a
             // human opponent.

@@ -98,9 +98,9 @@ public class RemotePlayerManager
 
 			if (_state) {
 				bool _afterRun = GlobalStateKeeper.Instance
-						.IsInState(EntityType.PREFIGHT);
+						.IsInState(GameState.IN_BATTLE);
 				bool _isRuning = GlobalStateKeeper.Instance
-						.IsInState(EntityType.BATTLING);
+						.IsInState(GameState.IS_IN_FIGHT);
 				if (_isRuning && _afterRun) {
 					string _title="OPPONENT DISCONNECTED!";
 					GameUIMgr.Instance.PopMessageDialog(0.5f, LanguageManager.Inst.GetText(_title), 40, HelpIconType.None);

@@ -201,7 +201,7 @@ public class SelectManager : MonoBehaviour
 
             // 获取point
             Defence detectDefence = null;
-            if (movableUnit.Category == UnitCategory.Army)
+            if (movableUnit.Category == ArmyCategory.SOLDIERS)
             {
                 detectDefence = DefenceManager.Instance.DetectDefence(dragWorldPoint, BattleManager.Inst.LocalBattleSite);
 

@@ -16,7 +16,7 @@ public class SkillMgr : MonoBehaviour
 		IsCasting = false;
 		// Skill buttons are hidden in the CHALLENGE_AI and SEND_MAIL modes and for units not owned
 		// by this player. This needs ownUnit, so SetUp must run before Start.
-		if(GlobalStateKeeper.Instance.IsInState(GameMainState.CHALLENGE_AI) || GlobalStateKeeper.Instance.IsInState(GameMainState.SEND_MAIL) || !ownUnit.IsA)
+		if(GlobalStateKeeper.Instance.IsInState(GameState.CHALLENGE_AI) || GlobalStateKeeper.Instance.IsInState(GameState.SEND_MAIL) || !ownUnit.IsA)
 		{
 			foreach (UIButton b in buttons) {
 				b.gameObject.SetActive(false);

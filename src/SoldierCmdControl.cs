@@ -75,7 +75,7 @@ public class SoldierCmdControl : MonoBehaviour
 
     private void CreateCommander(bool _isA)
     {
-        if (!GlobalStateKeeper.Instance.IsInState(EntityType.BATTLING))
+        if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
         {
             return;
         }

@@ -27,7 +27,7 @@ public class SubMissionResult : MonoBehaviour
 		base.StartCoroutine(this.Init_delay(0.3f + (this.moveTime + 0.2f) * (float)index, _mesr));
 		if (_mesr != null)
 		{
-			if (_mesr.subtask.subtaskType == SubtaskType.Kills)
+			if (_mesr.subtask.subtaskType == SubtaskType.KillNumber)
 			{
 				this.text_description.Text = LanguageManager.Inst.GetText(string.Concat(new object[]
 				{

@@ -25,7 +25,7 @@ public class SynNextPointComponent : MonoBehaviour
 
     void Update()
     {
-        if( movUnit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_in_battle) ) return;
+        if( movUnit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE|GameState.IS_IN_FIGHT) ) return;
         if( m_TimestampCount == 0 )
         {
             return;

@@ -24,7 +24,7 @@ public class SynPosComponent : MonoBehaviour
 
     void Update()
     {
-        if( _unit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_in_battle) ) return;
+        if( _unit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE|GameState.IS_IN_FIGHT) ) return;
 
         double tmpDelay = OnlinePathPointCollector.Inst.AvgDelay + 0.1;
         double currTime = NetworkManager_F.Instance.NetWorkTime - tmpDelay;

@@ -33,7 +33,7 @@ public class SynTrans2D : MonoBehaviour
 
 	void AssistSynPosUpdate()
 	{
-		if( _unit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_in_battle) ) return;
+		if( _unit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE|GameState.IS_IN_FIGHT) ) return;
 
 		double tmpDelay = OnlinePathPointCollector.Inst.AvgDelay + 0.1;
 		double currTime = NetworkManager_F.Instance.NetWorkTime - tmpDelay;
@@ -62,7 +62,7 @@ public class SynTrans2D : MonoBehaviour
 
 	void JustSynPosUpdate()
 	{
-		if( _unit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GlobalStateType.net_in_battle) ) return;
+		if( _unit.CurState == UnitState.Die || !GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE|GameState.IS_IN_FIGHT) ) return;
 
 		double tmpDelay = OnlinePathPointCollector.Inst.AvgDelay + 0.1;
 		double currTime = NetworkManager_F.Instance.NetWorkTime - tmpDelay;

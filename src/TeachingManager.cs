@@ -49,7 +49,7 @@ public class TeachingManager : MonoBehaviour
 	public static void StartTutorial()
 	{
 		PersistentDataHelper.RecordRealyPlayTutorial();
-		GlobalStateKeeper.Instance.EnterState(BattleState.Tutoring);
+		GlobalStateKeeper.Instance.EnterState(GameState.IS_TUTORIAL_MODE);
 		MissionManager.Instance.SelectedMission("tutorial");
 		BattleManager.Inst.PrepareLocalBattle();
 		LoadingUtil._inst.LoadScene("Tutorial");
@@ -368,7 +368,7 @@ public class TeachingManager : MonoBehaviour
 			// The first ComplatedStep in this state pops the HOME panel; the GameEndEvent from
 			// EndFight then hits the repeat guard.
 			DismissMessageDialog();
-			if(GlobalStateKeeper.Instance.IsInState(BattleState.Battle))
+			if(GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
 			{
 				FightingManager.Inst.EndFight();
 			}
@@ -377,7 +377,7 @@ public class TeachingManager : MonoBehaviour
 		}
 		case TechingState.GotoMainScene:
 		{
-			if(GlobalStateKeeper.Instance.IsInState(BattleState.Battle))
+			if(GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
 			{
 				FightingManager.Inst.EndFight();
 			}

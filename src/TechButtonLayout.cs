@@ -12,7 +12,7 @@ public class TechButtonLayout : MonoBehaviour
     void Awake()
     {
         //平板
-        if (GameController.Instance.deviceModel == DeviceModel.IPAD)
+        if (GameController.Instance.deviceModel == DeviceModel.Pad)
         {
             this.paddingSpace = 20f;
         }

@@ -87,7 +87,7 @@ public class TechnologyManager {
             TechnologyType techType = this.AdaptConfigNameToTechnologyType(  (string)pair.Key);
             string valueTypeStr = (string)pair.Value;
             // Any value other than "N" counts as Percent.
-            TechnologyValueType valueType = valueTypeStr == "N" ? TechnologyValueType.Numeric : TechnologyValueType.Percent;
+            TechnologyValueType valueType = valueTypeStr == "N" ? TechnologyValueType.Numeric : TechnologyValueType.Percentage;
     
 			techValueTypeDic [techType] = valueType;
 

@@ -7,7 +7,7 @@ public class UICameraSetting : MonoBehaviour
     {
         // The orthographic size is the half height in world units, 320 or 384 depending on the
         // device.
-        if (GameController.Instance.deviceModel == DeviceModel.IPhone4)
+        if (GameController.Instance.deviceModel == DeviceModel.Phone)
         {
             camera.orthographicSize = 320f;
         }

@@ -19,7 +19,7 @@ public class UIViewport : MonoBehaviour
     void Start()
     {
         // Full viewport height in orthographic units is 320 for iPhone and 384 for other devices.
-        if (GameController.Instance.deviceModel == GameController.DEVICEMODEL.IPHONE)
+        if (GameController.Instance.deviceModel == DeviceModel.Phone)
         {
             fullSize = 320;
         }

@@ -8,7 +8,7 @@ public class UnitCollective : MonoBehaviour {
 		// In PVP the children placed in the scene are destroyed and units come from the network
 		// instead.
 		UnitManager2D.Instance.RegisterCollective(transform,isA);
-		if(GlobalStateKeeper.Instance.IsInState(GlobalState.PVP))
+		if(GlobalStateKeeper.Instance.IsPVP())
 		{
 			ClearChildren();
 		}

@@ -268,7 +268,7 @@ public class UnitFactory2D
 		
 		// This overload sends nothing during the demo tutorial. The overload without a target
 		// position sends whenever NET_MODE is on.
-		if( GlobalStateKeeper.Instance.IsInState( GlobalState.NET_MODE ) && !GlobalStateKeeper.Instance.IsInState( GlobalState.APP_DEMO_TUTORIAL ) )
+		if( GlobalStateKeeper.Instance.IsInState( GameState.IS_ONLINE_MODE ) && !GlobalStateKeeper.Instance.IsInState( GameState.IS_TUTORIAL_MODE ) )
 		{
 			NetworkManager_F.Instance.SendCreateUnitWithTarPos( _unitCode, _unitLevel,
 																		_pos, _tarPos, 
@@ -294,7 +294,7 @@ public class UnitFactory2D
 		
 		unitNode.Init( _unitCode, _isA, _unitLevel);
 		
-		if( GlobalStateKeeper.Instance.IsInState( GlobalState.NET_MODE )  )
+		if( GlobalStateKeeper.Instance.IsInState( GameState.IS_ONLINE_MODE )  )
 		{
 			NetworkManager_F.Instance.SendCreateUnit( _unitCode, _unitLevel, _pos, army.name );
 		}
@@ -309,7 +309,7 @@ public class UnitFactory2D
 	public BasicUnit CreateNetUnit( string _unitCode, string _uniqueName, int _unitLevel, Vector3 _initPos )
 	{
 		// 这里需要纠正X坐标到战场范围
-		if( GlobalStateKeeper.Instance.IsInState( GlobalState.APP_GUIDE ) )
+		if( GlobalStateKeeper.Instance.IsInState( GameState.IS_TUTORIAL_MODE ) )
 		{
 			// Only x is replaced. y and z from the message stay as they are.
 			Transform orBorn = BornPointMgr.Instance.GetOriBornPoint(false);
@@ -334,7 +334,7 @@ public class UnitFactory2D
 	public BasicUnit CreateNetUnit( string _unitCode, string _uniqueName, int _unitLevel, Vector3 _initPos, Vector3 _tarPos )
 	{
 		// 这里需要纠正X坐标到战场范围
-		if( GlobalStateKeeper.Instance.IsInState( GlobalState.APP_GUIDE ) )
+		if( GlobalStateKeeper.Instance.IsInState( GameState.IS_TUTORIAL_MODE ) )
 		{
 			Transform orBorn = BornPointMgr.Instance.GetOriBornPoint(false);
 			_initPos.x = orBorn.position.x;

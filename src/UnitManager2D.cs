@@ -142,7 +142,7 @@ public class UnitManager2D : MonoBehaviour {
 	
 	void Update()
 	{
-		if(GlobalStateKeeper.Instance.IsInState(GlobalState.APP_MAIN))
+		if(GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
         {
             RunSearchCycle();
         }
@@ -258,7 +258,7 @@ public class UnitManager2D : MonoBehaviour {
 	/// </summary>
 	public void RegisterInUnitPool( BasicUnit _bo )
 	{
-		if( !GlobalStateKeeper.Instance.IsInState( GlobalState.IN_BATTLE ) )
+		if( !GlobalStateKeeper.Instance.IsInState( GameState.IN_BATTLE ) )
 		{
 			return;
 		}
@@ -296,7 +296,7 @@ public class UnitManager2D : MonoBehaviour {
 	
 	public void RegisterInSearchQueue( BasicUnit _bo )
 	{
-		if( !GlobalStateKeeper.Instance.IsInState( GlobalState.IN_BATTLE ) )
+		if( !GlobalStateKeeper.Instance.IsInState( GameState.IN_BATTLE ) )
 		{
 			return;
 		}
@@ -309,7 +309,7 @@ public class UnitManager2D : MonoBehaviour {
 	
 	public void RegisterInSearchQueue( SearchAble _searchAble )
 	{
-		if( !GlobalStateKeeper.Instance.IsInState( GlobalState.IN_BATTLE ) )
+		if( !GlobalStateKeeper.Instance.IsInState( GameState.IN_BATTLE ) )
 		{
 			return;
 		}
@@ -590,7 +590,7 @@ public class UnitManager2D : MonoBehaviour {
 			
 			found = true;
 			Vector3 pos = unit.transform.position;
-			if( site == BattleSite.LEFT )
+			if( site == BattleSite.Left )
 			{
 				if( pos.x > _targetPoint.x )
 				{

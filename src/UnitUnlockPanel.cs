@@ -116,7 +116,7 @@ public class UnitUnlockPanel : BasePanel
 			// other categories keep the attribute scale times 0.7.
 			Vector3 one = Vector3.one;
 			ArmyCategory unitCategory = BasicAttrManager.instance.GetUnitCategory(_unitCode);
-			if (unitCategory == ArmyCategory.TANK)
+			if (unitCategory == ArmyCategory.ARMOR)
 			{
 				one *= 1.7f;
 			}
@@ -143,7 +143,7 @@ public class UnitUnlockPanel : BasePanel
 					this.unitModel.transform.localScale = new Vector3(0.44f, 0.44f, 1f);
 				}
 			}
-			else if (unitCategory == ArmyCategory.TANK)
+			else if (unitCategory == ArmyCategory.ARMOR)
 			{
 				this.unitModel.transform.localScale = new Vector3(1f, 1f, 1f);
 			}

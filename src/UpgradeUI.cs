@@ -15,7 +15,7 @@ public class UpgradeUI : MonoBehaviour
     #endregion
 
 	#region PRIVATE_PROPERTY
-	private Country lastCountry = Country.ERR;
+	private Country lastCountry = Country.NONE;
 	private string lastArmyShow;
 	private Push push;
     private int money;
@@ -109,7 +109,7 @@ public class UpgradeUI : MonoBehaviour
 
     private void RefreshBarList()
     {
-		if(lastCountry != Country.ERR && lastCountry == Player.Instance.Country)
+		if(lastCountry != Country.NONE && lastCountry == Player.Instance.Country)
 			return;
 		lastCountry = Player.Instance.Country;
 

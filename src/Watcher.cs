@@ -97,7 +97,7 @@ public class Watcher : GeneralUnit
         base.ResetMoveDir(_moveDir);
 
         if (curMoveDirection == _moveDir) return;
-        if (_moveDir == UnitDirection.OMNI)
+        if (_moveDir == UnitDirection.INIT)
         {
             Debug.LogError("Do not set init move direction ! You need not do this any more!");
             return;

@@ -39,7 +39,7 @@ public class _Tech
         Regex regex = new Regex(@"\D+"); //Match non-digit characters
         for(int i = 0;i < _maxLevel;i++){
             if( i < priceStrArr.Length ){
-                CostType costType = priceStrArr[i].Contains("Z") ? CostType.COIN: CostType.EXP_COIN;
+                CostType costType = priceStrArr[i].Contains("Z") ? CostType.GOLD: CostType.SILVER;
                 priceStrArr[i] = regex.Replace(priceStrArr[i],string.Empty);
 
                 int costNum = 0;

@@ -1,0 +1,121 @@
+// The start: plays the engine's part. It creates the boot scene's persistent objects, builds each scene's root
+// objects when the scripts load it, runs the game-server stand-in and the frame loop, and turns typed commands
+// into taps, keys and waits.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public class GameHost : IDisposable {
+	public static readonly string[] SceneOrder = { "Boot", "Welcome", "Main_New", "Loading", "Tutorial", "NetLevel01" };
+	public GameServer Server;
+	public readonly List<string> Log = new List<string>();
+	public TextWriter Out = Console.Out;
+
+	/// <summary>Sets the engine up over the repository's Resources and the given data folder, and starts the server.</summary>
+	public GameHost(string dataPath, string serverVersion = null) {
+		EngineHost.Reset();
+		EngineHost.ResourcesPath = Path.Combine(FindRoot(), "Resources");
+		EngineHost.DataPath = dataPath;
+		Directory.CreateDirectory(dataPath);
+		EngineHost.Scenes = SceneOrder;
+		EngineHost.SceneBuilder = Scenes.Build;
+		EngineHost.OnLog = (text, type) => Log.Add(text);
+		AppConfig config = Resources.Load("Data/AppConfig") as AppConfig;
+		Keys keys = Resources.Load("Data/Keys") as Keys;
+		Server = new GameServer(new Uri(config.host_url).Port, serverVersion ?? config.current_game_build_version,
+			keys.profileKey, Path.Combine(dataPath, "server"));
+		Server.Start();
+	}
+
+	/// <summary>
+	/// The boot scene. Its LevelManager checks for a signed build and quits, as none exists here; so by default
+	/// the run begins behind that check: the persistent objects, the data managers LevelManager.Start wakes, and
+	/// the Welcome scene it loads.
+	/// </summary>
+	public void Boot(bool withGenuineCheck = false) {
+		Scenes.Build("Boot");
+		if (withGenuineCheck) {
+			new GameObject("LevelManager").AddComponent<LevelManager>();
+			EngineHost.Frame();
+			return;
+		}
+		MissionManager.Instance.Awake();
+		TechnologyManager.Instance.Awake();
+		PrepareBatttleManager.Instance.Awake();
+		BasicAttrManager.instance.Awake();
+		GPGManager._inst.ConnectToGooglePlayGames();
+		Application.LoadLevel("Welcome");
+		EngineHost.Frame();
+	}
+
+	/// <summary>Runs one typed command; false when it asks to quit.</summary>
+	public bool Execute(string line) {
+		string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return true;
+		switch (w[0]) {
+		case "quit":
+			return false;
+		case "wait":
+			EngineHost.Run(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "tap":
+			AutoSpriteControlBase control = FindControl(w[1]);
+			if (control == null) Out.WriteLine("No control " + w[1]);
+			else if (!control.Tap()) Out.WriteLine("Tap on " + w[1] + " ignored");
+			EngineHost.Frame();
+			break;
+		case "key":
+			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+			EngineHost.Frame();
+			break;
+		case "dialog":
+			EtceteraPlatformBinding.AnswerPending(int.Parse(w[1]));
+			EngineHost.Frame();
+			break;
+		default:
+			Out.WriteLine("Unknown command: " + line);
+			break;
+		}
+		if (EngineHost.QuitRequested) {
+			Out.WriteLine("The game quit.");
+			return false;
+		}
+		Out.WriteLine(Status());
+		return true;
+	}
+
+	public string Status() {
+		Player p = Player.Instance;
+		string figures = p == null || !p.IsLoadedProfile ? "no profile" : string.Format("country={0} gold={1} silver={2} exp={3} level={4}",
+			p.Country, p.Gold, p.Silver, p.Exp, p.Level);
+		return "[" + Application.loadedLevelName + "] " + figures;
+	}
+
+	/// <summary>The active control whose object's path ends with the given name or path (e.g. "btn_guest", "USA/btn_choose").</summary>
+	public static AutoSpriteControlBase FindControl(string path) {
+		return EngineHost.AllObjects.Where(go => go.activeInHierarchy && PathOf(go).EndsWith("/" + path))
+			.Select(go => go.GetComponent<AutoSpriteControlBase>()).FirstOrDefault(c => c != null);
+	}
+
+	static string PathOf(GameObject go) {
+		string path = "";
+		for (Transform t = go.transform; t != null; t = t.parent) path = "/" + t.name + path;
+		return path;
+	}
+
+	static string FindRoot() {
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
+			for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir)) {
+				if (File.Exists(Path.Combine(dir, "Resources", "Data", "AppConfig.asset"))) return dir;
+			}
+		}
+		throw new DirectoryNotFoundException("Resources/Data/AppConfig.asset not found above the working folder");
+	}
+
+	public void Dispose() {
+		Server.Stop();
+		EngineHost.Reset();
+	}
+}

@@ -1,0 +1,94 @@
+// The start's scenes: the root objects each scene holds, created as the engine would load them from a scene
+// file (fields that the inspector would wire are set before Awake).
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scenes {
+	public static void Build(string name) {
+		switch (name) {
+		case "Boot": Boot(); break;
+		case "Welcome": Welcome(); break;
+		case "Main_New": MainNew(); break;
+		default: Debug.LogWarning("The start has no scene named " + name); break;
+		}
+	}
+
+	static void Boot() {
+		GameObject gc = new GameObject("GameController");
+		gc.AddComponent<GameController>();
+		gc.AddComponent<UserWWWService>();
+		gc.AddComponent<Player>();
+		gc.AddComponent<LoadingUtil>();
+		new GameObject("GlobalStateKeeper").AddComponent<GlobalStateKeeper>();
+		Make<PlugInManager>("PlugInManager", null, m => {
+			m.Android = new GameObject("Android");
+			m.Android.transform.parent = m.transform;
+			foreach (Type t in new[] { typeof(GoogleIABManager), typeof(EtceteraAndroidManager), typeof(GPGManager), typeof(GPGSController),
+				typeof(IAPManagerGooglePlay), typeof(ADInit), typeof(Analytics) }) m.Android.AddComponent(t);
+		});
+		Make<PlayerCommander2D>("PlayerCommander2D");
+	}
+
+	static void Welcome() {
+		Make<WelcomeManager>("WelcomeManager", null, w => {
+			Transform choose = ((Component)Get(w, "chooseCountry")).transform;
+			foreach (Country c in new[] { Country.USA, Country.DE, Country.UK }) Make<ChooseCountryItem>(c.ToString(), choose, i => i.country = c);
+		});
+	}
+
+	static void MainNew() {
+		Make<OutUIMgr>("OutUIMgr", null, false, o => {
+			o.banner = Make<MainBanner>("banner", o.transform);
+			o.upgradeUI = Make<UpgradeUI>("upgradeUI", o.transform);
+			o.cmUI = Make<ChooseModelUI>("cmUI", o.transform);
+			o.joinRoomPanel = Make<JoinRoomPanel>("joinRoomPanel", o.transform);
+			o.prepareBattleUI = Make<PrepareBattleUI>("prepareBattleUI", o.transform);
+			o.shopUI = Make<ShopUI>("shopUI", o.transform);
+		});
+		Make<ModelCamera>("ModelCamera");
+	}
+
+	/// <summary>
+	/// A new object carrying T. Before T's Awake, its null fields of the game's own component types are set as the
+	/// scene holds them: to the object of that type already loaded, else to a new child object of that type.
+	/// </summary>
+	public static T Make<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component {
+		return Make(name, parent, true, setup);
+	}
+
+	public static T Make<T>(string name, Transform parent, bool wire, Action<T> setup) where T : Component {
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		return EngineHost.AddComponent<T>(go, c => {
+			if (wire) WireGameFields(c, 0);
+			if (setup != null) setup(c);
+		});
+	}
+
+	static void WireGameFields(Component c, int depth) {
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) {
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				Type ft = f.FieldType;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(HideInInspector), false)) continue;
+				if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.IsAbstract || ft.Namespace != null || ft.IsDefined(typeof(StandIn), false)) continue;
+				if (f.GetValue(c) as Component != null) continue;
+				Component existing = UnityEngine.Object.FindObjectsOfType(ft).Cast<Component>().FirstOrDefault(o => o.GetType() == ft);
+				if (existing == null && depth < 2) {
+					GameObject child = new GameObject(f.Name);
+					child.SetActive(false);
+					child.transform.parent = c.transform;
+					existing = child.AddComponent(ft);
+					WireGameFields(existing, depth + 1);
+					child.SetActive(true);
+				}
+				f.SetValue(c, existing);
+			}
+		}
+	}
+
+	static object Get(object target, string field) {
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+	}
+}

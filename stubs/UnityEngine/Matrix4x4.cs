@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine: 4x4 matrices (row-major fields mRC), as used for camera projections.
+namespace UnityEngine {
+	public struct Matrix4x4 {
+		public float m00, m01, m02, m03;
+		public float m10, m11, m12, m13;
+		public float m20, m21, m22, m23;
+		public float m30, m31, m32, m33;
+
+		public float this[int row, int column] {
+			get {
+				switch (row * 4 + column) {
+					case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+					case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+					case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+					case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
+					default: throw new System.IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+			set {
+				switch (row * 4 + column) {
+					case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
+					case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
+					case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
+					case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; case 15: m33 = value; break;
+					default: throw new System.IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+		}
+
+		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
+
+		public static Matrix4x4 identity {
+			get {
+				Matrix4x4 m = new Matrix4x4();
+				m.m00 = m.m11 = m.m22 = m.m33 = 1f;
+				return m;
+			}
+		}
+
+		public static Matrix4x4 Scale(Vector3 v) {
+			Matrix4x4 m = new Matrix4x4();
+			m.m00 = v.x;
+			m.m11 = v.y;
+			m.m22 = v.z;
+			m.m33 = 1f;
+			return m;
+		}
+
+		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar) {
+			Matrix4x4 m = identity;
+			m.m00 = 2f / (right - left);
+			m.m11 = 2f / (top - bottom);
+			m.m22 = -2f / (zFar - zNear);
+			m.m03 = -(right + left) / (right - left);
+			m.m13 = -(top + bottom) / (top - bottom);
+			m.m23 = -(zFar + zNear) / (zFar - zNear);
+			return m;
+		}
+
+		public Vector3 MultiplyPoint3x4(Vector3 v) {
+			return new Vector3(
+				m00 * v.x + m01 * v.y + m02 * v.z + m03,
+				m10 * v.x + m11 * v.y + m12 * v.z + m13,
+				m20 * v.x + m21 * v.y + m22 * v.z + m23);
+		}
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
+			Matrix4x4 m = new Matrix4x4();
+			for (int r = 0; r < 4; r++) {
+				for (int c = 0; c < 4; c++) {
+					float sum = 0f;
+					for (int k = 0; k < 4; k++) sum += a[r, k] * b[k, c];
+					m[r, c] = sum;
+				}
+			}
+			return m;
+		}
+	}
+}

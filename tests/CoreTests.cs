@@ -1,0 +1,35 @@
+using UnityEngine;
+using Xunit;
+
+public class CoreTests : TestHost {
+	[Fact]
+	public void BroadcastReachesListenersButNotARemovedOne() {
+		int kept = 0, removed = 0;
+		Callback<int> keep = v => kept += v, drop = v => removed += v;
+		Messenger<int>.AddListener("TestScore", keep);
+		Messenger<int>.AddListener("TestScore", drop);
+		Messenger<int>.RemoveListener("TestScore", drop);
+		Messenger<int>.Broadcast("TestScore", 5);
+		Messenger<int>.RemoveListener("TestScore", keep);
+		Assert.Equal(5, kept);
+		Assert.Equal(0, removed);
+	}
+
+	[Fact]
+	public void StateFlagsAreEnteredTestedAndLeft() {
+		GlobalStateKeeper keeper = GlobalStateKeeper.Instance;
+		keeper.EnterState(GameState.IS_ONLINE_MODE | GameState.PHOTON);
+		Assert.True(keeper.IsInState(GameState.PHOTON));
+		Assert.True(keeper.IsPVP());
+		keeper.EnterState(GameState.ROBOT);
+		Assert.False(keeper.IsPVP());
+		keeper.ExitState(GameState.IS_ONLINE_MODE | GameState.PHOTON | GameState.ROBOT);
+		Assert.False(keeper.IsInState(GameState.IS_ONLINE_MODE));
+	}
+
+	[Fact]
+	public void DataFilesRoundTripThroughTheGamesOwnEncoding() {
+		string text = "{\"AE1\": \"1 2 3\"}";
+		Assert.Equal(text, Util.UnzipAndDecode(Util.EncodeAndZip(text, "k3y"), "k3y"));
+	}
+}
