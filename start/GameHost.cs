@@ -16,6 +16,7 @@ public class GameHost : IDisposable {
 	/// <summary>Sets the engine up over the repository's Resources and the given data folder, and starts the server.</summary>
 	public GameHost(string dataPath, string serverVersion = null) {
 		EngineHost.Reset();
+		PhotonNetwork.Reset();
 		EngineHost.ResourcesPath = Path.Combine(FindRoot(), "Resources");
 		EngineHost.DataPath = dataPath;
 		Directory.CreateDirectory(dataPath);

@@ -5,22 +5,27 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes {
+public static partial class Scenes {
 	public static void Build(string name) {
 		switch (name) {
 		case "Boot": Boot(); break;
 		case "Welcome": Welcome(); break;
 		case "Main_New": MainNew(); break;
-		default: Debug.LogWarning("The start has no scene named " + name); break;
+		default:
+			if (!BuildOther(name)) Debug.LogWarning("The start has no scene named " + name);
+			break;
 		}
 	}
 
 	static void Boot() {
+		// A scene's objects carry all their components before any Awake runs.
 		GameObject gc = new GameObject("GameController");
+		gc.SetActive(false);
 		gc.AddComponent<GameController>();
 		gc.AddComponent<UserWWWService>();
 		gc.AddComponent<Player>();
 		gc.AddComponent<LoadingUtil>();
+		gc.SetActive(true);
 		new GameObject("GlobalStateKeeper").AddComponent<GlobalStateKeeper>();
 		Make<PlugInManager>("PlugInManager", null, m => {
 			m.Android = new GameObject("Android");
@@ -36,18 +41,6 @@ public static class Scenes {
 			Transform choose = ((Component)Get(w, "chooseCountry")).transform;
 			foreach (Country c in new[] { Country.USA, Country.DE, Country.UK }) Make<ChooseCountryItem>(c.ToString(), choose, i => i.country = c);
 		});
-	}
-
-	static void MainNew() {
-		Make<OutUIMgr>("OutUIMgr", null, false, o => {
-			o.banner = Make<MainBanner>("banner", o.transform);
-			o.upgradeUI = Make<UpgradeUI>("upgradeUI", o.transform);
-			o.cmUI = Make<ChooseModelUI>("cmUI", o.transform);
-			o.joinRoomPanel = Make<JoinRoomPanel>("joinRoomPanel", o.transform);
-			o.prepareBattleUI = Make<PrepareBattleUI>("prepareBattleUI", o.transform);
-			o.shopUI = Make<ShopUI>("shopUI", o.transform);
-		});
-		Make<ModelCamera>("ModelCamera");
 	}
 
 	/// <summary>

@@ -47,6 +47,19 @@ public static class PhotonNetwork {
 
 	public static double time { get { return Time.time; } }
 
+	// For the start and tests: back to a fresh, unconnected client (e.g. after EngineHost.Reset).
+	public static void Reset() {
+		state = PeerState.PeerCreated;
+		currentRoom = null;
+		rooms.Clear();
+		pending.Clear();
+		handler = null;
+		localPlayer.ID = -1;
+		localPlayer.name = string.Empty;
+		localPlayer.customProperties.Clear();
+		isMessageQueueRunning = true;
+	}
+
 	public static int GetPing() {
 		return 0;
 	}

@@ -103,6 +103,7 @@ namespace UnityEngine {
 		// Adds a component with its fields set before Awake, as a scene file would (creating the object inactive does the same).
 		public static T AddComponent<T>(GameObject go, Action<T> setup) where T : Component {
 			T c = (T)Attach(go, typeof(T), true, false);
+			if (c == null) return null;
 			if (setup != null) setup(c);
 			if (go.live && !c.wasAwoken) {
 				c.wasAwoken = true;
@@ -186,7 +187,13 @@ namespace UnityEngine {
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
 				if (req.m_Type0 != null && req.m_Type0 != type && go.GetComponent(req.m_Type0) == null) Attach(go, req.m_Type0, wire, lifecycle);
 			}
-			Component c = (Component)Activator.CreateInstance(type, true);
+			Component c;
+			try {
+				c = (Component)Activator.CreateInstance(type, true);
+			} catch (TargetInvocationException e) {
+				LogException(e.InnerException ?? e);
+				return null;
+			}
 			c.owner = go;
 			go.components.Add(c);
 			if (wire) Wire(c);
