@@ -25,6 +25,12 @@ public class GameHost : IDisposable {
 		EngineHost.OnLog = (text, type) => Log.Add(text);
 		AppConfig config = Resources.Load("Data/AppConfig") as AppConfig;
 		Keys keys = Resources.Load("Data/Keys") as Keys;
+		// GAME_PORT moves the loopback server (and the addresses the game asks) to another port, so runs may go side by side.
+		string port = Environment.GetEnvironmentVariable("GAME_PORT");
+		if (!string.IsNullOrEmpty(port)) {
+			config.host_url = new UriBuilder(config.host_url) { Port = int.Parse(port) }.Uri.ToString();
+			config.gate_url = new UriBuilder(config.gate_url) { Port = int.Parse(port) }.Uri.ToString();
+		}
 		Server = new GameServer(new Uri(config.host_url).Port, serverVersion ?? config.current_game_build_version,
 			keys.profileKey, Path.Combine(dataPath, "server"));
 		Server.Start();
@@ -106,8 +112,8 @@ public class GameHost : IDisposable {
 		return path;
 	}
 
-	static string FindRoot() {
-		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
+	static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "") {
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(source) }) {
 			for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir)) {
 				if (File.Exists(Path.Combine(dir, "Resources", "Data", "AppConfig.asset"))) return dir;
 			}

@@ -20,9 +20,7 @@ public abstract class TestHost : IDisposable {
 		EngineHost.Reset();
 	}
 
-	static string FindRoot() {
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.sln"))) dir = Path.GetDirectoryName(dir);
-		return dir;
+	static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "") {
+		return Path.GetDirectoryName(Path.GetDirectoryName(source));
 	}
 }

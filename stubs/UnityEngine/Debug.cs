@@ -21,7 +21,13 @@ namespace UnityEngine {
 			Console.WriteLine(prefix + text);
 			if (type == LogType.Exception && stack.Length > 0) {
 				string[] lines = stack.Split('\n');
-				for (int i = 0; i < lines.Length && i < 4; i++) Console.WriteLine("  " + lines[i].Trim());
+				for (int i = 0; i < lines.Length && i < 4; i++) {
+					string line = lines[i].Trim();
+					int at = line.LastIndexOf(" in ");
+					int slash = line.LastIndexOfAny(new[] { '/', '\\' });
+					if (at > 0 && slash > at) line = line.Substring(0, at + 4) + line.Substring(slash + 1);
+					Console.WriteLine("  " + line);
+				}
 			}
 			if (EngineHost.OnLog != null) EngineHost.OnLog(text, type);
 			Application.LogCallback cb = Application.logCallback;
