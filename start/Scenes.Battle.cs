@@ -7,4 +7,8 @@ public static partial class Scenes {
 	static bool BuildOther(string name) {
 		return false;
 	}
+
+	/// <summary>The main menu's mission map and prepare-battle objects.</summary>
+	static void MainNewPrepare(OutUIMgr o) {
+	}
 }

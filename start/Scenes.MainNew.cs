@@ -13,5 +13,7 @@ public static partial class Scenes {
 			o.shopUI = Make<ShopUI>("shopUI", o.transform);
 		});
 		Make<ModelCamera>("ModelCamera");
+		MainNewPrepare(OutUIMgr.Instance);
+		MainNewShop(OutUIMgr.Instance);
 	}
 }

@@ -10,7 +10,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
-public class GameServer {
+public partial class GameServer {
 	// Profile fields the client stores as numbers; every other posted field is kept as the string it was sent as.
 	static readonly string[] IntFields = { "gold", "silver", "exp", "rankCredit", "totalTime", "totalOnline", "winOnline", "loseOnline",
 		"totalOffline", "winOffline", "loseOffline", "gameTime", "killOnline", "killOffline", "adShow" };
