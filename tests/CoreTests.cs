@@ -33,3 +33,19 @@ public class CoreTests : TestHost {
 		Assert.Equal(text, Util.UnzipAndDecode(Util.EncodeAndZip(text, "k3y"), "k3y"));
 	}
 }
+
+public class CommanderLevelTests : TestHost {
+	[Fact]
+	public void PlayerLevelFollowsTheCommanderLevelData() {
+		Player player = new GameObject("Player").AddComponent<Player>();
+		int level3 = BasicAttrManager.instance.GetTotalCmdExpAtLevel(3);
+		Assert.False(player.AddExp(-1));
+		player.AddExp(level3 - 1);
+		Assert.Equal(2, player.Level);
+		player.AddExp(1);
+		Assert.Equal(3, player.Level);
+		Assert.Equal(BasicAttrManager.instance.GetTotalCmdExpAtLevel(4) - level3, DataUtil.GetCmdLevelUpExp(3));
+		player.AddExp(DataUtil.GetMaxCmdExp() * 2);
+		Assert.Equal(DataUtil.GetCmdLevel(DataUtil.GetMaxCmdExp()), player.Level);
+	}
+}
