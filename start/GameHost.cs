@@ -8,9 +8,13 @@ using System.Linq;
 using UnityEngine;
 
 public class GameHost : IDisposable {
-	public static readonly string[] SceneOrder = { "Boot", "Welcome", "Main_New", "Loading", "Tutorial", "NetLevel01" };
+	/// <summary>The build's scenes: the named ones, then the scenes of the shipped missions (MissionManager.MissionMappingLevel).</summary>
+	public static readonly string[] SceneOrder = { "Boot", "Welcome", "Main_New", "Loading", "Tutorial", "NetLevel01",
+		"1", "2", "3", "endless", "resouceLimit", "timeLimit" };
 	public GameServer Server;
 	public readonly List<string> Log = new List<string>();
+	/// <summary>The scene built last; an additive load (a mission after Loading) leaves the engine's loaded level as it was.</summary>
+	public string Scene;
 	public TextWriter Out = Console.Out;
 
 	/// <summary>Sets the engine up over the repository's Resources and the given data folder, and starts the server.</summary>
@@ -21,7 +25,7 @@ public class GameHost : IDisposable {
 		EngineHost.DataPath = dataPath;
 		Directory.CreateDirectory(dataPath);
 		EngineHost.Scenes = SceneOrder;
-		EngineHost.SceneBuilder = Scenes.Build;
+		EngineHost.SceneBuilder = name => { Scene = name; Scenes.Build(name); };
 		EngineHost.OnLog = (text, type) => Log.Add(text);
 		AppConfig config = Resources.Load("Data/AppConfig") as AppConfig;
 		Keys keys = Resources.Load("Data/Keys") as Keys;
@@ -81,6 +85,24 @@ public class GameHost : IDisposable {
 			EtceteraPlatformBinding.AnswerPending(int.Parse(w[1]));
 			EngineHost.Frame();
 			break;
+		case "pause":
+			// The app in the background for SECONDS of real time; the server's clock moves on as well.
+			float away = float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture);
+			Server.Elapse(away);
+			EngineHost.Background(away);
+			EngineHost.Frame();
+			break;
+		case "type":
+			// Typed text: the field's validation sees it as it would a keyboard's.
+			UITextField field = FindControl(w[1]) as UITextField;
+			if (field == null) Out.WriteLine("No text field " + w[1]);
+			else field.Text = string.Join(" ", w.Skip(2));
+			EngineHost.Frame();
+			break;
+		case "show":
+			// What a label shows: the text of the active label or control whose path ends with the name.
+			Out.WriteLine(w[1] + ": " + (TextOf(w[1]) ?? "(none)"));
+			break;
 		default:
 			Out.WriteLine("Unknown command: " + line);
 			break;
@@ -97,13 +119,26 @@ public class GameHost : IDisposable {
 		Player p = Player.Instance;
 		string figures = p == null || !p.IsLoadedProfile ? "no profile" : string.Format("country={0} gold={1} silver={2} exp={3} level={4}",
 			p.Country, p.Gold, p.Silver, p.Exp, p.Level);
-		return "[" + Application.loadedLevelName + "] " + figures;
+		return "[" + Scene + "] " + figures;
 	}
 
 	/// <summary>The active control whose object's path ends with the given name or path (e.g. "btn_guest", "USA/btn_choose").</summary>
 	public static AutoSpriteControlBase FindControl(string path) {
 		return EngineHost.AllObjects.Where(go => go.activeInHierarchy && PathOf(go).EndsWith("/" + path))
 			.Select(go => go.GetComponent<AutoSpriteControlBase>()).FirstOrDefault(c => c != null);
+	}
+
+	/// <summary>The text of the active label (SpriteText, SysFontText) or control whose object's path ends with the name.</summary>
+	public static string TextOf(string path) {
+		foreach (GameObject go in EngineHost.AllObjects.Where(o => o.activeInHierarchy && PathOf(o).EndsWith("/" + path))) {
+			SpriteText s = go.GetComponent<SpriteText>();
+			if (s != null) return s.Text;
+			SysFontText f = go.GetComponent<SysFontText>();
+			if (f != null) return f.Text;
+			AutoSpriteControlBase c = go.GetComponent<AutoSpriteControlBase>();
+			if (c != null) return c.Text;
+		}
+		return null;
 	}
 
 	static string PathOf(GameObject go) {
@@ -123,6 +158,5 @@ public class GameHost : IDisposable {
 
 	public void Dispose() {
 		Server.Stop();
-		EngineHost.Reset();
 	}
 }

@@ -3,7 +3,29 @@ using System;
 using UnityEngine;
 
 public static partial class Scenes {
-	/// <summary>The main menu's offer (Push), ad and shop objects.</summary>
+	/// <summary>
+	/// The main menu's offer object (Push), its button on the main screen ("btn_push") and the interstitial ad,
+	/// made before the scene's other objects: several of those look Push up in their Awake (a scene's objects all
+	/// exist before any Awake runs), and the offer button must be set up before the product list arrives.
+	/// </summary>
+	static void MainNewOffers() {
+		Make<Push>("Push");
+		Make<PushButtonControl>("PushButton");
+		Make<AD>("AD");
+	}
+
+	/// <summary>
+	/// The shop's IAP tab: one item per gold pack in its scroll list (tap e.g. "DiamondPack1/btn_purchase"); and the
+	/// offer panel placed in the scene as OutUIMgr.bundlePackUI (ModelCamera.ShowUnit finds it by its name), parked.
+	/// </summary>
 	static void MainNewShop(OutUIMgr o) {
+		Transform list = ((Component)Get(o.shopUI, "scrollList")).transform;
+		foreach (IAPProductName p in new[] { IAPProductName.DiamondPack1, IAPProductName.DiamondPack2, IAPProductName.DiamondPack3,
+			IAPProductName.DiamondPack4, IAPProductName.DiamondPack5 }) Make<IAP_Item>(p.ToString(), list, i => i.product = p);
+		GameObject bundle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/UI/BundlePackUI"));
+		bundle.name = "BundlePackUI";
+		bundle.transform.parent = o.transform;
+		bundle.transform.position = o.DisappearPosition;
+		o.bundlePackUI = bundle.GetComponent<BundlePackUI>();
 	}
 }

@@ -18,7 +18,9 @@ public partial class GameServer {
 	readonly HttpListener listener = new HttpListener();
 	readonly string profileKey;
 	readonly string storePath;
-	readonly HashSet<string> tokens = new HashSet<string>();
+	// Each session token with the server time it was last used; a session idle longer than SessionLifetime has lapsed.
+	readonly Dictionary<string, DateTime> tokens = new Dictionary<string, DateTime>();
+	double elapsed;
 	JsonObject store;
 	Thread thread;
 
@@ -27,8 +29,16 @@ public partial class GameServer {
 	/// <summary>Profile values of a new country profile; armyData per country code gets the starter unit.</summary>
 	public Dictionary<int, string> StarterArmy = new Dictionary<int, string> { { 1, "{\"AE1\":\"0,1\"}" }, { 3, "{\"GE1\":\"0,1\"}" } };
 	public int StartGold = 30, StartSilver = 3000;
-	/// <summary>Product table answered to profile:GetProductInfo and used by profile:validationReceipt: id → {price, gold}.</summary>
-	public JsonObject Products = new JsonObject();
+	/// <summary>Product table answered to profile:GetProductInfo and used by profile:validationReceipt: id → {price, gold, …} (GameServer.Products.cs).</summary>
+	public JsonObject Products = DefaultProducts();
+	public TimeSpan SessionLifetime = TimeSpan.FromMinutes(20);
+
+	/// <summary>The server's clock moves on by this much (the client was away meanwhile).</summary>
+	public void Elapse(double seconds) {
+		lock (store) elapsed += seconds;
+	}
+
+	DateTime Now { get { return DateTime.UtcNow.AddSeconds(elapsed); } }
 
 	public GameServer(int port, string version, string profileKey, string dataFolder) {
 		Version = version;
@@ -79,10 +89,12 @@ public partial class GameServer {
 				if (method == "Profile:getVersion") {
 					if ((string)p["Version"] != Version) throw new RpcError(-32002, "Version not match");
 					string t = Guid.NewGuid().ToString("N");
-					tokens.Add(t);
+					tokens[t] = Now;
 					reply["result"] = t;
 				} else {
-					if (token == null || !tokens.Contains(token)) throw new RpcError(-32014, "Login expired");
+					DateTime used;
+					if (token == null || !tokens.TryGetValue(token, out used) || Now - used > SessionLifetime) throw new RpcError(-32014, "Login expired");
+					tokens[token] = Now;
 					reply["result"] = Call(method, p, token);
 					File.WriteAllText(storePath, store.ToJsonString());
 				}
@@ -139,6 +151,14 @@ public partial class GameServer {
 			if (product == null || string.IsNullOrEmpty((string)p["signature"]) || orders[order] != null) throw new RpcError(-32010, "Receipt not valid");
 			orders[order] = userId;
 			profile["gold"] = ((int?)profile["gold"] ?? 0) + int.Parse(product["gold"].ToString());
+			// A bundle also brings silver and its unit.
+			if (product["silver"] != null) profile["silver"] = ((int?)profile["silver"] ?? 0) + int.Parse(product["silver"].ToString());
+			if (product["Unit"] != null) {
+				JsonObject army = JsonNode.Parse((string)profile["armyData"] ?? "{}").AsObject();
+				string unit = (string)product["Unit"], had = (string)army[unit];
+				army[unit] = (had == null ? "0" : had.Split(',')[0]) + ",1";
+				profile["armyData"] = army.ToJsonString();
+			}
 			return profile.DeepClone();
 		}
 		case "profile:checklogin":

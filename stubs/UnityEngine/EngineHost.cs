@@ -115,6 +115,13 @@ namespace UnityEngine {
 
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused, true); }
 
+		// The application sent to the background for a while: paused, real time passes, resumed.
+		public static void Background(float seconds) {
+			Pause(true);
+			Time.PassReal(seconds);
+			Pause(false);
+		}
+
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void SetMouse(Vector3 position, bool down) { Input.SetMouse(position, down); }
 

@@ -33,5 +33,8 @@ namespace UnityEngine {
 		}
 
 		internal static void LevelLoaded() { sinceLoad = 0.0; }
+
+		// Real time goes on while the application is paused; frame time does not.
+		internal static void PassReal(double seconds) { real += seconds; }
 	}
 }

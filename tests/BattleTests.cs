@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 10-17: a normal mission from the mission map to the rewards, through the start's scenes.</summary>
+public class BattleTests : IDisposable {
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-battle-" + Guid.NewGuid().ToString("N"));
+
+	static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
+	static readonly string[] MissionMap = { "tap btn_play", "wait 1", "tap btn_mission", "wait 1" };
+
+	/// <summary>From the main menu: the mission map, the mission's attack button, the prepare panel.</summary>
+	static string[] Prepare(string mission) {
+		return MissionMap.Concat(new[] { "tap " + mission + "/btn_choose", "wait 1", "tap " + mission + "/btn_attack", "wait 1" }).ToArray();
+	}
+
+	/// <summary>A new guest equips a rifleman for the mission and starts it; the fight begins after the loading scene.</summary>
+	static string[] Start(string mission) {
+		return Guest.Concat(Prepare(mission)).Concat(new[] { "tap AE1", "wait 1", "tap btn_attack", "wait 5" }).ToArray();
+	}
+
+	/// <summary>Builds a rifleman every few seconds until the enemy camp falls, then the result screens.</summary>
+	static string[] Win() {
+		string[] build = Enumerable.Range(0, 20).SelectMany(i => new[] { "tap AE1/button", "wait 4" }).ToArray();
+		return build.Concat(new[] { "wait 150" }).ToArray();
+	}
+
+	static string[] Concat(params string[][] parts) {
+		return parts.SelectMany(p => p).ToArray();
+	}
+
+	static bool Logged(GameHost host, string text) {
+		return host.Log.Any(l => l.Contains(text));
+	}
+
+	JsonElement ServerProfile() {
+		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))) {
+			return doc.RootElement.GetProperty("profiles").EnumerateObject().First().Value.GetProperty("1").Clone();
+		}
+	}
+
+	static int MissionState(JsonElement profile, string mission) {
+		using (JsonDocument doc = JsonDocument.Parse(profile.GetProperty("missionData").GetString())) {
+			JsonElement m;
+			return doc.RootElement.TryGetProperty(mission, out m) ? m.GetProperty("STA").GetInt32() : -1;
+		}
+	}
+
+	public void Dispose() {
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void Job10_TheMapSelectsAnOpenMissionButNotALockedOne() {
+		using (GameHost host = StartTests.Run(data, Concat(Guest, MissionMap, new[] { "tap 2/btn_choose", "tap 1/btn_choose", "wait 1" }))) {
+			Assert.Equal("1", MissionManager.Instance.CurMission);
+			Assert.True(GameHost.FindControl("1/btn_attack") != null);
+			Assert.True(GameHost.FindControl("2/btn_attack") == null);
+		}
+	}
+
+	[Fact]
+	public void Job11_EquippingAndUnequippingAUnitIsSavedInPrefs() {
+		using (GameHost host = StartTests.Run(data, Concat(Guest, Prepare("1"), new[] { "tap AE1", "wait 1" }))) {
+			Assert.Equal(1, PrepareBatttleManager.Instance.TotalEquipedNum);
+			Assert.Equal("AE1,", PlayerPrefs.GetString("EquipedData_USA"));
+			host.Execute("tap 0/btn_cancel");
+			Assert.Equal(0, PrepareBatttleManager.Instance.TotalEquipedNum);
+			Assert.Equal("", PlayerPrefs.GetString("EquipedData_USA"));
+		}
+	}
+
+	[Fact]
+	public void Job12_AttackLoadsTheMissionSceneThroughLoading() {
+		using (GameHost host = StartTests.Run(data, Start("1"))) {
+			Assert.Equal("[1] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<OppositeCommander2D>());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<Loading>());
+			Assert.True(Logged(host, "player AB1 enters"));
+			Assert.True(Logged(host, "enemy GB1 enters"));
+			Assert.True(Logged(host, "the fight starts"));
+		}
+	}
+
+	[Fact]
+	public void Job13_BuiltUnitsAndEnemyWavesFightAndDie() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "tap btn_speedUp", "wait 40" }))) {
+			Assert.True(Logged(host, "player AE1 enters"));
+			Assert.True(Logged(host, "game speed x2"));
+			Assert.True(Logged(host, "enemy GE1 enters"));
+			Assert.True(Logged(host, "GE1 destroyed") || Logged(host, "player AE1 destroyed"));
+			Assert.Equal(2f, Time.timeScale);
+		}
+	}
+
+	[Fact]
+	public void Job14_15_16_AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
+			Assert.True(Logged(host, "enemy GB1 destroyed"));
+			Assert.True(Logged(host, "the fight ends: VICTORY!"));
+			Assert.Equal("[Main_New] country=USA gold=30 silver=3200 exp=50 level=1", host.Status());
+			Assert.NotNull(OutUIMgr.Instance);
+		}
+		JsonElement p = ServerProfile();
+		Assert.Equal(3200, p.GetProperty("silver").GetInt32());
+		Assert.Equal(50, p.GetProperty("exp").GetInt32());
+		Assert.Equal(1, p.GetProperty("winOffline").GetInt32());
+		Assert.Equal(2, MissionState(p, "1"));
+		using (GameHost host = StartTests.Run(data, Concat(new[] { "wait 3" }, MissionMap, new[] { "tap 2/btn_choose", "wait 1" }))) {
+			Assert.Equal("[Main_New] country=USA gold=30 silver=3200 exp=50 level=1", host.Status());
+			Assert.Equal(MissionStateType.Completed, MissionManager.Instance.GetMissionRecord("1").GetMissionState());
+			Assert.Equal(MissionStateType.Open, MissionManager.Instance.GetMissionRecord("2").GetMissionState());
+			Assert.Equal(MissionStateType.Close, MissionManager.Instance.GetMissionRecord("3").GetMissionState());
+			Assert.True(GameHost.FindControl("2/btn_attack") != null);
+		}
+	}
+
+	[Fact]
+	public void Job16_17_PauseResumeSurrenderAndPlayAgain() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap btn_pause", "wait 1" }))) {
+			Assert.Equal(0f, Time.timeScale);
+			host.Execute("tap btn_Resume");
+			Assert.Equal(1f, Time.timeScale);
+			foreach (string c in new[] { "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5" }) host.Execute(c);
+			Assert.True(Logged(host, "the fight ends: DEFEATED!"));
+			Assert.Equal("[1] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
+			host.Log.Clear();
+			foreach (string c in new[] { "tap btn_playAgain", "wait 10" }) host.Execute(c);
+			Assert.True(Logged(host, "the fight starts"));
+		}
+		JsonElement p = ServerProfile();
+		Assert.Equal(1, p.GetProperty("loseOffline").GetInt32());
+		// A loss records no mission result: mission 1 is still to be won.
+		Assert.NotEqual(2, MissionState(p, "1"));
+	}
+}

@@ -1,0 +1,299 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Main-menu jobs 4-9, 22, 24-27, 29, 30 and 32, through the start: a guest reaches the main menu, answers the
+/// first visit's two questions (the tutorial offer and the guest-name panel), then taps through the menu's panels.
+/// </summary>
+public class MenuTests : IDisposable {
+	static readonly string[] ToMainMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3",
+		"tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" };
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-menu-" + Guid.NewGuid().ToString("N"));
+
+	public MenuTests() {
+		EtceteraPlatformBinding.PendingAlerts.Clear();
+	}
+
+	public void Dispose() {
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	GameHost Run(params string[] commands) {
+		return StartTests.Run(data, ToMainMenu.Concat(commands).ToArray());
+	}
+
+	JsonObject ServerProfile(string country = "1") {
+		JsonObject profiles = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))["profiles"].AsObject();
+		return profiles.Single().Value[country].AsObject();
+	}
+
+	static string Status(int gold, int silver) {
+		return "[Main_New] country=USA gold=" + gold + " silver=" + silver + " exp=0 level=1";
+	}
+
+	// ---- job 4: switch account type ----
+
+	[Fact]
+	public void SigningInWithGoogleFromTheMenuRewritesTheAccountTypeAndReloadsWelcome() {
+		using (GameHost host = Run("tap banner/btn_signin", "wait 1", "tap btn_gameCenter", "wait 3")) {
+			// Welcome reloads and tries the Google account, which the stand-in never signs in: the account type is
+			// dropped again and the sign-in choice is offered.
+			Assert.StartsWith("[Welcome]", host.Status());
+			Assert.Contains("Dialog: Warn | Authenticate error! | [OK]", host.Log);
+			Assert.Equal("", PlayerPrefs.GetString("AccountType"));
+			host.Execute("tap btn_guest");
+			host.Execute("wait 3");
+			Assert.Equal("Anonymous", PlayerPrefs.GetString("AccountType"));
+			Assert.Equal(Status(30, 3000), host.Status());
+		}
+	}
+
+	// ---- job 5: switch nation ----
+
+	[Fact]
+	public void ANationIsBoughtThroughBillingThenSwitchedTo() {
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap switchCountry", "wait 1", "tap DE/btn_choose", "wait 2")) {
+			Assert.Contains("Dialog: Purchase Failed |  | [OK]", host.Log);
+			Assert.False(GlobalStateKeeper.Instance.IsOwnedCountry(Country.DE));
+			GoogleIAB.TestCompleteNextPurchase("order-de", "signature");
+			host.Execute("tap DE/btn_choose");
+			host.Execute("wait 2");
+			Assert.True(GlobalStateKeeper.Instance.IsOwnedCountry(Country.DE));
+			host.Execute("tap DE/btn_choose");
+			host.Execute("wait 5");
+			Assert.Equal("[Main_New] country=DE gold=30 silver=3000 exp=0 level=1", host.Status());
+			Assert.Equal("{\"GE1\":\"0,1\"}", (string)ServerProfile("3")["armyData"]);
+		}
+	}
+
+	// ---- job 6: browse own units ----
+
+	[Fact]
+	public void BrowsingFocusesEachCategorysUnitAndMarksOwnedOnesWatched() {
+		using (GameHost host = Run("tap btn_tank", "wait 1")) {
+			Assert.Equal("AT1", ModelCamera.Instance.GetCurrentUnit());
+			Assert.Equal("LEVEL 2 REQUIRED", GameHost.TextOf("UnitLockArea/text_unlock"));
+			// A unit still locked by level stays "new".
+			Assert.False(PersistentDataHelper.IsWatchedNewUnit("AT1"));
+			host.Execute("tap btn_soldier");
+			host.Execute("wait 1");
+			Assert.Equal("AE1", ModelCamera.Instance.GetCurrentUnit());
+			Assert.True(PersistentDataHelper.IsWatchedNewUnit("AE1"));
+		}
+	}
+
+	// ---- job 7: unlock a unit ----
+
+	[Fact]
+	public void BuyingAUnitEarlySpendsItsPriceAndPostsItsCapacity() {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2")) {
+			Assert.Equal(Status(30, 400), host.Status());
+			Assert.Equal(1, Player.GetUnitCapacity("AF1"));
+			JsonObject army = JsonNode.Parse((string)ServerProfile()["armyData"]).AsObject();
+			Assert.Equal("0,1", (string)army["AF1"]);
+			Assert.Equal(400, (int)ServerProfile()["silver"]);
+		}
+	}
+
+	// ---- job 8: upgrade a technology ----
+
+	[Fact]
+	public void UpgradingATechnologyRaisesItsLevelAndPostsTheCost() {
+		using (GameHost host = Run("tap btn_soldier", "wait 1", "tap tech1/myBtn", "wait 1", "tap item1/btn_upgrade", "wait 1",
+			"tap ConfirmUpgrade(Clone)/btn_ok", "wait 2", "tap PurchaseSuccessUI(Clone)/btn_close", "wait 1")) {
+			Assert.Equal(Status(30, 2700), host.Status());
+			Assert.Equal(1, TechnologyManager.Instance.GetTechRecord("AE1").GetTechLevel(TechnologyType.HP1));
+			// Level 2 of the technology opens at the rifleman's rank 2.
+			Assert.Equal("RANK 2 REQUIRED", GameHost.TextOf("item1/text_rankLimit"));
+			Assert.Contains("0:1", (string)ServerProfile()["techData"]);
+			Assert.Equal(2700, (int)ServerProfile()["silver"]);
+		}
+	}
+
+	// ---- job 9: choose a play mode ----
+
+	[Fact]
+	public void ThePlayModesSetTheNetworkModeAndOpenTheirPanels() {
+		using (GameHost host = Run("tap upgradeUI/btn_play", "wait 1", "tap cmUI/btn_photon", "wait 1")) {
+			Assert.Equal(GameController.NetworkMode.Photon, GameController.Instance.networkMode);
+			host.Execute("tap upgradeUI/btn_play");
+			host.Execute("wait 1");
+			host.Execute("tap cmUI/btn_mission");
+			host.Execute("wait 1");
+			Assert.Equal(GameController.NetworkMode.None, GameController.Instance.networkMode);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(MissionUI)));
+		}
+	}
+
+	// ---- job 22: exchange gold for silver ----
+
+	[Fact]
+	public void ExchangingGoldForSilverPostsBothTotals() {
+		using (GameHost host = Run("tap banner/btn_silver", "wait 3", "tap SilverPack1/btn_exchange", "wait 1",
+			"tap ConfirmExchange(Clone)/btn_ok", "wait 2")) {
+			Assert.Equal(Status(20, 4000), host.Status());
+			Assert.Equal(20, (int)ServerProfile()["gold"]);
+			Assert.Equal(4000, (int)ServerProfile()["silver"]);
+		}
+	}
+
+	// ---- job 24: not enough currency ----
+
+	[Fact]
+	public void AUnitTooDearLeadsToTheShopsSilverTab() {
+		using (GameHost host = Run("tap banner/btn_silver", "wait 3", "tap shopUI/btn_close", "wait 1",
+			"tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2",
+			"tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 1")) {
+			Assert.Equal("NOT ENOUGH GOLD", GameHost.TextOf("MoreGold(Clone)/text_title"));
+			Assert.True(Player.GetUnitCapacity("AT1") < 0);
+			host.Execute("tap MoreGold(Clone)/btn_ok");
+			host.Execute("wait 1");
+			ShopUI shop = OutUIMgr.Instance.shopUI;
+			Assert.Equal(OutUIMgr.Instance.FocusPosition, shop.transform.position);
+			Assert.Equal(1f, ((UIScrollList)typeof(ShopUI).GetField("scrollList", System.Reflection.BindingFlags.NonPublic |
+				System.Reflection.BindingFlags.Instance).GetValue(shop)).ScrollPosition);
+			Assert.Equal(Status(30, 400), host.Status());
+		}
+	}
+
+	// ---- job 25: achievements ----
+
+	[Fact]
+	public void AFirstPlaneEarnsAStarWhoseRewardIsClaimedOnce() {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3",
+			"tap upgradeUI/btn_achieveBtn", "wait 3")) {
+			AchievementItem planes = UnityEngine.Object.FindObjectsOfType<AchievementItem>().Single(i => i.name == "item4");
+			Assert.Equal("1/1", planes.capText.Text);
+			host.Execute("tap item4/recieveBtn");
+			host.Execute("wait 2");
+			Assert.Equal(Status(35, 400), host.Status());
+			Assert.False(planes.recieveBtn.gameObject.activeSelf);
+			Assert.Equal(35, (int)ServerProfile()["gold"]);
+			Assert.Contains("\"planes\":\"1,1\"", (string)ServerProfile()["achievementRec"]);
+		}
+	}
+
+	// ---- job 26: profile and VS-rating table ----
+
+	[Fact]
+	public void TheProfileShowsThePlayerAndTheRatingTableListsEveryTier() {
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1")) {
+			Assert.Equal("Guest", GameHost.TextOf("NameText"));
+			Assert.Equal("Lv 1", GameHost.TextOf("LevelText"));
+			host.Execute("tap infoBtn");
+			host.Execute("wait 1");
+			Assert.Equal("0", GameHost.TextOf("bonusVal"));
+			Assert.Equal(VSRatingData.VSRatingList.Count, UnityEngine.Object.FindObjectsOfType<VSRatingItem>().Length);
+			Assert.Equal("GENERAL", UnityEngine.Object.FindObjectsOfType<VSRatingItem>().Last().infoText.Text);
+		}
+	}
+
+	// ---- job 27: leaderboard ----
+
+	[Fact]
+	public void TheLeaderboardRanksTheServersStoredProfiles() {
+		Directory.CreateDirectory(Path.Combine(data, "server"));
+		File.WriteAllText(Path.Combine(data, "server", "server-profiles.json"), "{\"profiles\":{\"rival\":{\"3\":{\"userAlias\":\"Rival\"," +
+			"\"winOnline\":7,\"rankCredit\":0}}},\"orders\":{}}");
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap leaderboardBtn", "wait 2")) {
+			LeaderboardItem[] rows = UnityEngine.Object.FindObjectsOfType<LeaderboardItem>();
+			Assert.Equal(new[] { "2.", "1.", "2." }, rows.Select(r => r.textPosition.Text));
+			Assert.Equal(new[] { "Guest", "Rival", "Guest" }, rows.Select(r => r.textUserAlias.Text));
+		}
+	}
+
+	// ---- job 29: change name ----
+
+	[Fact]
+	public void ANewNameIsStoredOnTheServerAndShownAfterARestart() {
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap changeName", "wait 1",
+			"type nameInput Rex_77!", "tap okButton", "wait 2")) {
+			Assert.Equal("Rex77", GameHost.TextOf("NameText"));
+		}
+		Assert.Equal("Rex77", (string)ServerProfile()["userAlias"]);
+		using (GameHost host = StartTests.Run(data, "wait 3")) {
+			Assert.Equal("Rex77", GameHost.TextOf("banner/text_playerName"));
+		}
+	}
+
+	[Fact]
+	public void ANameWithNoAllowedCharacterIsRefused() {
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap changeName", "wait 1", "type nameInput !!_??", "tap okButton", "wait 2")) {
+			Assert.Equal(Color.red + "NAME IS EMPTY!", GameHost.TextOf("ChangeNamePanel(Clone)/infoText"));
+			Assert.Equal("Guest", Player.Instance.UserAlias);
+			Assert.Equal("Guest", (string)ServerProfile()["userAlias"]);
+		}
+	}
+
+	// ---- job 30: sound and music ----
+
+	[Fact]
+	public void TheOptionPanelTurnsMusicAndSoundOff() {
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap option", "wait 2", "tap btn_music", "tap btn_sound", "wait 1")) {
+			Assert.Equal("False", PlayerPrefs.GetString("MusicOn"));
+			Assert.Equal("False", PlayerPrefs.GetString("SoundOn"));
+			Assert.False(GlobalStateKeeper.Instance.IsSoundOn());
+			host.Execute("tap btn_music");
+			Assert.Equal("True", PlayerPrefs.GetString("MusicOn"));
+		}
+	}
+
+	// ---- job 32: back key ----
+
+	[Fact]
+	public void TheBackKeyQuitsOnlyAfterYes() {
+		using (GameHost host = Run("key Escape", "dialog 0", "wait 1")) {
+			Assert.False(EngineHost.QuitRequested);
+			Assert.False(host.Execute("key Escape") && host.Execute("dialog 1"));
+			Assert.True(EngineHost.QuitRequested);
+		}
+	}
+
+	// ---- the rules the jobs rest on ----
+
+	[Fact]
+	public void BuyingEarlyCostsEightHundredSilverPerMissingLevel() {
+		using (GameHost host = Run("tap btn_tank", "wait 1")) {
+			// AT1: 1500 silver, unlocked at level 2; the player is level 1.
+			Assert.Equal("2300", GameHost.TextOf("UnitLockArea/text_cost_early"));
+			host.Execute("tap btn_early");
+			host.Execute("wait 1");
+			Assert.Equal("2300", GameHost.TextOf("ItemInfoUI/payVal"));
+		}
+	}
+
+	[Fact]
+	public void AShortPurchasePostsNothing() {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2",
+			"tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2")) {
+			JsonObject army = JsonNode.Parse((string)ServerProfile()["armyData"]).AsObject();
+			Assert.Null(army["AT1"]);
+			Assert.Equal(400, (int)ServerProfile()["silver"]);
+		}
+	}
+
+	[Fact]
+	public void ATechnologyAboveTheUnitsRankCannotBeUpgraded() {
+		using (GameHost host = Run("tap btn_soldier", "wait 1", "tap tech3/myBtn", "wait 1")) {
+			// AVOID opens at rank 2; the rifleman is rank 1.
+			Assert.Equal("RANK 2 REQUIRED", GameHost.TextOf("item3/text_rankLimit"));
+			host.Execute("tap item3/btn_upgrade");
+			host.Execute("wait 1");
+			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(UpgradeConfirmPanel)));
+			Assert.Equal(Status(30, 3000), host.Status());
+		}
+	}
+
+	[Fact]
+	public void AnExchangeWithTooLittleGoldAsksForMoreCrystal() {
+		using (GameHost host = Run("tap banner/btn_silver", "wait 3", "tap SilverPack3/btn_exchange", "wait 1",
+			"tap ConfirmExchange(Clone)/btn_ok", "wait 2")) {
+			Assert.Equal("NOT ENOUGH CRYSTAL", GameHost.TextOf("MoreGold(Clone)/text_title"));
+			Assert.Equal(Status(30, 3000), host.Status());
+		}
+	}
+}
