@@ -6,6 +6,9 @@ using UnityEngine;
 public static partial class Scenes {
 	/// <summary>Builds a scene that the other scene files don't: Loading and the mission scenes. False when there is none by that name.</summary>
 	static bool BuildOther(string name) {
+		if (BuildModes(name) || BuildOnline(name)) {
+			return true;
+		}
 		if (name == LoadingUtil.LOADING_SCENE) {
 			Make<Loading>("Loading");
 			return true;
