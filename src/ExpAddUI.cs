@@ -156,9 +156,9 @@ public class ExpAddUI : BasePanel
 		text_expValue.Text = PlayerCommander2D.Instance.TotalUnitExpGain.ToString();
 		text_title.Text = FightingManager.Inst.GameEndText;
 		
-		bool _IsPlayingCampaignMission = GlobalStateKeeper.Instance.IsInState(GameState.Playing_NormalMission);
+		bool _isOnline = GlobalStateKeeper.Instance.IsInState(GameState.IS_ONLINE_MODE);
 		if(Player.Instance != null)
-			Player.Instance.PostPlayerData(_gameResult, _IsPlayingCampaignMission, _reward);
+			Player.Instance.PostPlayerData(_gameResult, _isOnline, _reward);
 	}
 	
 	void AddItemToList(FightResult _gameResult, Reward _reward)

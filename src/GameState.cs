@@ -36,7 +36,6 @@ public static class GameState {
   public const int IS_TUTORIAL_MODE = 512;
 
   public const int IS_GAME_PAUSED = 1 << 11;
-  public const int Playing_NormalMission = 1 << 12;
 
   // Messages go back to this client itself instead of through a network.
   public const int OFFLINE = 1 << 13;
@@ -75,14 +74,14 @@ public static class GameState {
 
   static readonly int[] flags = {
     CITY, IS_ONLINE_MODE, GAMECENTER, PHOTON, GOOGLEPLAY, IS_IN_FIGHT, GAME_END, ROBOT, IN_BATTLE,
-    IS_TUTORIAL_MODE, IS_GAME_PAUSED, Playing_NormalMission, OFFLINE, CAN_TALK, DEBUG, IS_HOST,
+    IS_TUTORIAL_MODE, IS_GAME_PAUSED, OFFLINE, CAN_TALK, DEBUG, IS_HOST,
     IN_BATTLE_CROSS, PRACTICE, UGC_BATTLE, EDIT_MAP, CHALLENGE_AI, SEND_MAIL, REMOTE_READY_TO_FIGHT,
     IDLE, NET_SOLO, SINGLE_PLAYER, BACKGROUND, MASSIVE, WAIT_OTHER_PLAYER_START, WAIT_JOIN_ROOM
   };
 
   static readonly string[] names = {
     "CITY", "IS_ONLINE_MODE", "GAMECENTER", "PHOTON", "GOOGLEPLAY", "IS_IN_FIGHT", "GAME_END", "ROBOT", "IN_BATTLE",
-    "IS_TUTORIAL_MODE", "IS_GAME_PAUSED", "Playing_NormalMission", "OFFLINE", "CAN_TALK", "DEBUG", "IS_HOST",
+    "IS_TUTORIAL_MODE", "IS_GAME_PAUSED", "OFFLINE", "CAN_TALK", "DEBUG", "IS_HOST",
     "IN_BATTLE_CROSS", "PRACTICE", "UGC_BATTLE", "EDIT_MAP", "CHALLENGE_AI", "SEND_MAIL", "REMOTE_READY_TO_FIGHT",
     "IDLE", "NET_SOLO", "SINGLE_PLAYER", "BACKGROUND", "MASSIVE", "WAIT_OTHER_PLAYER_START", "WAIT_JOIN_ROOM"
   };

@@ -99,6 +99,17 @@ public class GameHost : IDisposable {
 			else field.Text = string.Join(" ", w.Skip(2));
 			EngineHost.Frame();
 			break;
+		case "drag":
+			// A one-finger drag between two screen points.
+			float[] d = w.Skip(1).Take(4).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			FingerGestures.FeedDrag(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]));
+			EngineHost.Frame();
+			break;
+		case "swipe":
+			// A two-finger swipe from the screen's centre: Right, Left, Up or Down.
+			FingerGestures.FeedSwipe(new Vector2(Screen.width / 2, Screen.height / 2), (FingerGestures.SwipeDirection)Enum.Parse(typeof(FingerGestures.SwipeDirection), w[1]));
+			EngineHost.Frame();
+			break;
 		case "show":
 			// What a label shows: the text of the active label or control whose path ends with the name.
 			Out.WriteLine(w[1] + ": " + (TextOf(w[1]) ?? "(none)"));

@@ -45,11 +45,7 @@ public static partial class Scenes {
 		Make<ChangeGuestName>("ChangeGuestName");
 		Make<AndroidBack>("AndroidBack");
 		new GameObject("ButtonSound").AddComponent<AudioSource>();
-		if (UnityEngine.Object.FindObjectOfType(typeof(PhotonNetworkRoomManager)) == null) {
-			GameObject room = new GameObject("PhotonNetworkRoomManager");
-			room.AddComponent<PhotonView>();
-			room.AddComponent<PhotonNetworkRoomManager>();
-		}
+		MainNewOnline(mgr);
 	}
 
 	/// <summary>The main screen under UpgradeUI: its buttons, the unit lock area and the four technology buttons.</summary>

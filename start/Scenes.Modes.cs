@@ -1,10 +1,138 @@
 // The start's tutorial scene and the other offline modes' scenes (endless, time limit, resource limit).
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes {
 	/// <summary>Builds the Tutorial scene and the endless / time-limit / resource-limit scenes; false for any other name.</summary>
 	static bool BuildModes(string name) {
+		switch (name) {
+		case LoadingUtil.TUTORIAL_SCENE:
+			Tutorial();
+			return true;
+		case MissionManager.ENDLESS:
+			BattleCommon(800);
+			ModesCommon();
+			// The line the player's ground units hold while the waves come (WaveControl_Endless looks it up by type).
+			Make<AreaLimit>("AreaLimit", null, false, a => a.transform.position = new Vector3(-250, 0, 0));
+			return true;
+		case "timeLimit":
+		case "resouceLimit":
+			BattleCommon(800);
+			ModesCommon();
+			return true;
+		}
 		return false;
+	}
+
+	/// <summary>What the challenge scenes add: the game panel's top-right bar (wave, countdown, cost) and the start's log of them.</summary>
+	static void ModesCommon() {
+		Transform panel = GameObject.Find("GamePanelUI").transform;
+		Make<GamePanelTopRightBar>("GamePanelTopRightBar", panel);
+		new GameObject("ModesLog").AddComponent<ModesLog>();
+	}
+
+	/// <summary>
+	/// The Tutorial scene: a short field with the common battle objects, the trench the soldier is led into, the line
+	/// that holds the player's ground units until the assault, the two-finger swipe recogniser, three warning arrows,
+	/// and the TeachingManager that runs the steps.
+	/// </summary>
+	static void Tutorial() {
+		BattleCommon(800);
+		Camera main = GameObject.Find("Main Camera").GetComponent<Camera>();
+		// The battle camera shows the field's height (one screen pixel a world unit), so one drag scrolls the short field.
+		main.orthographicSize = Screen.height / 2;
+		Camera ui = GameObject.Find("UICamera").GetComponent<Camera>();
+		new GameObject("BattlefieldSwipeRecognizer").AddComponent<BattlefieldSwipeRecognizer>();
+		Defence trench = Make<Defence>("Defence", null, false, d => {
+			d.site = BattleSite.Left;
+			d.transform.position = new Vector3(-350, 0, 0);
+		});
+		AreaLimit limit = Make<AreaLimit>("AreaLimit", null, false, a => a.transform.position = new Vector3(-250, 0, 0));
+		WarnArrow battleArrow = Make<WarnArrow>("battleArrow", null, false, null);
+		WarnArrow uiArrow = Make<WarnArrow>("uiArrow", ui.transform, false, null);
+		WarnArrow fingerArrow = Make<WarnArrow>("fingerArrow", ui.transform, false, null);
+		Make<TeachingManager>("TeachingManager", null, false, t => {
+			Set(t, "areaLimit", limit);
+			Set(t, "defence", trench);
+			Set(t, "mainCamera", main);
+			Set(t, "uiCamera", ui);
+			Set(t, "battleArrow", battleArrow);
+			Set(t, "uiArrow", uiArrow);
+			Set(t, "fingerArrow", fingerArrow);
+			// The soldier is sent beside the trench; the enemy's riflemen come to the middle of the field.
+			Set(t, "playerSoldierPosition", new Vector3(-400, 0, 0));
+			Set(t, "enemySoldierPosition", new Vector3(-150, 0, 0));
+			Set(t, "mapRightX", 500f);
+		});
+		new GameObject("ModesLog").AddComponent<ModesLog>();
+	}
+
+	static void Set(object target, string field, object value) {
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+}
+
+/// <summary>
+/// The start's view of the tutorial and the challenge modes: prints the panels and messages the battle shows
+/// (tutorial steps, "WAVE 2"), each endless wave, the time limit and the build budget, as log lines.
+/// </summary>
+public class ModesLog : MonoBehaviour {
+	string panelText, messageText;
+
+	void Awake() {
+		Messenger.AddListener("GameStartEvent", OnGameStart);
+		Messenger.AddListener("EndlessWaveIncrease", OnWave);
+		InvokeRepeating("Watch", 0.1f, 0.1f);
+	}
+
+	void OnDestroy() {
+		Messenger.RemoveListener("GameStartEvent", OnGameStart);
+		Messenger.RemoveListener("EndlessWaveIncrease", OnWave);
+	}
+
+	void OnGameStart() {
+		MissionRecord record = MissionManager.Instance.GetMissionRecord(MissionManager.Instance.CurMission);
+		switch (MissionManager.Instance.CurMissionType) {
+		case MissionType.TimeLimit:
+			Debug.Log(string.Format("Battle: time limit {0}s (level {1})", MissionManager.GetLimitTime(record.GetMissionLevel()), record.GetMissionLevel()));
+			break;
+		case MissionType.ResourceLimit:
+			Debug.Log(string.Format("Battle: build budget {0} (level {1})", PlayerCommander2D.Instance.BuildCoinLimit, record.GetMissionLevel()));
+			break;
+		}
+	}
+
+	void OnWave() {
+		if (AI_Endless.WAVEINDEX >= 0) {
+			Debug.Log(string.Format("Battle {0:0.0}s: wave {1}, build coin {2}", Time.timeSinceLevelLoad, AI_Endless.WAVEINDEX + 1, PlayerCommander2D.Instance.BuildCoin));
+		}
+	}
+
+	// The tutorial panel and the message dialog are made by the game on first use; their texts are read as shown.
+	void Watch() {
+		TeachPanel panel = FindObjectOfType(typeof(TeachPanel)) as TeachPanel;
+		string p = panel != null && panel.gameObject.activeInHierarchy ? Label(panel, "text_content") : null;
+		if (p != panelText && p != null) {
+			string b1 = Control(panel, "btn_1", "text_btn1_tittle"), b2 = Control(panel, "btn_2", "text_btn2_tittle");
+			Debug.Log(string.Format("Battle {0:0.0}s: tutorial panel \"{1}\" [{2}]", Time.timeSinceLevelLoad, p, b2 == null ? b1 : b1 + "|" + b2));
+		}
+		panelText = p;
+		MessageDialog dialog = FindObjectOfType(typeof(MessageDialog)) as MessageDialog;
+		string m = dialog != null && dialog.gameObject.activeInHierarchy ? Label(dialog, "text_messageContent") : null;
+		if (m != messageText && m != null) {
+			Debug.Log(string.Format("Battle {0:0.0}s: message \"{1}\"", Time.timeSinceLevelLoad, m));
+		}
+		messageText = m;
+	}
+
+	static string Label(Component c, string field) {
+		SpriteText t = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(c) as SpriteText;
+		return t == null ? null : t.Text;
+	}
+
+	static string Control(Component c, string button, string title) {
+		UIButton b = c.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c) as UIButton;
+		return b != null && b.gameObject.activeSelf ? Label(c, title) + " = " + button : null;
 	}
 }

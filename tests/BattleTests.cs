@@ -136,4 +136,30 @@ public class BattleTests : IDisposable {
 		// A loss records no mission result: mission 1 is still to be won.
 		Assert.NotEqual(2, MissionState(p, "1"));
 	}
+
+	/// <summary>The debris flying now: FragmentManager's active pieces.</summary>
+	static MeshFilter[] FlyingPieces() {
+		return FragmentManager.instance.GetComponentsInChildren<MeshFilter>();
+	}
+
+	[Fact]
+	public void TheFallenCampBreaksIntoDebrisThatFliesApartAndReturnsToThePool() {
+		using (GameHost host = StartTests.Run(data, Start("1"))) {
+			for (int i = 0; i < 20; i++) {
+				host.Execute("tap AE1/button");
+				host.Execute("wait 4");
+			}
+			for (int i = 0; i < 400 && !Logged(host, "enemy GB1 destroyed"); i++) host.Execute("wait 0.5");
+			Assert.True(Logged(host, "enemy GB1 destroyed"));
+			// Three blasts (the camp's centre, 50 above and 50 below), each cutting its 12-triangle mesh into a left and a
+			// right half of six triangles that fly off to their own side.
+			MeshFilter[] pieces = FlyingPieces();
+			Assert.Equal(6, pieces.Length);
+			Assert.All(pieces, p => Assert.Equal(18, p.mesh.triangles.Length));
+			float campX = UnityEngine.Object.FindObjectsOfType<Fort>().Single(f => !f.IsA).transform.position.x;
+			Assert.Equal(3, pieces.Count(p => p.transform.position.x < campX));
+			host.Execute("wait 2");
+			Assert.Empty(FlyingPieces());
+		}
+	}
 }

@@ -296,4 +296,56 @@ public class MenuTests : IDisposable {
 			Assert.Equal(Status(30, 3000), host.Status());
 		}
 	}
+
+	// ---- job 31: rate the game ----
+
+	/// <summary>From the stored profile: mission 1 attacked with a rifleman, one built every few seconds until the enemy
+	/// camp falls (a win gives 50 exp), then the result screen's exp counter closed.</summary>
+	static readonly string[] WinMission1 = new[] { "wait 3", "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap 1/btn_choose",
+		"wait 1", "tap 1/btn_attack", "wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 5" }
+		.Concat(Enumerable.Range(0, 20).SelectMany(i => new[] { "tap AE1/button", "wait 4" }))
+		.Concat(new[] { "wait 160", "tap btn_ok", "wait 2" }).ToArray();
+
+	/// <summary>A new guest whose exp is then set in the server's store; the next start loads it.</summary>
+	void GuestWithExp(int exp, Action beforeQuit = null) {
+		using (GameHost host = StartTests.Run(data, "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3")) {
+			if (beforeQuit != null) beforeQuit();
+		}
+		string file = Path.Combine(data, "server", "server-profiles.json");
+		File.WriteAllText(file, File.ReadAllText(file).Replace("\"exp\":0,", "\"exp\":" + exp + ","));
+	}
+
+	/// <summary>The OKs of the popups after a win that reaches level 3: level up, the achievement, the unlocked unit.</summary>
+	static void CloseLevelThreePopups(GameHost host) {
+		foreach (string c in new[] { "tap LevelUpUI(Clone)/btn_ok", "wait 1", "tap AchievementUnlocked(Clone)/btn_ok", "wait 1",
+			"tap UnitUnlockPanel(Clone)/btn_ok", "wait 1" }) host.Execute(c);
+	}
+
+	[Fact]
+	public void AWinThatReachesLevelThreeAsksForARatingAndRateOpensTheRatingPage() {
+		GuestWithExp(200);
+		using (GameHost host = StartTests.Run(data, WinMission1)) {
+			Assert.Equal("[1] country=USA gold=32 silver=3200 exp=250 level=3", host.Status());
+			CloseLevelThreePopups(host);
+			// The rating panel comes in just in front of the result screen.
+			GameEndUI end = GameUIMgr.Instance.gameEndUI;
+			Assert.Equal(end.transform.position - Vector3.forward * 6, end.commentUI.transform.position);
+			host.Execute("tap rateBtn");
+			host.Execute("wait 1");
+			Assert.Equal("true", PlayerPrefs.GetString("IsRated"));
+			Assert.Single(host.Log, l => l.StartsWith("OpenURL: http://127.0.0.1:") && l.EndsWith("/Rate_Android.php"));
+			Assert.Equal(new Vector3(1000, 2000, 0), end.commentUI.transform.position);
+		}
+	}
+
+	[Fact]
+	public void APlayerWhoHasRatedIsNotAskedAgain() {
+		GuestWithExp(200, () => PlayerPrefs.SetString("IsRated", "true"));
+		using (GameHost host = StartTests.Run(data, WinMission1)) {
+			Assert.Equal("[1] country=USA gold=32 silver=3200 exp=250 level=3", host.Status());
+			CloseLevelThreePopups(host);
+			GameEndUI end = GameUIMgr.Instance.gameEndUI;
+			Assert.Equal(end.transform.position, end.commentUI.transform.position);
+		}
+	}
 }

@@ -39,7 +39,8 @@ namespace UnityEngine {
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return EngineHost.RequestLoad(levelName, -1, true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return EngineHost.RequestLoad(null, index, true); }
 
-		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+		// Logged, as a native dialog is, so a run shows the page the game opens.
+		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 
 		// As in the engine, one handler at a time; null removes it.

@@ -192,6 +192,12 @@ namespace UnityEngine {
 
 		static object Convert(JsonElement value, Type type, GameObject root) {
 			if (value.ValueKind == JsonValueKind.Null) return null;
+			// An asset written in place (e.g. a mesh's vertices and triangles): a new one with the members given.
+			if (value.ValueKind == JsonValueKind.Object && typeof(Object).IsAssignableFrom(type) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) {
+				Object asset = (Object)Activator.CreateInstance(type, true);
+				foreach (JsonProperty p in value.EnumerateObject()) SetMember(asset, p.Name, p.Value, root);
+				return asset;
+			}
 			if (typeof(Object).IsAssignableFrom(type)) return Reference(value.GetString(), type, root);
 			if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType())) {
 				Array a = Array.CreateInstance(type.GetElementType(), value.GetArrayLength());

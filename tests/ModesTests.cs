@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 18 (the tutorial) and the other offline modes (endless, time limit, resource limit), through the start.</summary>
+public class ModesTests : IDisposable {
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-modes-" + Guid.NewGuid().ToString("N"));
+
+	static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
+	// The tutorial question skipped: the first battle then opens the help page, which is closed.
+	static readonly string[] Menu = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" }).ToArray();
+	static readonly string[] Tutorial = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_continue", "wait 10" }).ToArray();
+
+	/// <summary>From the main menu: the mission map, the challenge, a rifleman equipped, the fight started, the help page closed.</summary>
+	static string[] Start(string mission) {
+		return Menu.Concat(new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap " + mission + "/btn_choose", "wait 1",
+			"tap " + mission + "/btn_attack", "wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8", "tap btn_Resume" }).ToArray();
+	}
+
+	/// <summary>Taps the rifleman's card once a second.</summary>
+	static string[] Build(int seconds) {
+		return Enumerable.Range(0, seconds).SelectMany(i => new[] { "tap AE1/button", "wait 1" }).ToArray();
+	}
+
+	static string[] Concat(params string[][] parts) {
+		return parts.SelectMany(p => p).ToArray();
+	}
+
+	static bool Logged(GameHost host, string text) {
+		return host.Log.Any(l => l.Contains(text));
+	}
+
+	JsonElement ServerProfile() {
+		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))) {
+			return doc.RootElement.GetProperty("profiles").EnumerateObject().First().Value.GetProperty("1").Clone();
+		}
+	}
+
+	public void Dispose() {
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void Job18_ContinuingPlaysTheTutorialStepByStep() {
+		using (GameHost host = StartTests.Run(data, Concat(Tutorial, new[] { "tap btn_2", "wait 5", "tap AE1/button", "wait 30", "drag 800 300 100 300", "wait 10" }))) {
+			Assert.StartsWith("[Tutorial]", host.Status());
+			Assert.True(PersistentDataHelper.isRealyPlayTutorial());
+			Assert.True(Logged(host, "tutorial panel \"Welcome, Commander!"));
+			Assert.True(Logged(host, "message \"Tap the soldier card"));
+			Assert.True(Logged(host, "player AE1 enters"));
+			// The soldier reached the trench, then the field was dragged: the scout plane's card is next.
+			Assert.True(Logged(host, "message \"Good. Soldiers in a defence position"));
+			Assert.True(Logged(host, "message \"Train a scout plane"));
+			Assert.True(GameHost.FindControl("AF1/button") != null);
+		}
+	}
+
+	[Fact]
+	public void Job18_SkippingTheTutorialGoesHomeAndTheQuestionIsNotAskedAgain() {
+		using (GameHost host = StartTests.Run(data, Concat(Tutorial, new[] { "tap btn_1", "wait 5" }))) {
+			Assert.Equal("[Main_New] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
+			Assert.False(GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE));
+		}
+		using (GameHost host = StartTests.Run(data, "wait 3")) {
+			Assert.True(PersistentDataHelper.IsTriedTutorial());
+			Assert.True(GameHost.FindControl("AskTutorialsPanel(Clone)/btn_continue") == null);
+		}
+	}
+
+	[Fact]
+	public void EndlessReachesWaveTwoAndPaysTheWaveAward() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("endless"), Build(40), new[] { "wait 30", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
+			Assert.True(Logged(host, "wave 1, build coin"));
+			Assert.True(Logged(host, "message \"WAVE COMPLETED!\""));
+			Assert.True(Logged(host, "wave 2"));
+			Assert.True(Logged(host, "the fight ends: GAME OVER!"));
+			// Wave 2 reached (index 1): the award of wave index 1, 50 silver and 10 commander exp.
+			Assert.Equal("[Main_New] country=USA gold=30 silver=3050 exp=10 level=1", host.Status());
+		}
+		JsonElement p = ServerProfile();
+		Assert.Equal(3050, p.GetProperty("silver").GetInt32());
+		Assert.Equal(10, p.GetProperty("exp").GetInt32());
+	}
+
+	[Fact]
+	public void ATimeLimitMissionIsLostWhenTheTimeRunsOut() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("tLimit"), Build(20), new[] { "wait 75" }))) {
+			Assert.True(Logged(host, "time limit 90s (level 1)"));
+			Assert.True(Logged(host, "the fight ends: DEFEATED!"));
+			Assert.Equal("00:00", GameHost.TextOf("text_timeCutDown"));
+			// Lost by the clock, not by the base: the player's camp still stands.
+			Assert.False(Logged(host, "player AB1 destroyed"));
+			Assert.Equal(90, PlayerCommander2D.Instance.TotalFightTime);
+		}
+	}
+
+	[Fact]
+	public void AResourceLimitMissionRefusesABuildPastItsBudget() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("rLimit"), Build(25)))) {
+			Assert.True(Logged(host, "build budget 160 (level 1)"));
+			// 160 build coin buys four riflemen at 40, and no income comes.
+			Assert.Equal(4, host.Log.Count(l => l.Contains("player AE1 enters")));
+			Assert.Equal("0/160", GameHost.TextOf("text_cash"));
+		}
+	}
+
+	[Fact]
+	public void AChallengeWonLessThanThirtyMinutesAgoCannotBeAttacked() {
+		using (GameHost host = StartTests.Run(data, Menu)) {
+			// What a time-limit win records (FightingManager), now.
+			PersistentDataHelper.RecordPlayMissionTime("tLimit");
+			foreach (string c in new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap tLimit/btn_choose", "wait 1" }) host.Execute(c);
+			Assert.Equal("tLimit", MissionManager.Instance.CurMission);
+			Assert.True(GameHost.FindControl("tLimit/btn_attack") == null);
+			Assert.StartsWith("00:29:", GameHost.TextOf("tLimit/text_timeRest"));
+			host.Execute("tap rLimit/btn_choose");
+			host.Execute("wait 1");
+			Assert.True(GameHost.FindControl("rLimit/btn_attack") != null);
+		}
+	}
+}
