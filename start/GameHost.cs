@@ -19,8 +19,7 @@ public class GameHost : IDisposable {
 
 	/// <summary>Sets the engine up over the repository's Resources and the given data folder, and starts the server.</summary>
 	public GameHost(string dataPath, string serverVersion = null) {
-		EngineHost.Reset();
-		PhotonNetwork.Reset();
+		NewProcess();
 		EngineHost.ResourcesPath = Path.Combine(FindRoot(), "Resources");
 		EngineHost.DataPath = dataPath;
 		Directory.CreateDirectory(dataPath);
@@ -38,6 +37,35 @@ public class GameHost : IDisposable {
 		Server = new GameServer(new Uri(config.host_url).Port, serverVersion ?? config.current_game_build_version,
 			keys.profileKey, Path.Combine(dataPath, "server"));
 		Server.Start();
+	}
+
+	/// <summary>
+	/// A launch in a process that ran the game before (the tests) starts as a new process would: a clean engine and
+	/// network, no event handlers left of the objects that are gone, the plain singletons made anew, and the singletons
+	/// that a quit switched off switched on again.
+	/// </summary>
+	public static void NewProcess() {
+		EngineHost.Reset();
+		PhotonNetwork.Reset();
+		const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+		System.Collections.IDictionary events = (System.Collections.IDictionary)Type.GetType("MessengerInternal, Game").GetField("eventTable", statics).GetValue(null);
+		foreach (object key in events.Keys.Cast<object>().ToList()) events[key] = Living((Delegate)events[key]);
+		foreach (Type t in typeof(GameController).Assembly.GetTypes()) {
+			if (t.ContainsGenericParameters) continue;
+			foreach (System.Reflection.FieldInfo f in t.GetFields(statics)) {
+				if (f.IsInitOnly || f.IsLiteral) continue;
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, Living((Delegate)f.GetValue(null)));
+				// A plain singleton (its pools held objects of the last run) is made anew when next asked for.
+				else if (f.FieldType == t && !typeof(MonoBehaviour).IsAssignableFrom(t) && f.Name.TrimStart('_').ToLower().StartsWith("inst")) f.SetValue(null, null);
+			}
+		}
+		foreach (Type t in new[] { typeof(GlobalStateKeeper), typeof(PlayerCommander2D) }) t.GetField("isPlaying", statics).SetValue(null, true);
+	}
+
+	// The handlers of a delegate whose objects are still there.
+	static Delegate Living(Delegate d) {
+		if (d == null) return null;
+		return Delegate.Combine(d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target != null).ToArray());
 	}
 
 	/// <summary>

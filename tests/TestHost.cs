@@ -10,7 +10,7 @@ public abstract class TestHost : IDisposable {
 	public static readonly string Root = FindRoot();
 
 	protected TestHost() {
-		EngineHost.Reset();
+		GameHost.NewProcess();
 		EngineHost.ResourcesPath = Path.Combine(Root, "Resources");
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(EngineHost.DataPath);

@@ -58,6 +58,7 @@ public static class PhotonNetwork {
 		localPlayer.name = string.Empty;
 		localPlayer.customProperties.Clear();
 		isMessageQueueRunning = true;
+		PhotonView.lastViewID = 0;
 	}
 
 	public static int GetPing() {

@@ -4,7 +4,7 @@ using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 public class PhotonView : Photon.MonoBehaviour {
-	static int lastViewID;
+	internal static int lastViewID;
 	int id;
 
 	public Component observed { get; set; }

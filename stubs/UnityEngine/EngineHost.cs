@@ -73,6 +73,7 @@ namespace UnityEngine {
 			PlayerPrefs.Forget();
 			Application.logCallback = null;
 			Random.seed = 12345;
+			Object.nextId = 1;
 			Resources.Forget();
 		}
 
@@ -352,7 +353,7 @@ namespace UnityEngine {
 		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string name) {
 			if (routine == null) return null;
 			if (owner.owner == null || !owner.owner.live) {
-				Debug.LogError("Coroutine couldn't be wasStarted because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
 			Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = name };

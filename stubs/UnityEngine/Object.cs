@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public class Object {
-		static int nextId = 1;
+		internal static int nextId = 1;
 		[NonSerialized] int instanceId = nextId++;
 		[NonSerialized] internal bool destroyed;
 		[NonSerialized] string objName = "";
