@@ -41,8 +41,8 @@ public class GameHost : IDisposable {
 
 	/// <summary>
 	/// A launch in a process that ran the game before (the tests) starts as a new process would: a clean engine and
-	/// network, no event handlers left of the objects that are gone, the plain singletons made anew, and the singletons
-	/// that a quit switched off switched on again.
+	/// network, no event handlers left of the objects that are gone, the plain singletons made anew, the singletons that
+	/// a quit switched off switched on again, and no product list cached by the shop.
 	/// </summary>
 	public static void NewProcess() {
 		EngineHost.Reset();
@@ -60,6 +60,7 @@ public class GameHost : IDisposable {
 			}
 		}
 		foreach (Type t in new[] { typeof(GlobalStateKeeper), typeof(PlayerCommander2D) }) t.GetField("isPlaying", statics).SetValue(null, true);
+		typeof(ShopUI).GetField("productInformation", statics).SetValue(null, null);
 	}
 
 	// The handlers of a delegate whose objects are still there.
@@ -131,6 +132,14 @@ public class GameHost : IDisposable {
 			// A one-finger drag between two screen points.
 			float[] d = w.Skip(1).Take(4).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 			FingerGestures.FeedDrag(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]));
+			EngineHost.Frame();
+			break;
+		case "release":
+			// A finger pressed on the control, dragged off it and lifted at a screen point (a support card aimed at the field).
+			AutoSpriteControlBase card = FindControl(w[1]);
+			Vector3 at = new Vector3(float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture), 0);
+			if (card == null) Out.WriteLine("No control " + w[1]);
+			else if (!card.Touch(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero) || !card.Touch(POINTER_INFO.INPUT_EVENT.DRAG, at) || !card.Touch(POINTER_INFO.INPUT_EVENT.RELEASE_OFF, at)) Out.WriteLine("Touch on " + w[1] + " ignored");
 			EngineHost.Frame();
 			break;
 		case "swipe":

@@ -43,18 +43,39 @@ public class ModesTests : IDisposable {
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
+	/// <summary>
+	/// The whole tutorial: soldier, trench, field drag, scout plane, fighter strikes until the enemy rifleman is dead,
+	/// soldier again, the two-finger swipe, the assault until the enemy camp falls, then HOME.
+	/// </summary>
+	static string[] WholeTutorial() {
+		return Concat(Tutorial, new[] { "tap btn_2", "wait 5", "tap AE1/button", "wait 30",
+				"drag 800 300 100 300", "wait 2", "drag 800 300 100 300", "wait 2", "drag 800 300 100 300", "wait 5", "tap AF1/button", "wait 32" },
+			// The fighter strafes from 168 short of its aim point, 21 a round, 2 rounds: aimed at x=-14 (screen x 70, the camera
+			// at x=396) they fall either side of the rifleman at x=-150. A lost fighter is ready again at once (TeachingManager),
+			// so a strike is called every 9 s until the rifleman is dead; once the step is over the card is frozen.
+			Enumerable.Repeat(new[] { "release AF5/button 70 330", "wait 9" }, 12).SelectMany(c => c).ToArray(),
+			new[] { "tap AE1/button", "wait 10", "swipe Right", "wait 10" },
+			Build(30).Select(c => c == "wait 1" ? "wait 3" : c).ToArray(),
+			new[] { "wait 20", "tap btn_1", "wait 5" });
+	}
+
 	[Fact]
-	public void Job18_ContinuingPlaysTheTutorialStepByStep() {
-		using (GameHost host = StartTests.Run(data, Concat(Tutorial, new[] { "tap btn_2", "wait 5", "tap AE1/button", "wait 30", "drag 800 300 100 300", "wait 10" }))) {
-			Assert.StartsWith("[Tutorial]", host.Status());
-			Assert.True(PersistentDataHelper.isRealyPlayTutorial());
+	public void Job18_ContinuingPlaysTheTutorialToItsEndAndGoesHome() {
+		using (GameHost host = StartTests.Run(data, WholeTutorial())) {
 			Assert.True(Logged(host, "tutorial panel \"Welcome, Commander!"));
-			Assert.True(Logged(host, "message \"Tap the soldier card"));
-			Assert.True(Logged(host, "player AE1 enters"));
-			// The soldier reached the trench, then the field was dragged: the scout plane's card is next.
-			Assert.True(Logged(host, "message \"Good. Soldiers in a defence position"));
-			Assert.True(Logged(host, "message \"Train a scout plane"));
-			Assert.True(GameHost.FindControl("AF1/button") != null);
+			foreach (string step in new[] { "Tap the soldier card", "Drag your soldier to the defence position", "Drag the battlefield",
+				"Train a scout plane", "Call in a fighter", "Train more soldiers", "Swipe with two fingers", "Attack! Destroy the enemy base!" })
+				Assert.True(Logged(host, "message \"" + step), step);
+			Assert.True(Logged(host, "player AF5 enters"));
+			Assert.True(Logged(host, "enemy GE1 destroyed at x=-150"));
+			Assert.True(Logged(host, "enemy GB1 destroyed"));
+			Assert.True(Logged(host, "tutorial panel \"TUTORIAL COMPLETE\" [HOME = btn_1]"));
+			Assert.Equal("[Main_New] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
+			Assert.False(GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE));
+			Assert.True(PersistentDataHelper.isRealyPlayTutorial());
+			// Home from the tutorial: the menu guide starts, recorded at once so it runs only this time.
+			Assert.True(GuideManager._inst.inGuide);
+			Assert.True(PersistentDataHelper.isCompletedGuide());
 		}
 	}
 

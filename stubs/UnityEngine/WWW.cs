@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: WWW doing a real HTTP request at once (so runs repeat), WWWForm and Ping.
+// Stand-in for the Unity engine: WWW doing a real HTTP request at once (so runs repeat) and done from the next frame on,
+// as the engine's never is in the frame that asks; WWWForm and Ping.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -15,11 +16,12 @@ namespace UnityEngine {
 	public sealed class WWW : IDisposable {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		byte[] body = new byte[0];
+		readonly int frame = Time.frameCount;
 
 		public string url { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
+		public bool isDone { get { return Time.frameCount > frame; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
 		public byte[] bytes { get { return body; } }
 		public string text { get { return Encoding.UTF8.GetString(body); } }
 
