@@ -119,6 +119,7 @@ public class OnlineTests : IDisposable {
 				Do(host, "tap btn_auto", "wait 2");
 				// Not signed in: the game asks the plug-in to sign in, which fails; no room, no waiting, no battle.
 				Assert.Equal(1, failures);
+				Assert.Contains("Google Play games: Not signed in: Google Play games services are not available", host.Log);
 				Assert.Null(NetWaitingPanel.Instance);
 				Assert.False(GPGSController.inst._isConnected);
 				Assert.Equal("[Main_New] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());

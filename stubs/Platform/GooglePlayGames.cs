@@ -70,12 +70,18 @@ public class GPGManager : MonoBehaviour {
 
 	public void SendUnreliableRealTimeMessageToAll(string data) { }
 
+	// Each failure is printed, as the plug-in's own sign-in screen would show it.
 	static void FailSignIn() {
-		PlatformCallbacks.NextFrame(() => SignInFailed?.Invoke("Not signed in: Google Play games services are not available"));
+		Fail("Not signed in: Google Play games services are not available", () => SignInFailed);
 	}
 
 	static void FailRoom() {
-		PlatformCallbacks.NextFrame(() => RoomCreatedFailed?.Invoke("Not signed in: no room can be created"));
+		Fail("Not signed in: no room can be created", () => RoomCreatedFailed);
+	}
+
+	static void Fail(string message, Func<Action<string>> handlers) {
+		Debug.Log("Google Play games: " + message);
+		PlatformCallbacks.NextFrame(() => handlers()?.Invoke(message));
 	}
 }
 
