@@ -38,13 +38,10 @@ public static partial class Scenes {
 		});
 		MainNewPrepare(mgr);
 		MainNewShop(mgr);
-		Make<GuideManager>("GuideManager", null, g => {
-			g.guideMask = LayerMask.GetMask("Guide");
-			g.normalmask = ~0;
-		});
 		Make<ChangeGuestName>("ChangeGuestName");
 		Make<AndroidBack>("AndroidBack");
 		new GameObject("ButtonSound").AddComponent<AudioSource>();
+		MainNewGuide(mgr);
 		MainNewOnline(mgr);
 	}
 

@@ -1,5 +1,7 @@
-// The start's tutorial scene and the other offline modes' scenes (endless, time limit, resource limit).
+// The start's tutorial scene, the other offline modes' scenes (endless, time limit, resource limit) and the menu guide after the tutorial.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -68,6 +70,51 @@ public static partial class Scenes {
 		new GameObject("ModesLog").AddComponent<ModesLog>();
 	}
 
+	/// <summary>
+	/// Main_New's menu guide: the mission map held by the scene from the start (each guide step sets the map's drag and
+	/// tap), the GuideButtons on what the guide leads to (play, mission, the map itself, mission 1's attack button in
+	/// the map, the prepare panel's attack), the GuideManager and the start's log of the guide's pointer.
+	/// </summary>
+	static void MainNewGuide(OutUIMgr o) {
+		MissionUI missions = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/UI/Mission/MissionUI"))).GetComponent<MissionUI>();
+		missions.name = "MissionUI";
+		missions.gameObject.AddComponent<OutGameButtonSound>();
+		missions.transform.parent = o.transform;
+		missions.transform.position = o.DisappearPosition;
+		o.missionUI = missions;
+		MapControl2 map = (MapControl2)Get(missions, "mapControl");
+		Guide(o.upgradeUI.transform.Find("btn_play").gameObject, "PlayButton", "MissionButton");
+		Guide(o.cmUI.transform.Find("btn_mission").gameObject, "MissionButton", "CityButton");
+		// The map's step has no button: it ends when a mission is chosen on the map.
+		Guide(map.gameObject, "CityButton", "AttackButton");
+		Mission first = map.GetComponentsInChildren<Mission>(true).First(m => m.missionID == "1");
+		Guide(first.btn_attack.gameObject, "AttackButton", "BattleButton");
+		Guide(o.prepareBattleUI.btn_attack.gameObject, "BattleButton", "");
+		Make<GuideManager>("GuideManager", null, g => {
+			g.guideMask = LayerMask.GetMask("Guide");
+			g.normalmask = ~0;
+		});
+		new GameObject("GuideLog").AddComponent<GuideLog>();
+	}
+
+	/// <summary>A GuideButton on the object: its pointer (a GuideAnim child) runs along the object's short path onto it.</summary>
+	static void Guide(GameObject target, string step, string next) {
+		iTweenLocalPath path = EngineHost.AddComponent<iTweenLocalPath>(target, p => {
+			p.pathName = step;
+			p.nodes = new List<Vector3> { new Vector3(0, 60, -1), new Vector3(0, 20, -1) };
+		});
+		GuideAnim anim = Make<GuideAnim>("guideArrow", target.transform, false, a => a.localPath = path);
+		EngineHost.AddComponent<GuideButton>(target, g => {
+			g.guideAnim = anim;
+			UIButton own = target.GetComponent<UIButton>();
+			// A step without a button (the map): the scene leaves the field empty, so the engine's placeholder goes.
+			if (own == null) UnityEngine.Object.Destroy(g.button.gameObject);
+			g.button = own;
+			g.stepName = step;
+			g.nextStep = next;
+		});
+	}
+
 	static void Set(object target, string field, object value) {
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
@@ -134,5 +181,23 @@ public class ModesLog : MonoBehaviour {
 	static string Control(Component c, string button, string title) {
 		UIButton b = c.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c) as UIButton;
 		return b != null && b.gameObject.activeSelf ? Label(c, title) + " = " + button : null;
+	}
+}
+
+/// <summary>The start's view of the menu guide: prints where the guide's pointer shows, each time it moves or goes.</summary>
+public class GuideLog : MonoBehaviour {
+	string shown;
+
+	void Awake() {
+		InvokeRepeating("Watch", 0.1f, 0.1f);
+	}
+
+	void Watch() {
+		string now = null;
+		foreach (GuideAnim a in FindObjectsOfType(typeof(GuideAnim))) {
+			if (a.gameObject.activeInHierarchy) now = a.transform.parent.parent.name + "/" + a.transform.parent.name;
+		}
+		if (now != shown) Debug.Log(now == null ? "Menu guide: no pointer" : "Menu guide: pointer on " + now);
+		shown = now;
 	}
 }

@@ -73,9 +73,10 @@ public class ModesTests : IDisposable {
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
 			Assert.False(GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE));
 			Assert.True(PersistentDataHelper.isRealyPlayTutorial());
-			// Home from the tutorial: the menu guide starts, recorded at once so it runs only this time.
+			// Home from the tutorial: the menu guide starts, recorded at once so it runs only this time; its pointer is on PLAY.
 			Assert.True(GuideManager._inst.inGuide);
 			Assert.True(PersistentDataHelper.isCompletedGuide());
+			Assert.Equal(new[] { "upgradeUI/btn_play" }, Pointers(host));
 		}
 	}
 
@@ -88,6 +89,27 @@ public class ModesTests : IDisposable {
 		using (GameHost host = StartTests.Run(data, "wait 3")) {
 			Assert.True(PersistentDataHelper.IsTriedTutorial());
 			Assert.True(GameHost.FindControl("AskTutorialsPanel(Clone)/btn_continue") == null);
+		}
+	}
+
+	/// <summary>Where the menu guide's pointer showed, in order.</summary>
+	static string[] Pointers(GameHost host) {
+		const string on = "Menu guide: pointer on ";
+		return host.Log.Where(l => l.Contains(on)).Select(l => l.Substring(l.IndexOf(on) + on.Length)).ToArray();
+	}
+
+	[Fact]
+	public void Job18_AfterTheTutorialQuestionTheMenuGuideLeadsToTheFirstBattleOnce() {
+		string[] firstBattle = { "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose", "wait 2", "tap 1/btn_attack", "wait 2",
+			"tap AE1", "wait 1", "tap btn_attack", "wait 3" };
+		using (GameHost host = StartTests.Run(data, Concat(Guest, new[] { "tap AskTutorialsPanel(Clone)/btn_close", "wait 2" }, firstBattle))) {
+			// Each pointer waits for its own tap (the map's, for a mission chosen on it), then the next shows a second later.
+			Assert.Equal(new[] { "upgradeUI/btn_play", "cmUI/btn_mission", "MissionUI/mapControl", "1/btn_attack", "prepareBattleUI/btn_attack" }, Pointers(host));
+			Assert.StartsWith("[1]", host.Status());
+			Assert.True(PersistentDataHelper.isCompletedGuide());
+		}
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_play", "wait 2", "tap btn_mission", "wait 2")) {
+			Assert.Empty(Pointers(host));
 		}
 	}
 
@@ -133,7 +155,9 @@ public class ModesTests : IDisposable {
 		using (GameHost host = StartTests.Run(data, Menu)) {
 			// What a time-limit win records (FightingManager), now.
 			PersistentDataHelper.RecordPlayMissionTime("tLimit");
-			foreach (string c in new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap tLimit/btn_choose", "wait 1" }) host.Execute(c);
+		}
+		// The menu's mission map works out its locks when the scene loads.
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap tLimit/btn_choose", "wait 1")) {
 			Assert.Equal("tLimit", MissionManager.Instance.CurMission);
 			Assert.True(GameHost.FindControl("tLimit/btn_attack") == null);
 			Assert.StartsWith("00:29:", GameHost.TextOf("tLimit/text_timeRest"));
