@@ -1,15 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 10-17: a normal mission from the mission map to the rewards, through the start's scenes.</summary>
-public class BattleTests : IDisposable {
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-battle-" + Guid.NewGuid().ToString("N"));
-
-	static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
+public class BattleTests : GameTest {
 	static readonly string[] MissionMap = { "tap btn_play", "wait 1", "tap btn_mission", "wait 1" };
 
 	/// <summary>From the main menu: the mission map, the mission's attack button, the prepare panel.</summary>
@@ -28,29 +25,9 @@ public class BattleTests : IDisposable {
 		return build.Concat(new[] { "wait 150" }).ToArray();
 	}
 
-	static string[] Concat(params string[][] parts) {
-		return parts.SelectMany(p => p).ToArray();
-	}
-
-	static bool Logged(GameHost host, string text) {
-		return host.Log.Any(l => l.Contains(text));
-	}
-
-	JsonElement ServerProfile() {
-		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))) {
-			return doc.RootElement.GetProperty("profiles").EnumerateObject().First().Value.GetProperty("1").Clone();
-		}
-	}
-
-	static int MissionState(JsonElement profile, string mission) {
-		using (JsonDocument doc = JsonDocument.Parse(profile.GetProperty("missionData").GetString())) {
-			JsonElement m;
-			return doc.RootElement.TryGetProperty(mission, out m) ? m.GetProperty("STA").GetInt32() : -1;
-		}
-	}
-
-	public void Dispose() {
-		if (Directory.Exists(data)) Directory.Delete(data, true);
+	static int MissionState(JsonObject profile, string mission) {
+		JsonNode m = JsonNode.Parse((string)profile["missionData"])[mission];
+		return m == null ? -1 : (int)m["STA"];
 	}
 
 	[Fact]
@@ -104,10 +81,10 @@ public class BattleTests : IDisposable {
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3200 exp=50 level=1", host.Status());
 			Assert.NotNull(OutUIMgr.Instance);
 		}
-		JsonElement p = ServerProfile();
-		Assert.Equal(3200, p.GetProperty("silver").GetInt32());
-		Assert.Equal(50, p.GetProperty("exp").GetInt32());
-		Assert.Equal(1, p.GetProperty("winOffline").GetInt32());
+		JsonObject p = ServerProfile();
+		Assert.Equal(3200, (int)p["silver"]);
+		Assert.Equal(50, (int)p["exp"]);
+		Assert.Equal(1, (int)p["winOffline"]);
 		Assert.Equal(2, MissionState(p, "1"));
 		using (GameHost host = StartTests.Run(data, Concat(new[] { "wait 3" }, MissionMap, new[] { "tap 2/btn_choose", "wait 1" }))) {
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3200 exp=50 level=1", host.Status());
@@ -131,8 +108,8 @@ public class BattleTests : IDisposable {
 			foreach (string c in new[] { "tap btn_playAgain", "wait 10" }) host.Execute(c);
 			Assert.True(Logged(host, "the fight starts"));
 		}
-		JsonElement p = ServerProfile();
-		Assert.Equal(1, p.GetProperty("loseOffline").GetInt32());
+		JsonObject p = ServerProfile();
+		Assert.Equal(1, (int)p["loseOffline"]);
 		// A loss records no mission result: mission 1 is still to be won.
 		Assert.NotEqual(2, MissionState(p, "1"));
 	}

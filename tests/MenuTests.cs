@@ -9,26 +9,14 @@ using Xunit;
 /// Main-menu jobs 4-9, 22, 24-27, 29, 30 and 32, through the start: a guest reaches the main menu, answers the
 /// first visit's two questions (the tutorial offer and the guest-name panel), then taps through the menu's panels.
 /// </summary>
-public class MenuTests : IDisposable {
-	static readonly string[] ToMainMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3",
-		"tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" };
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-menu-" + Guid.NewGuid().ToString("N"));
+public class MenuTests : GameTest {
 
 	public MenuTests() {
 		EtceteraPlatformBinding.PendingAlerts.Clear();
 	}
 
-	public void Dispose() {
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	GameHost Run(params string[] commands) {
 		return StartTests.Run(data, ToMainMenu.Concat(commands).ToArray());
-	}
-
-	JsonObject ServerProfile(string country = "1") {
-		JsonObject profiles = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))["profiles"].AsObject();
-		return profiles.Single().Value[country].AsObject();
 	}
 
 	static string Status(int gold, int silver) {

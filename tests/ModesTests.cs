@@ -1,46 +1,26 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Job 18 (the tutorial) and the other offline modes (endless, time limit, resource limit), through the start.</summary>
-public class ModesTests : IDisposable {
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-modes-" + Guid.NewGuid().ToString("N"));
-
-	static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
-	// The tutorial question skipped: the first battle then opens the help page, which is closed.
-	static readonly string[] Menu = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" }).ToArray();
+public class ModesTests : GameTest {
 	static readonly string[] Tutorial = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_continue", "wait 10" }).ToArray();
 
-	/// <summary>From the main menu: the mission map, the challenge, a rifleman equipped, the fight started, the help page closed.</summary>
+	/// <summary>
+	/// From the main menu (the tutorial question skipped): the mission map, the challenge, a rifleman equipped, the fight
+	/// started, and the help page that the first battle after a skip opens closed.
+	/// </summary>
 	static string[] Start(string mission) {
-		return Menu.Concat(new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap " + mission + "/btn_choose", "wait 1",
+		return ToMainMenu.Concat(new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap " + mission + "/btn_choose", "wait 1",
 			"tap " + mission + "/btn_attack", "wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8", "tap btn_Resume" }).ToArray();
 	}
 
 	/// <summary>Taps the rifleman's card once a second.</summary>
 	static string[] Build(int seconds) {
 		return Enumerable.Range(0, seconds).SelectMany(i => new[] { "tap AE1/button", "wait 1" }).ToArray();
-	}
-
-	static string[] Concat(params string[][] parts) {
-		return parts.SelectMany(p => p).ToArray();
-	}
-
-	static bool Logged(GameHost host, string text) {
-		return host.Log.Any(l => l.Contains(text));
-	}
-
-	JsonElement ServerProfile() {
-		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))) {
-			return doc.RootElement.GetProperty("profiles").EnumerateObject().First().Value.GetProperty("1").Clone();
-		}
-	}
-
-	public void Dispose() {
-		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
 	/// <summary>
@@ -123,9 +103,9 @@ public class ModesTests : IDisposable {
 			// Wave 2 reached (index 1): the award of wave index 1, 50 silver and 10 commander exp.
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3050 exp=10 level=1", host.Status());
 		}
-		JsonElement p = ServerProfile();
-		Assert.Equal(3050, p.GetProperty("silver").GetInt32());
-		Assert.Equal(10, p.GetProperty("exp").GetInt32());
+		JsonObject p = ServerProfile();
+		Assert.Equal(3050, (int)p["silver"]);
+		Assert.Equal(10, (int)p["exp"]);
 	}
 
 	[Fact]
@@ -152,7 +132,7 @@ public class ModesTests : IDisposable {
 
 	[Fact]
 	public void AChallengeWonLessThanThirtyMinutesAgoCannotBeAttacked() {
-		using (GameHost host = StartTests.Run(data, Menu)) {
+		using (GameHost host = StartTests.Run(data, ToMainMenu)) {
 			// What a time-limit win records (FightingManager), now.
 			PersistentDataHelper.RecordPlayMissionTime("tLimit");
 		}

@@ -9,17 +9,10 @@ using Xunit;
 /// Online jobs 19 and 20 through the start: a guest reaches the main menu, chooses online PvP over Photon (nobody else
 /// ever joins, so the room manager's robot fills the seat) or over Google Play games (never signed in).
 /// </summary>
-public class OnlineTests : IDisposable {
-	static readonly string[] ToMainMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3",
-		"tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" };
+public class OnlineTests : GameTest {
 	/// <summary>Photon PvP with a rifleman: connect, the room browser's quick match creates a room and the wait begins.</summary>
 	static readonly string[] QuickMatch = { "tap btn_play", "wait 1", "tap btn_photon", "wait 1", "tap AE1", "wait 1",
 		"tap btn_attack", "wait 2", "tap fakeRoomItem/_btnJoin", "wait 1" };
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-online-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose() {
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
 
 	GameHost Run(params string[] commands) {
 		return StartTests.Run(data, ToMainMenu.Concat(commands).ToArray());
@@ -27,15 +20,6 @@ public class OnlineTests : IDisposable {
 
 	static void Do(GameHost host, params string[] commands) {
 		foreach (string c in commands) host.Execute(c);
-	}
-
-	static bool Logged(GameHost host, string text) {
-		return host.Log.Any(l => l.Contains(text));
-	}
-
-	JsonObject ServerProfile() {
-		JsonObject profiles = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))["profiles"].AsObject();
-		return profiles.Single().Value["1"].AsObject();
 	}
 
 	static int Figure(JsonObject profile, string name) {

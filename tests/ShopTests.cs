@@ -6,9 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 21 (buy gold), 23 (offers), 33 (ads and analytics), 34 (version and session guard); through the start.</summary>
-public class ShopTests : IDisposable {
-	static readonly string[] ToMainMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5" };
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-shop-" + Guid.NewGuid().ToString("N"));
+public class ShopTests : GameTest {
+	static readonly string[] ShopMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5" };
 
 	public ShopTests() {
 		ChartBoostAndroid.Calls.Clear();
@@ -16,17 +15,8 @@ public class ShopTests : IDisposable {
 		EtceteraPlatformBinding.PendingAlerts.Clear();
 	}
 
-	public void Dispose() {
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	static GameHost Run(string data, params string[] commands) {
-		return StartTests.Run(data, ToMainMenu.Concat(commands).ToArray());
-	}
-
-	JsonObject ServerProfile() {
-		JsonObject profiles = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))["profiles"].AsObject();
-		return profiles.Single().Value["1"].AsObject();
+		return StartTests.Run(data, ShopMenu.Concat(commands).ToArray());
 	}
 
 	/// <summary>A returning player who has answered the tutorial question, entering the main menu again.</summary>

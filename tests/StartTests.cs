@@ -3,8 +3,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>Jobs 1-3: boot, sign in as a guest, pick a country, reach the main menu; through the start's scenes.</summary>
-public class StartTests : IDisposable {
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+public class StartTests : GameTest {
 
 	public static GameHost Run(string data, params string[] commands) {
 		GameHost host = new GameHost(data);
@@ -12,10 +11,6 @@ public class StartTests : IDisposable {
 		host.Boot();
 		foreach (string c in commands) host.Execute(c);
 		return host;
-	}
-
-	public void Dispose() {
-		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
 	[Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -22,5 +24,33 @@ public abstract class TestHost : IDisposable {
 
 	static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "") {
 		return Path.GetDirectoryName(Path.GetDirectoryName(source));
+	}
+}
+
+/// <summary>A test of the game through the start (GameHost), in a data folder of its own for the prefs and the server's store.</summary>
+public abstract class GameTest : IDisposable {
+	protected readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>A new guest picks USA and reaches the main menu.</summary>
+	protected static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
+	/// <summary>The same, then the first visit's two questions answered (no tutorial, the guest name kept).</summary>
+	protected static readonly string[] ToMainMenu = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" }).ToArray();
+
+	public virtual void Dispose() {
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	protected static string[] Concat(params string[][] parts) {
+		return parts.SelectMany(p => p).ToArray();
+	}
+
+	protected static bool Logged(GameHost host, string text) {
+		return host.Log.Any(l => l.Contains(text));
+	}
+
+	/// <summary>The guest's profile for a country as the server stand-in stored it.</summary>
+	protected JsonObject ServerProfile(string country = "1") {
+		JsonObject profiles = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "server", "server-profiles.json")))["profiles"].AsObject();
+		return profiles.Single().Value[country].AsObject();
 	}
 }
