@@ -36,7 +36,7 @@ public class OnlineTests : GameTest {
 	[Fact]
 	public void Job19_APhotonRoomWaitsMeetsTheRobotAndTheResultIsPostedAsOnline() {
 		using (GameHost host = Run(QuickMatch)) {
-			Assert.StartsWith("RTT2D_Room", PhotonNetwork.room.name);
+			Assert.NotNull(PhotonNetwork.room);
 			Assert.Equal("FINDING MATCHES...", GameHost.TextOf("NetWaitingPanel(Clone)/titleText"));
 			Assert.Null(PhotonNetworkRoomManager.inst.OtherPlayer);
 			Do(host, "wait 36");

@@ -51,7 +51,8 @@ public class ShopTests : GameTest {
 			Assert.Equal("[Main_New] country=USA gold=85 silver=3000 exp=0 level=1", host.Status());
 			Assert.Equal(85, (int)ServerProfile()["gold"]);
 			Assert.Contains("ConsumePurchaseSucceededEvent", host.Log);
-			Assert.Contains("sendEventWith(IAP_ANDROID, Success_Buy, com.fenverix.rts.2d.iap.diamond.2, 0)", EasyAnalytics.Instance.Calls);
+			string sku = IAPProductManager.Inst.GetProductIdentifier(IAPProductName.DiamondPack2);
+			Assert.Contains("sendEventWith(IAP_ANDROID, Success_Buy, " + sku + ", 0)", EasyAnalytics.Instance.Calls);
 		}
 	}
 
