@@ -3,9 +3,9 @@ using System.Text;
 /// <summary>
 /// The bit flags that GlobalStateKeeper holds in one int. Several can be set at once, so every
 /// flag is its own bit and none is 0 (IsInState(0) is always true).
-/// A few scripts still test the bits by number: 2 online, 4 Game Center, 16 Photon, 32 in fight,
-/// 128 robot, 256 battle scene, 512 tutorial, 1024 Google Play. The constants keep those numbers.
-/// 8 is a further network bit that is only ever cleared, with the others, and has no name here.
+/// A few scripts still test or clear the bits by number: 2 online, 4 Game Center, 8 game end, 16 Photon,
+/// 32 in fight, 128 robot, 256 battle scene, 512 tutorial, 1024 Google Play. The constants keep those numbers.
+/// 64 is a further bit that is only ever cleared, with the others, and has no name here.
 /// </summary>
 public static class GameState {
   // In the main menu scene.
@@ -22,9 +22,9 @@ public static class GameState {
   // From FightingManager.StartFight until EndFight.
   public const int IS_IN_FIGHT = 32;
 
-  // Win, loss, draw or surrender has been decided; BattleManager.PrepareLocalBattle clears it
-  // (the 64 in its mask).
-  public const int GAME_END = 64;
+  // Win, loss, draw or surrender has been decided; every battle start (BattleManager.PrepareLocalBattle,
+  // PrepareNetBattle) and the return to the menu (Loading, 1182) clear it as the 8 in their masks.
+  public const int GAME_END = 8;
 
   // The online opponent is the robot (GlobalStateKeeper.IsPVP tests this bit as 128).
   public const int ROBOT = 128;

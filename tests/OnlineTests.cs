@@ -64,6 +64,23 @@ public class OnlineTests : GameTest {
 		Assert.True(Figure(p, "silver") > 3000);
 	}
 
+	/// <summary>A mission surrendered, then in the same run a Photon battle against the robot: it ends and is posted as online.</summary>
+	[Fact]
+	public void AnOnlineBattleAfterAMissionInTheSameRunEndsAndIsPostedAsOnline() {
+		string[] mission = { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap 1/btn_choose", "wait 1", "tap 1/btn_attack",
+			"wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8", "tap btn_Resume" };
+		string[] surrender = { "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 6" };
+		string[] online = { "tap btn_play", "wait 1", "tap btn_photon", "wait 1", "tap btn_attack", "wait 2", "tap fakeRoomItem/_btnJoin", "wait 47" };
+		using (GameHost host = Run(Concat(mission, surrender, online, surrender))) {
+			Assert.Equal(2, host.Log.Count(l => l.Contains("the fight ends: DEFEATED!")));
+			Assert.Equal("Main_New", host.Scene);
+		}
+		JsonObject p = ServerProfile();
+		Assert.Equal(1, Figure(p, "loseOffline"));
+		Assert.Equal(1, Figure(p, "loseOnline"));
+		Assert.Equal(1, Figure(p, "totalOnline"));
+	}
+
 	/// <summary>The robot plays a nation of its own, a level within three of the player's: the battle's enemy is that nation.</summary>
 	[Fact]
 	public void TheRobotOpponentIsNearThePlayersLevelAndTheBattleFightsItsNation() {
