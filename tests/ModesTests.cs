@@ -109,6 +109,23 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
+	public void EndlessWaveIndexFourSendsItsOwnWaveAndPaysItsAward() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("endless"), Build(10)))) {
+			// Wave 1 under way; the run set as far on as after four waves, so the next wave is index 4.
+			AI_Endless.WAVEINDEX = 3;
+			foreach (string c in Concat(Build(30), new[] { "wait 30", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))
+				host.Execute(c);
+			Assert.True(Logged(host, "message \"WAVE 5\""));
+			Assert.False(Logged(host, "did not config"));
+			// Its own wave: six units of EndlessWaveData item 5, not wave 1's two riflemen.
+			int from = host.Log.FindIndex(l => l.Contains("wave 5, build coin"));
+			Assert.Equal(6, host.Log.Skip(from).Count(l => l.Contains(": enemy") && l.Contains(" enters")));
+			// The award of wave index 4: 150 silver and 30 commander exp.
+			Assert.Equal("[Main_New] country=USA gold=30 silver=3150 exp=30 level=1", host.Status());
+		}
+	}
+
+	[Fact]
 	public void ATimeLimitMissionIsLostWhenTheTimeRunsOut() {
 		using (GameHost host = StartTests.Run(data, Concat(Start("tLimit"), Build(20), new[] { "wait 75" }))) {
 			Assert.True(Logged(host, "time limit 90s (level 1)"));
