@@ -78,6 +78,7 @@ public class NumberIncreaseEffect : MonoBehaviour
             if (!isIncreasing)
             {
                 CompatedEffec();
+                return;
             }
 
             spriteText.Text = "+" + ((int)curValue).ToString();

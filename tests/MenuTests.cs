@@ -43,16 +43,18 @@ public class MenuTests : GameTest {
 	// ---- job 5: switch nation ----
 
 	[Fact]
-	public void ANationIsBoughtThroughBillingThenSwitchedTo() {
-		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap switchCountry", "wait 1", "tap DE/btn_choose", "wait 2")) {
+	public void ANationBoughtThroughBillingIsStillOwnedAfterARestartAndSwitchedTo() {
+		string[] chooseDE = { "tap banner/btn_profile", "wait 1", "tap switchCountry", "wait 1", "tap DE/btn_choose", "wait 2" };
+		using (GameHost host = Run(chooseDE)) {
 			Assert.Contains("Dialog: Purchase Failed |  | [OK]", host.Log);
 			Assert.False(GlobalStateKeeper.Instance.IsOwnedCountry(Country.DE));
 			GoogleIAB.TestCompleteNextPurchase("order-de", "signature");
 			host.Execute("tap DE/btn_choose");
 			host.Execute("wait 2");
 			Assert.True(GlobalStateKeeper.Instance.IsOwnedCountry(Country.DE));
-			host.Execute("tap DE/btn_choose");
-			host.Execute("wait 5");
+		}
+		using (GameHost host = StartTests.Run(data, Concat(new[] { "wait 3" }, chooseDE, new[] { "wait 3" }))) {
+			Assert.DoesNotContain("Dialog: Purchase Failed |  | [OK]", host.Log);
 			Assert.Equal("[Main_New] country=DE gold=30 silver=3000 exp=0 level=1", host.Status());
 			Assert.Equal("{\"GE1\":\"0,1\"}", (string)ServerProfile("3")["armyData"]);
 		}
@@ -211,7 +213,8 @@ public class MenuTests : GameTest {
 	[Fact]
 	public void ANameWithNoAllowedCharacterIsRefused() {
 		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap changeName", "wait 1", "type nameInput !!_??", "tap okButton", "wait 2")) {
-			Assert.Equal(Color.red + "NAME IS EMPTY!", GameHost.TextOf("ChangeNamePanel(Clone)/infoText"));
+			Assert.Equal("NAME IS EMPTY!", GameHost.TextOf("ChangeNamePanel(Clone)/infoText"));
+			Assert.Equal(Color.red, UnityEngine.Object.FindObjectOfType<ChangeNamePanel>().infoText.Color);
 			Assert.Equal("Guest", Player.Instance.UserAlias);
 			Assert.Equal("Guest", (string)ServerProfile()["userAlias"]);
 		}

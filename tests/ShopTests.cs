@@ -116,18 +116,19 @@ public class ShopTests : GameTest {
 			Assert.Equal("AT1", push.CurrentUnitNameWithContry);
 			Assert.Equal("1", PlayerPrefs.GetString("LastUnitName"));
 			Assert.Equal("3 Days", push.GetTimeLeft());
-			// It shows by itself on the unit's info panel.
-			Assert.Equal(OutUIMgr.Instance.FocusPosition, OutUIMgr.Instance.itemInfoUI.transform.position);
+			// It shows by itself on the unit's info panel, at its gold price.
+			Assert.Equal("80", GameHost.TextOf("ItemInfoUI/payVal"));
 		}
 	}
 
 	// ---- job 33: ads and analytics ----
 
 	[Fact]
-	public void TheMainMenuAsksForAnInterstitialAndAnalyticsHearTheLaunch() {
+	public void TheMainMenuShowsTheCachedInterstitialAndAnalyticsHearTheLaunch() {
 		using (GameHost host = Run(data)) {
 			Assert.Equal(new[] { "init(YOUR_CHARTBOOST_APP_ID, YOUR_CHARTBOOST_APP_SIGNATURE)", "onStart()", "cacheInterstitial()",
-				"hasCachedInterstitial()", "cacheInterstitial()" }, ChartBoostAndroid.Calls);
+				"hasCachedInterstitial()", "showInterstitial()" }, ChartBoostAndroid.Calls);
+			Assert.Contains("ChartBoost: interstitial shown", host.Log);
 			Assert.Equal("trackerWithTrackingId(YOUR_TRACKING_ID)", EasyAnalytics.Instance.Calls[0]);
 			Assert.Contains(EasyAnalytics.Instance.Calls, c => c.StartsWith("sendEventWith(Launch, Android, "));
 		}

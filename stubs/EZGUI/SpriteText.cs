@@ -1,4 +1,6 @@
 // Stand-in for the sprite UI toolkit plug-in: a text label that keeps its text, colour, size and visibility.
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 // Widths are estimated: each character of the longest line is half the character size wide.
@@ -11,9 +13,20 @@ public class SpriteText : MonoBehaviour {
 	bool clipping;
 	Rect3D clippingRect;
 
+	// The toolkit's colour tag, a colour as the engine writes it ("RGBA(0.000, 1.000, 0.000, 1.000)"), colours the text
+	// after it: the label keeps the text without the tag and takes its colour.
+	static readonly Regex ColorTag = new Regex(@"RGBA\(([-\d.]+), ([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+
 	public string Text {
 		get { return text; }
-		set { text = value; }
+		set {
+			text = value == null ? null : ColorTag.Replace(value, m => {
+				float[] c = new float[4];
+				for (int i = 0; i < 4; i++) c[i] = float.Parse(m.Groups[i + 1].Value, CultureInfo.InvariantCulture);
+				color = new Color(c[0], c[1], c[2], c[3]);
+				return "";
+			});
+		}
 	}
 
 	public Color Color {

@@ -1,7 +1,7 @@
 // Stand-in for the game's web server: its product table, answered to profile:GetProductInfo and used to grant
 // validated purchases. Ids are the store SKUs the scripts map their packs to (IAPProductManager): gold packs per
-// nation, bundles (a unit, gold and silver at a discount), the two nation products, the gold-to-silver exchange
-// packs, and the unit offers "1".."4" (a unit code without its nation letter and its gold price).
+// nation, bundles (a unit, gold and silver at a discount), the two nation products (each naming its nation), the
+// gold-to-silver exchange packs, and the unit offers "1".."4" (a unit code without its nation letter, its gold price).
 using System.Text.Json.Nodes;
 
 public partial class GameServer {
@@ -22,8 +22,8 @@ public partial class GameServer {
 					["silver"] = 5000 * (i + 1), ["Unit"] = units[3 * n + i], ["scale"] = "50%" };
 			}
 		}
-		p[skus.GetProductIdentifier(IAPProductName.CountryUSA)] = new JsonObject { ["price"] = 1.99, ["gold"] = 0 };
-		p[skus.GetProductIdentifier(IAPProductName.CountryDE)] = new JsonObject { ["price"] = 1.99, ["gold"] = 0 };
+		p[skus.GetProductIdentifier(IAPProductName.CountryUSA)] = new JsonObject { ["price"] = 1.99, ["gold"] = 0, ["country"] = (int)Country.USA };
+		p[skus.GetProductIdentifier(IAPProductName.CountryDE)] = new JsonObject { ["price"] = 1.99, ["gold"] = 0, ["country"] = (int)Country.DE };
 		int[] exchangeGold = { 10, 50, 100 }, exchangeSilver = { 1000, 5500, 12000 };
 		for (int i = 0; i < 3; i++) {
 			p[skus.GetExchangeProducIdentifier(ExchangePack.SilverPack1 + i)] = new JsonObject { ["gold"] = exchangeGold[i], ["silver"] = exchangeSilver[i] };

@@ -159,6 +159,9 @@ public partial class GameServer {
 				army[unit] = (had == null ? "0" : had.Split(',')[0]) + ",1";
 				profile["armyData"] = army.ToJsonString();
 			}
+			// A nation product makes that nation the user's: its starting profile.
+			string nation = product["country"]?.ToString();
+			if (nation != null && user[nation] == null) user[nation] = NewProfile(int.Parse(nation));
 			return profile.DeepClone();
 		}
 		case "profile:checklogin":
