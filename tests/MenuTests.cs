@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -193,6 +194,37 @@ public class MenuTests : GameTest {
 			LeaderboardItem[] rows = UnityEngine.Object.FindObjectsOfType<LeaderboardItem>();
 			Assert.Equal(new[] { "2.", "1.", "2." }, rows.Select(r => r.textPosition.Text));
 			Assert.Equal(new[] { "Guest", "Rival", "Guest" }, rows.Select(r => r.textUserAlias.Text));
+		}
+	}
+
+	// ---- job 28: VS-points reward tiers ----
+
+	[Fact]
+	public void TheFirstVSRewardTierIsClaimedOnceAndNotOnceTheWeekIsOver() {
+		using (GameHost host = Run()) {
+			// Two online wins of 10 VS points each, accepted and posted as the result screen does.
+			for (int i = 0; i < 2; i++) {
+				Reward win = new Reward(0, 0, 10, 0, GameResultType.NormalWin, new Dictionary<string, int>(), new List<string>());
+				Player.Instance.AcceptReward(win);
+				Player.Instance.PostPlayerData(FightResult.Win, true, win);
+				host.Execute("wait 1");
+			}
+			foreach (string c in new[] { "tap banner/btn_profile", "wait 1", "tap winPointsBtn", "wait 2" }) host.Execute(c);
+			Assert.Equal(new[] { "Recive", "NeedMore" }, new[] { GameHost.TextOf("txt1"), GameHost.TextOf("txt2") });
+			host.Execute("tap btn_reward1");
+			host.Execute("wait 1");
+			Assert.Equal(Status(30, 5000), host.Status());
+			Assert.Equal("1,0,0,0,0", (string)ServerProfile()["vsReward"]);
+			// A second claim is refused, and so is the tier, unclaimed again, once the weekly reset has taken its points.
+			host.Execute("tap btn_reward1");
+			host.Execute("wait 1");
+			Assert.Equal(Status(30, 5000), host.Status());
+			host.Server.SessionLifetime = TimeSpan.FromDays(8);
+			host.Server.Elapse(7 * 24 * 3600);
+			host.Execute("tap btn_reward1");
+			host.Execute("wait 1");
+			Assert.Equal(Status(30, 5000), host.Status());
+			Assert.Equal(5000, (int)ServerProfile()["silver"]);
 		}
 	}
 

@@ -2,6 +2,7 @@
 // (see UserWWWService), keeping each user's profile per country in a file and answering from what was stored.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -31,6 +32,11 @@ public partial class GameServer {
 	public int StartGold = 30, StartSilver = 3000;
 	/// <summary>Product table answered to profile:GetProductInfo and used by profile:validationReceipt: id → {price, gold, …} (GameServer.Products.cs).</summary>
 	public JsonObject Products = DefaultProducts();
+	/// <summary>VS-points reward tiers by rewardId (WinPointsUI's five): the week's points each needs, the gold or silver it brings.</summary>
+	public JsonArray VsRewards = new JsonArray(
+		new JsonObject { ["point"] = 20, ["silver"] = 2000 }, new JsonObject { ["point"] = 40, ["gold"] = 5 },
+		new JsonObject { ["point"] = 60, ["silver"] = 5000 }, new JsonObject { ["point"] = 80, ["gold"] = 10 },
+		new JsonObject { ["point"] = 100, ["gold"] = 20 });
 	public TimeSpan SessionLifetime = TimeSpan.FromMinutes(20);
 
 	/// <summary>The server's clock moves on by this much (the client was away meanwhile).</summary>
@@ -126,6 +132,11 @@ public partial class GameServer {
 			if (p["wantPostData"] != null) {
 				foreach (var kv in JsonNode.Parse((string)p["wantPostData"]).AsObject()) {
 					string v = kv.Value?.ToString();
+					// Rating gained counts as VS points of the week.
+					if (kv.Key == "rankCredit") {
+						VsWeek(profile);
+						profile["vsPoint"] = (int)profile["vsPoint"] + Math.Max(0, int.Parse(v) - ((int?)profile["rankCredit"] ?? 0));
+					}
 					profile[kv.Key] = IntFields.Contains(kv.Key) ? JsonValue.Create(int.Parse(v)) : JsonValue.Create(v);
 				}
 			}
@@ -164,6 +175,24 @@ public partial class GameServer {
 			if (nation != null && user[nation] == null) user[nation] = NewProfile(int.Parse(nation));
 			return profile.DeepClone();
 		}
+		case "profile:getvsrewardinfo":
+			if (profile == null) throw new RpcError(-32001, "No user data");
+			VsWeek(profile);
+			return new JsonObject { ["point"] = profile["vsPoint"].DeepClone(), ["vsReward"] = profile["vsReward"].DeepClone(),
+				["resetTime"] = WeekStart().AddDays(7).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) };
+		case "profile:getvsreward": {
+			if (profile == null) throw new RpcError(-32001, "No user data");
+			VsWeek(profile);
+			string[] claimed = ((string)profile["vsReward"]).Split(',');
+			int id;
+			if (!int.TryParse(p["rewardId"]?.ToString(), out id) || id < 0 || id >= VsRewards.Count || claimed[id] != "0"
+				|| (int)profile["vsPoint"] < (int)VsRewards[id]["point"]) throw new RpcError(-32011, "Reward not available");
+			claimed[id] = "1";
+			profile["vsReward"] = string.Join(",", claimed);
+			profile["gold"] = ((int?)profile["gold"] ?? 0) + ((int?)VsRewards[id]["gold"] ?? 0);
+			profile["silver"] = ((int?)profile["silver"] ?? 0) + ((int?)VsRewards[id]["silver"] ?? 0);
+			return new JsonObject { ["gold"] = profile["gold"].DeepClone(), ["silver"] = profile["silver"].DeepClone() };
+		}
 		case "profile:checklogin":
 			return "ok";
 		case "profile:logout":
@@ -185,6 +214,21 @@ public partial class GameServer {
 		profile["techData"] = "{}";
 		profile["achievementRec"] = "{}";
 		return profile;
+	}
+
+	// The weekly reset: Mondays at 00:00, server time (UTC).
+	DateTime WeekStart() {
+		DateTime day = Now.Date;
+		return day.AddDays(-(((int)day.DayOfWeek + 6) % 7));
+	}
+
+	// A profile's VS week (points earned, the five tiers' claim flags) starts again after each weekly reset.
+	void VsWeek(JsonObject profile) {
+		string week = WeekStart().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+		if ((string)profile["vsWeek"] == week) return;
+		profile["vsWeek"] = week;
+		profile["vsPoint"] = 0;
+		profile["vsReward"] = "0,0,0,0,0";
 	}
 
 	class RpcError : Exception {

@@ -10,6 +10,7 @@ namespace UnityEngine {
 	public sealed class Resources {
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static Dictionary<string, Type> types;
+		static int sceneReferences;
 		static readonly string[] textExts = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".yaml" };
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions {
 			IncludeFields = true,
@@ -27,8 +28,10 @@ namespace UnityEngine {
 			string key = path + "|" + (type == null ? "" : type.FullName);
 			Object found;
 			if (cache.TryGetValue(key, out found) && !found.destroyed) return found;
+			int before = sceneReferences;
 			found = Read(path, type);
-			if ((object)found != null) cache[key] = found;
+			// A prefab bound to scene objects is read anew each time, against the scene open then.
+			if ((object)found != null && sceneReferences == before) cache[key] = found;
 			return found;
 		}
 
@@ -170,7 +173,8 @@ namespace UnityEngine {
 			return go;
 		}
 
-		// Sets a field or property from JSON; a string given for an object reference is a path inside the prefab, else a resource path.
+		// Sets a field or property from JSON; a string given for an object reference is a path inside the prefab, a rooted
+		// path ("/OutUIMgr") an object of the open scene (as the scene's inspector binds a prefab placed in it), else a resource path.
 		static void SetMember(object target, string member, JsonElement value, GameObject root) {
 			for (Type t = target.GetType(); t != null; t = t.BaseType) {
 				BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -209,6 +213,11 @@ namespace UnityEngine {
 		}
 
 		static object Reference(string path, Type type, GameObject root) {
+			if (path.StartsWith("/")) {
+				sceneReferences++;
+				GameObject go = GameObject.Find(path);
+				return go == null || type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+			}
 			if (root != null) {
 				Transform t = path == "" || path == "." ? root.trans : root.trans.Find(path);
 				if (t != null) {
