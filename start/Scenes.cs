@@ -45,7 +45,8 @@ public static partial class Scenes {
 
 	/// <summary>
 	/// A new object carrying T. Before T's Awake, its null fields of the game's own component types are set as the
-	/// scene holds them: to the object of that type already loaded, else to a new child object of that type.
+	/// scene holds them: to the scene's one object of that type at its root (a manager the scene holds once), else to
+	/// a new child object of that type, each field its own.
 	/// </summary>
 	public static T Make<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component {
 		return Make(name, parent, true, setup);
@@ -67,7 +68,8 @@ public static partial class Scenes {
 				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(HideInInspector), false)) continue;
 				if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.IsAbstract || ft.Namespace != null || ft.IsDefined(typeof(StandIn), false)) continue;
 				if (f.GetValue(c) as Component != null) continue;
-				Component existing = UnityEngine.Object.FindObjectsOfType(ft).Cast<Component>().FirstOrDefault(o => o.GetType() == ft);
+				// A part under another object is that object's own: only an object standing at the scene's root is shared.
+				Component existing = UnityEngine.Object.FindObjectsOfType(ft).Cast<Component>().FirstOrDefault(o => o.GetType() == ft && o.transform.parent == null);
 				if (existing == null && depth < 2) {
 					GameObject child = new GameObject(f.Name);
 					child.SetActive(false);

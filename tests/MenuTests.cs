@@ -64,6 +64,14 @@ public class MenuTests : GameTest {
 	// ---- job 6: browse own units ----
 
 	[Fact]
+	public void TheAchievementBadgeKeepsItsCountWhenTheFocusMoves() {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3", "tap btn_soldier", "wait 1")) {
+			Assert.Equal("1", GameHost.TextOf("upgradeUI/achieveAlert/myText"));
+			Assert.Equal("0", GameHost.TextOf("upgradeUI/soldierAlert/myText"));
+		}
+	}
+
+	[Fact]
 	public void BrowsingFocusesEachCategorysUnitAndMarksOwnedOnesWatched() {
 		using (GameHost host = Run("tap btn_tank", "wait 1")) {
 			Assert.Equal("AT1", ModelCamera.Instance.GetCurrentUnit());
