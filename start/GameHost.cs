@@ -128,6 +128,11 @@ public class GameHost : IDisposable {
 			else field.Text = string.Join(" ", w.Skip(2));
 			EngineHost.Frame();
 			break;
+		case "touch":
+			// A one-finger tap at a screen point.
+			FingerGestures.FeedTap(new Vector2(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture)));
+			EngineHost.Frame();
+			break;
 		case "drag":
 			// A one-finger drag between two screen points.
 			float[] d = w.Skip(1).Take(4).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();

@@ -1,6 +1,6 @@
 // The start's entry: `Start [command-file] [--data DIR] [--boot] [--server-version V]`. Commands come from the file,
 // else from standard input, one a line: tap NAME, wait SECONDS, key KEYCODE, dialog BUTTON-INDEX, pause SECONDS,
-// type FIELD TEXT, drag X1 Y1 X2 Y2, swipe DIR, release NAME X Y, show NAME, quit (see README).
+// type FIELD TEXT, touch X Y, drag X1 Y1 X2 Y2, swipe DIR, release NAME X Y, show NAME, quit (see README).
 using System;
 using System.IO;
 

@@ -7,10 +7,10 @@ using UnityEngine;
 public static partial class Scenes {
 	static void MainNew() {
 		MainNewOffers();
-		// The unit carousel is a camera of its own.
+		// The unit carousel is a camera of its own, in screen pixels as world units (its tap and drag bands are in pixels).
 		GameObject models = new GameObject("ModelCamera");
 		models.SetActive(false);
-		models.AddComponent<Camera>();
+		models.AddComponent<Camera>().orthographicSize = Screen.height / 2;
 		EngineHost.AddComponent<ModelCamera>(models, null);
 		models.SetActive(true);
 		OutUIMgr mgr = Make<OutUIMgr>("OutUIMgr", null, false, o => {
@@ -45,7 +45,7 @@ public static partial class Scenes {
 		MainNewOnline(mgr);
 	}
 
-	/// <summary>The main screen under UpgradeUI: its buttons, the unit lock area and the four technology buttons.</summary>
+	/// <summary>The main screen under UpgradeUI: its buttons, the unit lock area, the four technology buttons and the unit stats panel.</summary>
 	static void MainScreen(UpgradeUI u) {
 		Button(u.transform, "btn_play", u, "OnChooseModel");
 		Button(u.transform, "btn_info", u, "OnTapInfo");
@@ -64,18 +64,32 @@ public static partial class Scenes {
 				Stars(t.levelProgress, 3);
 			});
 		}
+		// The focused unit's stats panel: its name (sized by the text's own UpdateSpriteTextSize) and rank, and one
+		// slot per shown stat (a unit shows up to six): value, icon, and bars with and without technology.
+		Make<ArmyInfoUI>("ArmyInfoUI", u.transform, false, a => {
+			a.modelCamera = ModelCamera.Instance;
+			a.updateSize = a.armyNameText.gameObject.AddComponent<UpdateSpriteTextSize>();
+			a.txt_attrValue = Slots<SpriteText>(a.transform, "txt_attrValue", 6);
+			a.ps_attrIcon = Slots<PackedSprite>(a.transform, "ps_attrIcon", 6);
+			a.proBar_withTech = Slots<UIProgressBar>(a.transform, "proBar_withTech", 6);
+			a.proBar_noTech = Slots<UIProgressBar>(a.transform, "proBar_noTech", 6);
+		});
+	}
+
+	/// <summary>A row of child objects NAME0, NAME1, ... each carrying T.</summary>
+	static T[] Slots<T>(Transform parent, string name, int count) where T : Component {
+		T[] slots = new T[count];
+		for (int i = 0; i < count; i++) {
+			slots[i] = new GameObject(name + i).AddComponent<T>();
+			slots[i].transform.parent = parent;
+		}
+		return slots;
 	}
 
 	/// <summary>A technology's level stars: empty and full sprites, one pair per level.</summary>
 	static void Stars(TechLevelProgress p, int count) {
-		p.ps_empty = new PackedSprite[count];
-		p.ps_full = new PackedSprite[count];
-		for (int i = 0; i < count; i++) {
-			p.ps_empty[i] = new GameObject("empty" + i).AddComponent<PackedSprite>();
-			p.ps_empty[i].transform.parent = p.transform;
-			p.ps_full[i] = new GameObject("full" + i).AddComponent<PackedSprite>();
-			p.ps_full[i].transform.parent = p.transform;
-		}
+		p.ps_empty = Slots<PackedSprite>(p.transform, "empty", count);
+		p.ps_full = Slots<PackedSprite>(p.transform, "full", count);
 	}
 
 	/// <summary>A button as the inspector binds it: a tap sends the method to the script.</summary>

@@ -13,7 +13,7 @@ public static partial class Scenes {
 
 	/// <summary>
 	/// Main_New's online objects: the Photon room manager (kept across scenes) and the room browser's quick-match
-	/// entry (tap "fakeRoomItem/_btnJoin") with the browser's refresh and close buttons.
+	/// entry (tap "fakeRoomItem/_btnJoin"), its template of a listed room, and its refresh and close buttons.
 	/// </summary>
 	static void MainNewOnline(OutUIMgr o) {
 		if (UnityEngine.Object.FindObjectOfType(typeof(PhotonNetworkRoomManager)) == null) {
@@ -23,6 +23,7 @@ public static partial class Scenes {
 		}
 		JoinRoomPanel join = o.joinRoomPanel;
 		EngineHost.AddComponent<FakeRoomItem>(join.sliderArea.fakeRoomItem, null);
+		join.sliderArea.sourceRoomItem = (GameObject)Resources.Load("Prefab/UI/Net/RoomItem");
 		Button(join.transform, "btn_refresh", join, "OnRefreshTap");
 		Button(join.transform, "btn_close", join, "OnCloseTap");
 	}

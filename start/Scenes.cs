@@ -36,9 +36,15 @@ public static partial class Scenes {
 		Make<PlayerCommander2D>("PlayerCommander2D");
 	}
 
+	/// <summary>
+	/// Welcome: the manager with its nation chooser, held inactive until it is brought in (after the sign-in), with
+	/// one item per nation and the loader of the nations' play times.
+	/// </summary>
 	static void Welcome() {
 		Make<WelcomeManager>("WelcomeManager", null, w => {
 			Transform choose = ((Component)Get(w, "chooseCountry")).transform;
+			choose.gameObject.SetActive(false);
+			choose.gameObject.AddComponent<LoadPlayGameTime>();
 			foreach (Country c in new[] { Country.USA, Country.DE, Country.UK }) Make<ChooseCountryItem>(c.ToString(), choose, i => i.country = c);
 		});
 	}

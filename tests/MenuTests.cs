@@ -61,7 +61,29 @@ public class MenuTests : GameTest {
 		}
 	}
 
+	[Fact]
+	public void TheSwitchPanelShowsThePlayTimesTheServerStored() {
+		StartTests.Run(data, Guest).Dispose();
+		string file = Path.Combine(data, "server", "server-profiles.json");
+		File.WriteAllText(file, File.ReadAllText(file).Replace("\"gameTime\":0,", "\"gameTime\":3725,"));
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap banner/btn_profile", "wait 1", "tap switchCountry", "wait 2")) {
+			Assert.Equal("01:02:05", GameHost.TextOf("USA/text_time"));
+			Assert.Equal("00:00:00", GameHost.TextOf("DE/text_time"));
+		}
+	}
+
 	// ---- job 6: browse own units ----
+
+	[Fact]
+	public void TheStatsPanelShowsTheFocusedUnitsFigures() {
+		using (GameHost host = Run("tap btn_super", "wait 1")) {
+			Assert.Equal("AF1", GameHost.TextOf("ArmyInfoUI/armyNameText"));
+			Assert.Equal("157", GameHost.TextOf("ArmyInfoUI/txt_attrValue0"));
+			// The plane shows four stats: the fifth slot's bar is off.
+			Assert.NotNull(GameHost.FindControl("ArmyInfoUI/proBar_withTech3"));
+			Assert.Null(GameHost.FindControl("ArmyInfoUI/proBar_withTech4"));
+		}
+	}
 
 	[Fact]
 	public void TheAchievementBadgeKeepsItsCountWhenTheFocusMoves() {
