@@ -77,7 +77,7 @@ public class MenuTests : GameTest {
 	[Fact]
 	public void TheStatsPanelShowsTheFocusedUnitsFigures() {
 		using (GameHost host = Run("tap btn_super", "wait 1")) {
-			Assert.Equal("AF1", GameHost.TextOf("ArmyInfoUI/armyNameText"));
+			Assert.Equal("Scout Plane", GameHost.TextOf("ArmyInfoUI/armyNameText"));
 			Assert.Equal("157", GameHost.TextOf("ArmyInfoUI/txt_attrValue0"));
 			// The plane shows four stats: the fifth slot's bar is off.
 			Assert.NotNull(GameHost.FindControl("ArmyInfoUI/proBar_withTech3"));
