@@ -28,8 +28,8 @@ public static partial class Scenes {
 
 	/// <summary>
 	/// The root objects every battle scene holds: the two born points half a field apart, the cameras with the in-game
-	/// camera control and the UI manager, the game panel and build bar, the enemy commander with its clock, and the
-	/// managers found by name or type. The tutorial and online scenes call it too.
+	/// camera control and the UI manager, the game panel and build bar, the two-finger swipe recogniser, the enemy
+	/// commander with its clock, and the managers found by name or type. The tutorial and online scenes call it too.
 	/// </summary>
 	public static void BattleCommon(float halfWidth) {
 		Make<BornPoint>("BornPoint_left", null, false, b => {
@@ -43,13 +43,15 @@ public static partial class Scenes {
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.SetActive(false);
-		cam.AddComponent<Camera>();
+		// The battle camera shows the field's height, one screen pixel a world unit, as the scripts work in screen pixels.
+		cam.AddComponent<Camera>().orthographicSize = Screen.height / 2;
 		cam.AddComponent<AudioSource>();
 		EngineHost.AddComponent<InGameCameraControl>(cam, null);
 		cam.SetActive(true);
 		Make<RoadManager>("RoadManager");
 		Make<SelectManager>("SelectManager", null, s => s.gameCam = cam.GetComponent<Camera>());
 		new GameObject("GameButtonSound").AddComponent<AudioSource>();
+		new GameObject("BattlefieldSwipeRecognizer").AddComponent<BattlefieldSwipeRecognizer>();
 		GameObject ui = new GameObject("UICamera");
 		ui.SetActive(false);
 		ui.AddComponent<Camera>();

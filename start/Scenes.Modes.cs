@@ -36,16 +36,13 @@ public static partial class Scenes {
 
 	/// <summary>
 	/// The Tutorial scene: a short field with the common battle objects, the trench the soldier is led into, the line
-	/// that holds the player's ground units until the assault, the two-finger swipe recogniser, three warning arrows,
-	/// and the TeachingManager that runs the steps.
+	/// that holds the player's ground units until the assault, three warning arrows, and the TeachingManager that runs
+	/// the steps.
 	/// </summary>
 	static void Tutorial() {
 		BattleCommon(800);
 		Camera main = GameObject.Find("Main Camera").GetComponent<Camera>();
-		// The battle camera shows the field's height (one screen pixel a world unit), so one drag scrolls the short field.
-		main.orthographicSize = Screen.height / 2;
 		Camera ui = GameObject.Find("UICamera").GetComponent<Camera>();
-		new GameObject("BattlefieldSwipeRecognizer").AddComponent<BattlefieldSwipeRecognizer>();
 		Defence trench = Make<Defence>("Defence", null, false, d => {
 			d.site = BattleSite.Left;
 			d.transform.position = new Vector3(-350, 0, 0);

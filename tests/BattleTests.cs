@@ -73,6 +73,37 @@ public class BattleTests : GameTest {
 		}
 	}
 
+	/// <summary>The player's one rifleman on the field.</summary>
+	static BasicUnit Rifleman() {
+		return UnitManager2D.Instance.ObjectPoolA.Values.Single(u => u.UnitCode == "AE1");
+	}
+
+	[Fact]
+	public void Job13_ATwoFingerSwipeOrdersTheUnitsOnScreen() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
+			// The rifleman walks right towards the enemy; a swipe to the left turns it back.
+			float x = Rifleman().transform.position.x;
+			host.Execute("swipe Left");
+			host.Execute("wait 2");
+			Assert.True(Rifleman().transform.position.x < x - 40);
+		}
+	}
+
+	[Fact]
+	public void Job13_DraggingAUnitGivesItAPathEndingAtItsTargetCircle() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
+			// The rifleman at x=-675 y=-1 shows at screen point (201, 319); it is dragged to (600, 350), the field's (-276, 30).
+			host.Execute("drag 201 319 600 350");
+			TargetCircle circle = UnityEngine.Object.FindObjectsOfType<TargetCircle>().Single();
+			Assert.True(circle.gameObject.activeInHierarchy);
+			Assert.True((circle.transform.position - new Vector3(-276, 30, 0)).magnitude < 0.5f);
+			Vector3 from = Rifleman().transform.position;
+			host.Execute("wait 3");
+			Vector3 to = Rifleman().transform.position;
+			Assert.True(to.x > from.x && to.y > from.y);
+		}
+	}
+
 	[Fact]
 	public void Job14_15_16_AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
 		using (GameHost host = StartTests.Run(data, Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
