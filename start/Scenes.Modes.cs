@@ -59,8 +59,9 @@ public static partial class Scenes {
 			Set(t, "battleArrow", battleArrow);
 			Set(t, "uiArrow", uiArrow);
 			Set(t, "fingerArrow", fingerArrow);
-			// The soldier is sent beside the trench; the enemy's riflemen come to the middle of the field.
-			Set(t, "playerSoldierPosition", new Vector3(-400, 0, 0));
+			// The soldier stops short of the trench, for the player to drag it in; the enemy's riflemen come to the middle
+			// of the field.
+			Set(t, "playerSoldierPosition", new Vector3(-500, 0, 0));
 			Set(t, "enemySoldierPosition", new Vector3(-150, 0, 0));
 			Set(t, "mapRightX", 500f);
 		});

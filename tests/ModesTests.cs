@@ -24,11 +24,12 @@ public class ModesTests : GameTest {
 	}
 
 	/// <summary>
-	/// The whole tutorial: soldier, trench, field drag, scout plane, fighter strikes until the enemy rifleman is dead,
-	/// soldier again, the two-finger swipe, the assault until the enemy camp falls, then HOME.
+	/// The whole tutorial: soldier dragged to the trench, field drag, scout plane, fighter strikes until the enemy rifleman
+	/// is dead, soldier again, the two-finger swipe, the assault until the enemy camp falls, then HOME.
 	/// </summary>
 	static string[] WholeTutorial() {
-		return Concat(Tutorial, new[] { "tap btn_2", "wait 5", "tap AE1/button", "wait 30",
+		// The soldier stops short of the trench at x=-500 (screen x 376, the camera at x=-396) and is dragged into it (x=-350).
+		return Concat(Tutorial, new[] { "tap btn_2", "wait 5", "tap AE1/button", "wait 20", "drag 376 320 526 320", "wait 10",
 				"drag 800 300 100 300", "wait 2", "drag 800 300 100 300", "wait 2", "drag 800 300 100 300", "wait 5", "tap AF1/button", "wait 32" },
 			// The fighter strafes from 168 short of its aim point, 21 a round, 2 rounds: aimed at x=-14 (screen x 70, the camera
 			// at x=396) they fall either side of the rifleman at x=-150. A lost fighter is ready again at once (TeachingManager),
