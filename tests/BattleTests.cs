@@ -92,8 +92,9 @@ public class BattleTests : GameTest {
 	[Fact]
 	public void Job13_DraggingAUnitGivesItAPathEndingAtItsTargetCircle() {
 		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
-			// The rifleman at x=-675 y=-1 shows at screen point (201, 319); it is dragged to (600, 350), the field's (-276, 30).
-			host.Execute("drag 201 319 600 350");
+			// The rifleman is dragged from where it shows on the screen to (600, 350), the field's (-276, 30).
+			Vector3 at = Camera.main.WorldToScreenPoint(Rifleman().transform.position);
+			host.Execute(string.Format("drag {0:0} {1:0} 600 350", at.x, at.y));
 			TargetCircle circle = UnityEngine.Object.FindObjectsOfType<TargetCircle>().Single();
 			Assert.True(circle.gameObject.activeInHierarchy);
 			Assert.True((circle.transform.position - new Vector3(-276, 30, 0)).magnitude < 0.5f);
