@@ -107,6 +107,7 @@ public class BattleLog : MonoBehaviour {
 		Messenger.AddListener("GameStartEvent", OnGameStart);
 		Messenger.AddListener("GameEndEvent", OnGameEnd);
 		Messenger.AddListener("GameSpeedChange", OnSpeed);
+		Messenger<string, Vector3>.AddListener("PlayerCreateSupport", OnSupport);
 	}
 
 	void OnDestroy() {
@@ -115,6 +116,7 @@ public class BattleLog : MonoBehaviour {
 		Messenger.RemoveListener("GameStartEvent", OnGameStart);
 		Messenger.RemoveListener("GameEndEvent", OnGameEnd);
 		Messenger.RemoveListener("GameSpeedChange", OnSpeed);
+		Messenger<string, Vector3>.RemoveListener("PlayerCreateSupport", OnSupport);
 	}
 
 	static string Side(BasicUnit u) { return u.IsA ? "player" : "enemy"; }
@@ -133,6 +135,10 @@ public class BattleLog : MonoBehaviour {
 
 	void OnSpeed() {
 		Debug.Log(string.Format("Battle {0:0.0}s: game speed x{1}", Time.timeSinceLevelLoad, Time.timeScale));
+	}
+
+	void OnSupport(string code, Vector3 target) {
+		Debug.Log(string.Format("Battle {0:0.0}s: player calls {1} at x={2:0} y={3:0}", Time.timeSinceLevelLoad, code, target.x, target.y));
 	}
 
 	void OnGameEnd() {

@@ -106,6 +106,24 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
+	public void Job13_ABoughtFighterIsEquippedAndCalledInWhereItIsReleased() {
+		// A level-8 guest (exp set in the server's store) is offered the bundle with the fighter AF5; the test pays for it.
+		StartTests.Run(data, Guest).Dispose();
+		string file = Path.Combine(data, "server", "server-profiles.json");
+		File.WriteAllText(file, File.ReadAllText(file).Replace("\"exp\":0,", "\"exp\":1900,"));
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_push", "wait 1")) {
+			GoogleIAB.TestCompleteNextPurchase("order-af5", "signature");
+			foreach (string c in Concat(new[] { "tap BundlePackUI/btn_buy", "wait 2" }, Prepare("1"),
+				new[] { "tap AF5", "wait 1", "tap btn_attack", "wait 25" })) host.Execute(c);
+			Assert.Equal(1, Player.GetUnitCapacity("AF5"));
+			// Screen point (700, 300) with the camera at x=-396 is the field's (-176, -20); the fighter comes in from the left.
+			host.Execute("release AF5/button 700 300");
+			Assert.True(Logged(host, "player calls AF5 at x=-176 y=-20"));
+			Assert.True(Logged(host, "player AF5 enters"));
+		}
+	}
+
+	[Fact]
 	public void Job14_15_16_AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
 		using (GameHost host = StartTests.Run(data, Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
 			Assert.True(Logged(host, "enemy GB1 destroyed"));

@@ -25,7 +25,7 @@ public class ModesTests : GameTest {
 
 	/// <summary>
 	/// The whole tutorial: soldier dragged to the trench, field drag, scout plane, fighter strikes until the enemy rifleman
-	/// is dead, soldier again, the two-finger swipe, the assault until the enemy camp falls, then HOME.
+	/// is dead, soldiers again, the two-finger swipe, the assault until the enemy camp falls, then HOME.
 	/// </summary>
 	static string[] WholeTutorial() {
 		// The soldier stops short of the trench at x=-500 (screen x 376, the camera at x=-396) and is dragged into it (x=-350).
@@ -35,9 +35,10 @@ public class ModesTests : GameTest {
 			// at x=396) they fall either side of the rifleman at x=-150. A lost fighter is ready again at once (TeachingManager),
 			// so a strike is called every 9 s until the rifleman is dead; once the step is over the card is frozen.
 			Enumerable.Repeat(new[] { "release AF5/button 70 330", "wait 9" }, 12).SelectMany(c => c).ToArray(),
-			new[] { "tap AE1/button", "wait 10", "swipe Right", "wait 10" },
+			// More soldiers gather at the line before the swipe sends them all forward.
+			new[] { "tap AE1/button", "wait 10" }, Build(8).Select(c => c == "wait 1" ? "wait 3" : c).ToArray(), new[] { "swipe Right", "wait 10" },
 			Build(30).Select(c => c == "wait 1" ? "wait 3" : c).ToArray(),
-			new[] { "wait 20", "tap btn_1", "wait 5" });
+			new[] { "wait 90", "tap btn_1", "wait 5" });
 	}
 
 	[Fact]
