@@ -94,6 +94,27 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
+	public void ATapBesideTheFocusedModelFocusesItsNeighbour() {
+		// A guest who owns the fighter AF5 too (set in the server's store): the air list holds two models.
+		StartTests.Run(data, Guest).Dispose();
+		string file = Path.Combine(data, "server", "server-profiles.json");
+		JsonNode store = JsonNode.Parse(File.ReadAllText(file));
+		store["profiles"].AsObject().Single().Value["1"]["armyData"] = "{\"AE1\":\"0,1\",\"AF5\":\"0,1\"}";
+		File.WriteAllText(file, store.ToJsonString());
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_super", "wait 1")) {
+			string first = ModelCamera.Instance.GetCurrentUnit();
+			host.Execute("touch 700 300");
+			host.Execute("wait 1");
+			string right = ModelCamera.Instance.GetCurrentUnit();
+			Assert.Equal(new[] { "AF1", "AF5" }, new[] { first, right }.OrderBy(u => u));
+			Assert.Equal(LanguageManager.Inst.GetText(right), GameHost.TextOf("ArmyInfoUI/armyNameText"));
+			host.Execute("touch 260 300");
+			host.Execute("wait 1");
+			Assert.Equal(first, ModelCamera.Instance.GetCurrentUnit());
+		}
+	}
+
+	[Fact]
 	public void BrowsingFocusesEachCategorysUnitAndMarksOwnedOnesWatched() {
 		using (GameHost host = Run("tap btn_tank", "wait 1")) {
 			Assert.Equal("AT1", ModelCamera.Instance.GetCurrentUnit());
