@@ -175,9 +175,12 @@ public class GameHost : IDisposable {
 		return "[" + Scene + "] " + figures;
 	}
 
-	/// <summary>The active control whose object's path ends with the given name or path (e.g. "btn_guest", "USA/btn_choose").</summary>
+	/// <summary>
+	/// The active control whose object's path ends with the given name or path (e.g. "btn_guest", "USA/btn_choose"), among
+	/// those a finger could touch: a UI camera of the scene sees it on screen.
+	/// </summary>
 	public static AutoSpriteControlBase FindControl(string path) {
-		return EngineHost.AllObjects.Where(go => go.activeInHierarchy && PathOf(go).EndsWith("/" + path))
+		return EngineHost.AllObjects.Where(go => go.activeInHierarchy && PathOf(go).EndsWith("/" + path) && UIManager.instance.Sees(go))
 			.Select(go => go.GetComponent<AutoSpriteControlBase>()).FirstOrDefault(c => c != null);
 	}
 

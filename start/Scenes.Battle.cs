@@ -54,12 +54,13 @@ public static partial class Scenes {
 		new GameObject("BattlefieldSwipeRecognizer").AddComponent<BattlefieldSwipeRecognizer>();
 		GameObject ui = new GameObject("UICamera");
 		ui.SetActive(false);
-		ui.AddComponent<Camera>();
+		UICamera(ui);
 		GameUIMgr uiMgr = EngineHost.AddComponent<GameUIMgr>(ui, g => WireGameFields(g, 0));
 		uiMgr.expAddUI.expAddScrollItemRef = (GameObject)Resources.Load("Prefab/UI/InGame/ExpAddScrollItem");
 		// The result screen's three sub-mission rows (a mission has up to three subtasks, one star each).
 		uiMgr.gameEndUI.subMissions = Enumerable.Range(0, 3)
 			.Select(i => Make<SubMissionResult>("subMission" + i, uiMgr.gameEndUI.transform)).ToArray();
+		Park(ui.transform, uiMgr.DisappearPosition);
 		ui.SetActive(true);
 		GamePanelUI panel = Make<GamePanelUI>("GamePanelUI", ui.transform);
 		Bind(panel, "btn_pause", "OnTapPause");

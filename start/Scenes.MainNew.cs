@@ -6,6 +6,7 @@ using UnityEngine;
 
 public static partial class Scenes {
 	static void MainNew() {
+		UICamera(new GameObject("UICamera"));
 		MainNewOffers();
 		// The unit carousel is a camera of its own, in screen pixels as world units (its tap and drag bands are in pixels).
 		GameObject models = new GameObject("ModelCamera");
@@ -43,6 +44,7 @@ public static partial class Scenes {
 		new GameObject("ButtonSound").AddComponent<AudioSource>();
 		MainNewGuide(mgr);
 		MainNewOnline(mgr);
+		Park(mgr.transform, mgr.DisappearPosition);
 	}
 
 	/// <summary>The main screen under UpgradeUI: its buttons, the unit lock area, the four technology buttons and the unit stats panel.</summary>

@@ -88,7 +88,10 @@ public static partial class Scenes {
 		Mission first = map.GetComponentsInChildren<Mission>(true).First(m => m.missionID == "1");
 		Guide(first.btn_attack.gameObject, "AttackButton", "BattleButton");
 		Guide(o.prepareBattleUI.btn_attack.gameObject, "BattleButton", "");
+		// Attacking with nothing equipped leads back to the units: the prepare panel's unit item (each icon a copy of it).
+		Guide(o.prepareBattleUI.slideArea.sourceIcon, "EquipButton", "BattleButton");
 		Make<GuideManager>("GuideManager", null, g => {
+			g.uiCamera = GameObject.Find("UICamera").GetComponent<Camera>();
 			g.guideMask = LayerMask.GetMask("Guide");
 			g.normalmask = ~0;
 		});
@@ -101,7 +104,11 @@ public static partial class Scenes {
 			p.pathName = step;
 			p.nodes = new List<Vector3> { new Vector3(0, 60, -1), new Vector3(0, 20, -1) };
 		});
-		GuideAnim anim = Make<GuideAnim>("guideArrow", target.transform, false, a => a.localPath = path);
+		// The pointer is drawn on the Guide layer, which the guide's camera still sees while the others are locked.
+		GuideAnim anim = Make<GuideAnim>("guideArrow", target.transform, false, a => {
+			a.localPath = path;
+			a.gameObject.layer = LayerMask.NameToLayer("Guide");
+		});
 		EngineHost.AddComponent<GuideButton>(target, g => {
 			g.guideAnim = anim;
 			UIButton own = target.GetComponent<UIButton>();
@@ -182,7 +189,7 @@ public class ModesLog : MonoBehaviour {
 	}
 }
 
-/// <summary>The start's view of the menu guide: prints where the guide's pointer shows, each time it moves or goes.</summary>
+/// <summary>The start's view of the menu guide: prints where the guide's pointer shows on screen, each time it moves or goes.</summary>
 public class GuideLog : MonoBehaviour {
 	string shown;
 
@@ -193,7 +200,7 @@ public class GuideLog : MonoBehaviour {
 	void Watch() {
 		string now = null;
 		foreach (GuideAnim a in FindObjectsOfType(typeof(GuideAnim))) {
-			if (a.gameObject.activeInHierarchy) now = a.transform.parent.parent.name + "/" + a.transform.parent.name;
+			if (a.gameObject.activeInHierarchy && UIManager.instance.Sees(a.gameObject)) now = a.transform.parent.parent.name + "/" + a.transform.parent.name;
 		}
 		if (now != shown) Debug.Log(now == null ? "Menu guide: no pointer" : "Menu guide: pointer on " + now);
 		shown = now;

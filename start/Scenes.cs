@@ -41,6 +41,7 @@ public static partial class Scenes {
 	/// one item per nation and the loader of the nations' play times.
 	/// </summary>
 	static void Welcome() {
+		UICamera(new GameObject("UICamera"));
 		Make<WelcomeManager>("WelcomeManager", null, w => {
 			Transform choose = ((Component)Get(w, "chooseCountry")).transform;
 			choose.gameObject.SetActive(false);
@@ -86,6 +87,21 @@ public static partial class Scenes {
 				}
 				f.SetValue(c, existing);
 			}
+		}
+	}
+
+	/// <summary>The scene's UI camera (UICameraSetting sizes it in screen pixels), listed with the UI toolkit as the scene file lists it.</summary>
+	public static Camera UICamera(GameObject go) {
+		Camera cam = go.AddComponent<Camera>();
+		go.AddComponent<UICameraSetting>();
+		UIManager.instance.AddCamera(cam, ~0, float.PositiveInfinity, 0);
+		return cam;
+	}
+
+	/// <summary>A manager's panels as the scene holds them: parked out of view at the given point until they are brought in.</summary>
+	static void Park(Transform manager, Vector3 at) {
+		foreach (Transform child in manager) {
+			if (child.GetComponent<BasePanel>() != null) child.position = at;
 		}
 	}
 

@@ -164,6 +164,21 @@ public class BattleTests : GameTest {
 		Assert.NotEqual(2, MissionState(p, "1"));
 	}
 
+	[Fact]
+	public void TheResultScreensButtonsWaitOutOfReachUntilTheFightEnds() {
+		using (GameHost host = StartTests.Run(data, Start("1"))) {
+			StringWriter shown = new StringWriter();
+			host.Out = shown;
+			host.Execute("tap btn_ok");
+			host.Execute("wait 1");
+			// The result screen is parked off screen: its OK button is there, but no finger reaches it.
+			Assert.True(GameUIMgr.Instance.gameEndUI.gameObject.activeInHierarchy);
+			Assert.StartsWith("No control btn_ok", shown.ToString());
+			Assert.DoesNotContain(host.Log, l => l.Contains("Exception"));
+			Assert.Equal("[1] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
+		}
+	}
+
 	/// <summary>The debris flying now: FragmentManager's active pieces.</summary>
 	static MeshFilter[] FlyingPieces() {
 		return FragmentManager.instance.GetComponentsInChildren<MeshFilter>();

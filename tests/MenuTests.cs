@@ -17,7 +17,7 @@ public class MenuTests : GameTest {
 	}
 
 	GameHost Run(params string[] commands) {
-		return StartTests.Run(data, ToMainMenu.Concat(commands).ToArray());
+		return MainMenu(commands);
 	}
 
 	static string Status(int gold, int silver) {

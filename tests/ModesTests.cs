@@ -9,13 +9,10 @@ using Xunit;
 public class ModesTests : GameTest {
 	static readonly string[] Tutorial = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_continue", "wait 10" }).ToArray();
 
-	/// <summary>
-	/// From the main menu (the tutorial question skipped): the mission map, the challenge, a rifleman equipped, the fight
-	/// started, and the help page that the first battle after a skip opens closed.
-	/// </summary>
+	/// <summary>From the main menu (MainMenu): the mission map, the challenge, a rifleman equipped, the fight started.</summary>
 	static string[] Start(string mission) {
-		return ToMainMenu.Concat(new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap " + mission + "/btn_choose", "wait 1",
-			"tap " + mission + "/btn_attack", "wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8", "tap btn_Resume" }).ToArray();
+		return new[] { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap " + mission + "/btn_choose", "wait 1",
+			"tap " + mission + "/btn_attack", "wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8" };
 	}
 
 	/// <summary>Taps the rifleman's card once a second.</summary>
@@ -81,23 +78,32 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
-	public void Job18_AfterTheTutorialQuestionTheMenuGuideLeadsToTheFirstBattleOnce() {
-		string[] firstBattle = { "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose", "wait 2", "tap 1/btn_attack", "wait 2",
-			"tap AE1", "wait 1", "tap btn_attack", "wait 3" };
-		using (GameHost host = StartTests.Run(data, Concat(Guest, new[] { "tap AskTutorialsPanel(Clone)/btn_close", "wait 2" }, firstBattle))) {
-			// Each pointer waits for its own tap (the map's, for a mission chosen on it), then the next shows a second later.
-			Assert.Equal(new[] { "upgradeUI/btn_play", "cmUI/btn_mission", "MissionUI/mapControl", "1/btn_attack", "prepareBattleUI/btn_attack" }, Pointers(host));
-			Assert.StartsWith("[1]", host.Status());
+	public void Job18_AfterTheTutorialQuestionTheMenuGuideHoldsTheMenuAndLeadsToTheAttackOnce() {
+		string[] guide = { "tap btn_gold", "wait 1", "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose", "wait 2",
+			"tap 1/btn_attack", "wait 2", "tap AE1", "wait 1", "tap btn_attack", "wait 2", "tap AE1", "wait 1" };
+		using (GameHost host = StartTests.Run(data, Concat(ToMainMenu, guide))) {
+			// Only what the guide points at takes a tap: not the shop, nor the unit card until the guide leads to it.
+			Assert.NotEqual(OutUIMgr.Instance.FocusPosition, OutUIMgr.Instance.shopUI.transform.position);
+			// Each pointer waits for its own tap (the map's, for a mission chosen on it), then the next shows a second later;
+			// attacking with nothing equipped leads to the unit items (the prepare panel's item template carries that step).
+			Assert.Equal(new[] { "upgradeUI/btn_play", "cmUI/btn_mission", "MissionUI/mapControl", "1/btn_attack", "prepareBattleUI/btn_attack",
+				"slideArea/sourceIcon" }, Pointers(host));
+			Assert.Equal(1, PrepareBatttleManager.Instance.TotalEquipedNum);
+			// The step goes on to the attack once three units are equipped; a new player has one.
+			Assert.Null(GameHost.FindControl("prepareBattleUI/btn_attack"));
 			Assert.True(PersistentDataHelper.isCompletedGuide());
 		}
-		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_play", "wait 2", "tap btn_mission", "wait 2")) {
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose", "wait 2",
+			"tap 1/btn_attack", "wait 2", "tap btn_attack", "wait 3")) {
+			// Next time no guide: the rifleman equipped under the guide is still in the lineup, and the attack starts the mission.
 			Assert.Empty(Pointers(host));
+			Assert.StartsWith("[1]", host.Status());
 		}
 	}
 
 	[Fact]
 	public void EndlessReachesWaveTwoAndPaysTheWaveAward() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("endless"), Build(40), new[] { "wait 30", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
+		using (GameHost host = MainMenu(Concat(Start("endless"), Build(40), new[] { "wait 30", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
 			Assert.True(Logged(host, "wave 1, build coin"));
 			Assert.True(Logged(host, "message \"WAVE COMPLETED!\""));
 			Assert.True(Logged(host, "wave 2"));
@@ -112,7 +118,7 @@ public class ModesTests : GameTest {
 
 	[Fact]
 	public void EndlessWaveIndexFourSendsItsOwnWaveAndPaysItsAward() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("endless"), Build(10)))) {
+		using (GameHost host = MainMenu(Concat(Start("endless"), Build(10)))) {
 			// Wave 1 under way; the run set as far on as after four waves, so the next wave is index 4.
 			AI_Endless.WAVEINDEX = 3;
 			foreach (string c in Concat(Build(30), new[] { "wait 30", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))
@@ -129,7 +135,7 @@ public class ModesTests : GameTest {
 
 	[Fact]
 	public void ATimeLimitMissionIsLostWhenTheTimeRunsOut() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("tLimit"), Build(20), new[] { "wait 75" }))) {
+		using (GameHost host = MainMenu(Concat(Start("tLimit"), Build(20), new[] { "wait 75" }))) {
 			Assert.True(Logged(host, "time limit 90s (level 1)"));
 			Assert.True(Logged(host, "the fight ends: DEFEATED!"));
 			Assert.Equal("00:00", GameHost.TextOf("text_timeCutDown"));
@@ -141,7 +147,7 @@ public class ModesTests : GameTest {
 
 	[Fact]
 	public void AResourceLimitMissionRefusesABuildPastItsBudget() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("rLimit"), Build(25)))) {
+		using (GameHost host = MainMenu(Concat(Start("rLimit"), Build(25)))) {
 			Assert.True(Logged(host, "build budget 160 (level 1)"));
 			// 160 build coin buys four riflemen at 40, and no income comes.
 			Assert.Equal(4, host.Log.Count(l => l.Contains("player AE1 enters")));

@@ -15,7 +15,7 @@ public class OnlineTests : GameTest {
 		"tap btn_attack", "wait 2", "tap fakeRoomItem/_btnJoin", "wait 1" };
 
 	GameHost Run(params string[] commands) {
-		return StartTests.Run(data, ToMainMenu.Concat(commands).ToArray());
+		return MainMenu(commands);
 	}
 
 	static void Do(GameHost host, params string[] commands) {
@@ -68,8 +68,8 @@ public class OnlineTests : GameTest {
 	[Fact]
 	public void AnOnlineBattleAfterAMissionInTheSameRunEndsAndIsPostedAsOnline() {
 		string[] mission = { "tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap 1/btn_choose", "wait 1", "tap 1/btn_attack",
-			"wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8", "tap btn_Resume" };
-		string[] surrender = { "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 6" };
+			"wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8" };
+		string[] surrender = { "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" };
 		string[] online = { "tap btn_play", "wait 1", "tap btn_photon", "wait 1", "tap btn_attack", "wait 2", "tap fakeRoomItem/_btnJoin", "wait 47" };
 		using (GameHost host = Run(Concat(mission, surrender, online, surrender))) {
 			Assert.Equal(2, host.Log.Count(l => l.Contains("the fight ends: DEFEATED!")));

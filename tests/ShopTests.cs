@@ -58,7 +58,7 @@ public class ShopTests : GameTest {
 
 	[Fact]
 	public void AReceiptTheServerRefusesGrantsNothingAndStaysUnconsumed() {
-		using (GameHost host = Run(data, "wait 1")) {
+		using (GameHost host = Run(data, "tap btn_gold", "wait 1")) {
 			GoogleIAB.TestCompleteNextPurchase("order-2", "");
 			host.Execute("tap DiamondPack1/btn_purchase");
 			host.Execute("wait 1");

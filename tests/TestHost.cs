@@ -33,8 +33,17 @@ public abstract class GameTest : IDisposable {
 
 	/// <summary>A new guest picks USA and reaches the main menu.</summary>
 	protected static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
-	/// <summary>The same, then the first visit's two questions answered (no tutorial, the guest name kept).</summary>
-	protected static readonly string[] ToMainMenu = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_close", "tap closeButton", "wait 1" }).ToArray();
+	/// <summary>The same, then the first visit's two questions answered (the guest name kept, no tutorial).</summary>
+	protected static readonly string[] ToMainMenu = Guest.Concat(new[] { "tap closeButton", "tap AskTutorialsPanel(Clone)/btn_close", "wait 1" }).ToArray();
+
+	/// <summary>
+	/// The main menu of a returning player: the first visit (ToMainMenu) ends in the menu guide, which holds every button
+	/// but the one it points at, so the player comes back in a second launch; then the commands.
+	/// </summary>
+	protected GameHost MainMenu(params string[] commands) {
+		StartTests.Run(data, ToMainMenu).Dispose();
+		return StartTests.Run(data, new[] { "wait 3" }.Concat(commands).ToArray());
+	}
 
 	public virtual void Dispose() {
 		if (Directory.Exists(data)) Directory.Delete(data, true);

@@ -27,7 +27,7 @@ public delegate void EZValueChangedDelegate(IUIObject obj);
 // The common control base. Tap() and Touch() are how the start and tests touch a control: the input delegates
 // see each event, and a TAP plays the click sound, reports the change and sends methodToInvoke to
 // scriptWithMethodToInvoke. A touch is ignored while the UI manager blocks input, when the object is inactive
-// or on a layer no UI camera sees, and when the control is disabled or hidden.
+// or where no UI camera sees it (layer, view), and when the control is disabled or hidden.
 [StandIn]
 public class AutoSpriteControlBase : AutoSpriteBase, IUIObject {
 	public MonoBehaviour scriptWithMethodToInvoke;
@@ -85,7 +85,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject {
 	bool TouchReaches() {
 		if (this == null || !gameObject.activeInHierarchy || !isEnabled || hidden) return false;
 		UIManager ui = UIManager.instance;
-		return ui.enabled && !ui.blockInput && ui.Sees(gameObject.layer);
+		return ui.enabled && !ui.blockInput && ui.Sees(gameObject);
 	}
 
 	protected virtual void Tapped() {

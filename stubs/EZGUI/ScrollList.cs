@@ -25,7 +25,9 @@ public class UIScrollList : MonoBehaviour {
 	public void InsertItem(GameObject itemGO, int index) {
 		UIListItemContainer item = itemGO.GetComponent<UIListItemContainer>();
 		if (item == null) item = itemGO.AddComponent<UIListItemContainer>();
+		// The list places its items inside itself (no layout is drawn here: each at the list's origin).
 		itemGO.transform.parent = transform;
+		itemGO.transform.localPosition = Vector3.zero;
 		items.Insert(Mathf.Clamp(index, 0, items.Count), item);
 	}
 

@@ -66,6 +66,7 @@ public class UIManager : MonoBehaviour {
 	}
 
 	public void AddCamera(Camera cam, LayerMask mask, float depth, int index) {
+		cameras.RemoveAll(gone => gone.camera == null);
 		UICamera c = new UICamera();
 		c.camera = cam;
 		c.mask = mask;
@@ -75,11 +76,13 @@ public class UIManager : MonoBehaviour {
 
 	public void RemoveCamera(int index) { cameras.RemoveAt(index); }
 
-	// Whether a touch can reach an object on this layer: any UI camera's mask holds it (all layers while none is set).
-	public bool Sees(int layer) {
-		if (cameras.Count == 0) return true;
+	// Whether a touch can reach the object: a UI camera of the loaded scene holds its layer in its mask and has it
+	// in view. The cameras of an unloaded scene are gone, and see nothing.
+	public bool Sees(GameObject go) {
 		foreach (UICamera c in cameras) {
-			if ((c.mask.value & (1 << layer)) != 0) return true;
+			if (c.camera == null || (c.mask.value & (1 << go.layer)) == 0) continue;
+			Vector3 v = c.camera.WorldToViewportPoint(go.transform.position);
+			if (v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f) return true;
 		}
 		return false;
 	}
