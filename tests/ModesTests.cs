@@ -102,6 +102,32 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
+	public void Job18_WithThreeUnitsTheMenuGuideLeadsIntoTheFirstBattleAndLetsGoOfTheMenuAfterIt() {
+		GameHost host = new GameHost(data) { Out = TextWriter.Null };
+		// A server whose new profiles start with three units, the lineup the guide's equip step asks for.
+		host.Server.StarterArmy[1] = "{\"AE1\":\"0,1\",\"AT1\":\"0,1\",\"AF1\":\"0,1\"}";
+		host.Boot();
+		using (host) {
+			// The equip step counts the lineup as a tap lands, before the card takes it: the third unit's tap sees two, so a
+			// further tap goes on to the attack (and takes that unit off again).
+			foreach (string c in Concat(ToMainMenu, new[] { "wait 1", "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose",
+				"wait 2", "tap 1/btn_attack", "wait 2", "tap btn_attack", "wait 2", "tap AE1", "tap AT1", "tap AF1", "tap AF1", "wait 2",
+				"tap btn_attack", "wait 8" })) host.Execute(c);
+			Assert.Equal(new[] { "upgradeUI/btn_play", "cmUI/btn_mission", "MissionUI/mapControl", "1/btn_attack", "prepareBattleUI/btn_attack",
+				"slideArea/sourceIcon", "prepareBattleUI/btn_attack" }, Pointers(host));
+			Assert.StartsWith("[1]", host.Status());
+			Assert.Equal(2, PrepareBatttleManager.Instance.TotalEquipedNum);
+			// The first battle after the guide opens the help (the pause panel) once.
+			Assert.True(PersistentDataHelper.isShownHelp());
+			Assert.Equal(0, Time.timeScale);
+			foreach (string c in new[] { "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5", "tap btn_gold", "wait 2" })
+				host.Execute(c);
+			// Back home the menu's own UI camera sees every layer again: the shop opens.
+			Assert.Equal(OutUIMgr.Instance.FocusPosition, OutUIMgr.Instance.shopUI.transform.position);
+		}
+	}
+
+	[Fact]
 	public void EndlessReachesWaveTwoAndPaysTheWaveAward() {
 		using (GameHost host = MainMenu(Concat(Start("endless"), Build(40), new[] { "wait 30", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
 			Assert.True(Logged(host, "wave 1, build coin"));
