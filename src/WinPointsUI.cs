@@ -48,9 +48,9 @@ public class WinPointsUI : BasePanel {
         // panel reaches it and dismisses.
         GameController.Instance.ActiveMask(_tarPoint + Vector3.forward * 10f);
         MaskUI.OnMaskTap += OnDismiss;
-        // Refresh is invoked by name after half a second, once the bring-in transition has had
+        // Init is invoked by name after half a second, once the bring-in transition has had
         // time to start.
-        Invoke("Refresh", 0.5f);
+        Invoke("Init", 0.5f);
         OutUIMgr.Instance.EnqueuePanel(this);
         panel.BringIn();
     }
@@ -148,7 +148,7 @@ public class WinPointsUI : BasePanel {
             txtTime.Text = myTs.Hours + " :" +
                              myTs.Minutes + " :" +
                              myTs.Seconds;
-            // Clears earlier invokes, including a still-pending Refresh, so a repeat response
+            // Clears earlier invokes, including a still-pending Init, so a repeat response
             // never starts a second ticking timer.
             CancelInvoke();
             InvokeRepeating("Tick", 0.0f, 1.0f);

@@ -251,8 +251,13 @@ public class MenuTests : GameTest {
 	// ---- job 28: VS-points reward tiers ----
 
 	[Fact]
-	public void TheFirstVSRewardTierIsClaimedOnceAndNotOnceTheWeekIsOver() {
-		using (GameHost host = Run()) {
+	public void TheFirstVSRewardTierIsClaimedOnceAndNotOnceTheDayIsOver() {
+		using (GameHost host = Run("tap banner/btn_profile", "wait 1", "tap winPointsBtn", "wait 2")) {
+			// The countdown runs to the next daily reset, 00:00 UTC.
+			TimeSpan left = DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow;
+			Assert.InRange(TimeSpan.Parse(GameHost.TextOf("txtTime")), left - TimeSpan.FromSeconds(5), left + TimeSpan.FromSeconds(5));
+			Assert.Equal("NeedMore", GameHost.TextOf("txt1"));
+			host.Execute("tap btn_back");
 			// Two online wins of 10 VS points each, accepted and posted as the result screen does.
 			for (int i = 0; i < 2; i++) {
 				Reward win = new Reward(0, 0, 10, 0, GameResultType.NormalWin, new Dictionary<string, int>(), new List<string>());
@@ -260,18 +265,20 @@ public class MenuTests : GameTest {
 				Player.Instance.PostPlayerData(FightResult.Win, true, win);
 				host.Execute("wait 1");
 			}
+			// Opened again in the same visit, the panel asks the server again.
 			foreach (string c in new[] { "tap banner/btn_profile", "wait 1", "tap winPointsBtn", "wait 2" }) host.Execute(c);
 			Assert.Equal(new[] { "Recive", "NeedMore" }, new[] { GameHost.TextOf("txt1"), GameHost.TextOf("txt2") });
+			Assert.False(Logged(host, "couldn't be called"));
 			host.Execute("tap btn_reward1");
 			host.Execute("wait 1");
 			Assert.Equal(Status(30, 5000), host.Status());
 			Assert.Equal("1,0,0,0,0", (string)ServerProfile()["vsReward"]);
-			// A second claim is refused, and so is the tier, unclaimed again, once the weekly reset has taken its points.
+			// A second claim is refused, and so is the tier, unclaimed again, once the daily reset has taken its points.
 			host.Execute("tap btn_reward1");
 			host.Execute("wait 1");
 			Assert.Equal(Status(30, 5000), host.Status());
-			host.Server.SessionLifetime = TimeSpan.FromDays(8);
-			host.Server.Elapse(7 * 24 * 3600);
+			host.Server.SessionLifetime = TimeSpan.FromDays(2);
+			host.Server.Elapse(24 * 3600);
 			host.Execute("tap btn_reward1");
 			host.Execute("wait 1");
 			Assert.Equal(Status(30, 5000), host.Status());

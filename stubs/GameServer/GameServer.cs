@@ -32,7 +32,7 @@ public partial class GameServer {
 	public int StartGold = 30, StartSilver = 3000;
 	/// <summary>Product table answered to profile:GetProductInfo and used by profile:validationReceipt: id → {price, gold, …} (GameServer.Products.cs).</summary>
 	public JsonObject Products = DefaultProducts();
-	/// <summary>VS-points reward tiers by rewardId (WinPointsUI's five): the week's points each needs, the gold or silver it brings.</summary>
+	/// <summary>VS-points reward tiers by rewardId (WinPointsUI's five): the day's points each needs, the gold or silver it brings.</summary>
 	public JsonArray VsRewards = new JsonArray(
 		new JsonObject { ["point"] = 20, ["silver"] = 2000 }, new JsonObject { ["point"] = 40, ["gold"] = 5 },
 		new JsonObject { ["point"] = 60, ["silver"] = 5000 }, new JsonObject { ["point"] = 80, ["gold"] = 10 },
@@ -132,9 +132,9 @@ public partial class GameServer {
 			if (p["wantPostData"] != null) {
 				foreach (var kv in JsonNode.Parse((string)p["wantPostData"]).AsObject()) {
 					string v = kv.Value?.ToString();
-					// Rating gained counts as VS points of the week.
+					// Rating gained counts as VS points of the day.
 					if (kv.Key == "rankCredit") {
-						VsWeek(profile);
+						VsDay(profile);
 						profile["vsPoint"] = (int)profile["vsPoint"] + Math.Max(0, int.Parse(v) - ((int?)profile["rankCredit"] ?? 0));
 					}
 					profile[kv.Key] = IntFields.Contains(kv.Key) ? JsonValue.Create(int.Parse(v)) : JsonValue.Create(v);
@@ -177,12 +177,12 @@ public partial class GameServer {
 		}
 		case "profile:getvsrewardinfo":
 			if (profile == null) throw new RpcError(-32001, "No user data");
-			VsWeek(profile);
+			VsDay(profile);
 			return new JsonObject { ["point"] = profile["vsPoint"].DeepClone(), ["vsReward"] = profile["vsReward"].DeepClone(),
-				["resetTime"] = WeekStart().AddDays(7).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) };
+				["resetTime"] = DayStart().AddDays(1).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) };
 		case "profile:getvsreward": {
 			if (profile == null) throw new RpcError(-32001, "No user data");
-			VsWeek(profile);
+			VsDay(profile);
 			string[] claimed = ((string)profile["vsReward"]).Split(',');
 			int id;
 			if (!int.TryParse(p["rewardId"]?.ToString(), out id) || id < 0 || id >= VsRewards.Count || claimed[id] != "0"
@@ -216,17 +216,16 @@ public partial class GameServer {
 		return profile;
 	}
 
-	// The weekly reset: Mondays at 00:00, server time (UTC).
-	DateTime WeekStart() {
-		DateTime day = Now.Date;
-		return day.AddDays(-(((int)day.DayOfWeek + 6) % 7));
+	// The daily reset: 00:00, server time (UTC).
+	DateTime DayStart() {
+		return Now.Date;
 	}
 
-	// A profile's VS week (points earned, the five tiers' claim flags) starts again after each weekly reset.
-	void VsWeek(JsonObject profile) {
-		string week = WeekStart().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-		if ((string)profile["vsWeek"] == week) return;
-		profile["vsWeek"] = week;
+	// A profile's VS day (points earned, the five tiers' claim flags) starts again after each daily reset.
+	void VsDay(JsonObject profile) {
+		string day = DayStart().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+		if ((string)profile["vsDay"] == day) return;
+		profile["vsDay"] = day;
 		profile["vsPoint"] = 0;
 		profile["vsReward"] = "0,0,0,0,0";
 	}
