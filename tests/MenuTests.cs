@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -57,7 +58,7 @@ public class MenuTests : GameTest {
 		using (GameHost host = StartTests.Run(data, Concat(new[] { "wait 3" }, chooseDE, new[] { "wait 3" }))) {
 			Assert.DoesNotContain("Dialog: Purchase Failed |  | [OK]", host.Log);
 			Assert.Equal("[Main_New] country=DE gold=30 silver=3000 exp=0 level=1", host.Status());
-			Assert.Equal("{\"GE1\":\"0,1\"}", (string)ServerProfile("3")["armyData"]);
+			Assert.Equal("{\"GE1\":\"0,1\",\"GT1\":\"0,1\",\"GF1\":\"0,1\"}", (string)ServerProfile("3")["armyData"]);
 		}
 	}
 
@@ -87,7 +88,8 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void TheAchievementBadgeKeepsItsCountWhenTheFocusMoves() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3", "tap btn_soldier", "wait 1")) {
+		// The starter plane has earned the first star of the planes achievement.
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_soldier", "wait 1")) {
 			Assert.Equal("1", GameHost.TextOf("upgradeUI/achieveAlert/myText"));
 			Assert.Equal("0", GameHost.TextOf("upgradeUI/soldierAlert/myText"));
 		}
@@ -116,28 +118,45 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void BrowsingFocusesEachCategorysUnitAndMarksOwnedOnesWatched() {
-		using (GameHost host = Run("tap btn_tank", "wait 1")) {
-			Assert.Equal("AT1", ModelCamera.Instance.GetCurrentUnit());
-			Assert.Equal("LEVEL 2 REQUIRED", GameHost.TextOf("UnitLockArea/text_unlock"));
-			// A unit still locked by level stays "new".
-			Assert.False(PersistentDataHelper.IsWatchedNewUnit("AT1"));
-			host.Execute("tap btn_soldier");
-			host.Execute("wait 1");
+		using (GameHost host = Run("tap btn_soldier", "wait 1")) {
 			Assert.Equal("AE1", ModelCamera.Instance.GetCurrentUnit());
 			Assert.True(PersistentDataHelper.IsWatchedNewUnit("AE1"));
+			host.Execute("touch 700 300");
+			host.Execute("wait 1");
+			Assert.Equal("AE2", ModelCamera.Instance.GetCurrentUnit());
+			Assert.Equal("LEVEL 2 REQUIRED", GameHost.TextOf("UnitLockArea/text_unlock"));
+			// A unit still locked by level stays "new".
+			Assert.False(PersistentDataHelper.IsWatchedNewUnit("AE2"));
+			host.Execute("tap btn_tank");
+			host.Execute("wait 1");
+			Assert.Equal("AT1", ModelCamera.Instance.GetCurrentUnit());
+			Assert.True(PersistentDataHelper.IsWatchedNewUnit("AT1"));
 		}
 	}
 
 	// ---- job 7: unlock a unit ----
 
+	/// <summary>The soldier tab's second model, the infantry AE2 (a new player owns the rifleman AE1 beside it).</summary>
+	static readonly string[] Infantry = { "tap btn_soldier", "wait 1", "touch 700 300", "wait 1" };
+
+	[Fact]
+	public void AtItsLevelAUnitIsUnlockedAndBoughtForItsSilverPrice() {
+		GuestWith("exp", 100);
+		using (GameHost host = StartTests.Run(data, Concat(new[] { "wait 3" }, Infantry, new[] { "tap btn_purchase", "wait 1", "tap buyBtn", "wait 2" }))) {
+			Assert.Equal("[Main_New] country=USA gold=30 silver=2400 exp=100 level=2", host.Status());
+			Assert.Equal(1, Player.GetUnitCapacity("AE2"));
+			Assert.Equal("0,1", (string)JsonNode.Parse((string)ServerProfile()["armyData"])["AE2"]);
+		}
+	}
+
 	[Fact]
 	public void BuyingAUnitEarlySpendsItsPriceAndPostsItsCapacity() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2")) {
-			Assert.Equal(Status(30, 400), host.Status());
-			Assert.Equal(1, Player.GetUnitCapacity("AF1"));
+		using (GameHost host = Run(Concat(Infantry, new[] { "tap btn_early", "wait 1", "tap buyBtn", "wait 2" }))) {
+			Assert.Equal(Status(30, 1600), host.Status());
+			Assert.Equal(1, Player.GetUnitCapacity("AE2"));
 			JsonObject army = JsonNode.Parse((string)ServerProfile()["armyData"]).AsObject();
-			Assert.Equal("0,1", (string)army["AF1"]);
-			Assert.Equal(400, (int)ServerProfile()["silver"]);
+			Assert.Equal("0,1", (string)army["AE2"]);
+			Assert.Equal(1600, (int)ServerProfile()["silver"]);
 		}
 	}
 
@@ -186,19 +205,22 @@ public class MenuTests : GameTest {
 	// ---- job 24: not enough currency ----
 
 	[Fact]
-	public void AUnitTooDearLeadsToTheShopsSilverTab() {
-		using (GameHost host = Run("tap banner/btn_silver", "wait 3", "tap shopUI/btn_close", "wait 1",
-			"tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2",
-			"tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 1")) {
+	public void AUnitTooDearPostsNothingAndLeadsToTheShopsSilverTab() {
+		// A guest with 1000 silver; the infantry costs 1400 early.
+		GuestWith("silver", 1000);
+		using (GameHost host = StartTests.Run(data, Concat(new[] { "wait 3", "tap banner/btn_silver", "wait 3", "tap shopUI/btn_close", "wait 1" },
+			Infantry, new[] { "tap btn_early", "wait 1", "tap buyBtn", "wait 1" }))) {
 			Assert.Equal("NOT ENOUGH GOLD", GameHost.TextOf("MoreGold(Clone)/text_title"));
-			Assert.True(Player.GetUnitCapacity("AT1") < 0);
+			Assert.True(Player.GetUnitCapacity("AE2") < 0);
+			Assert.Null(JsonNode.Parse((string)ServerProfile()["armyData"])["AE2"]);
+			Assert.Equal(1000, (int)ServerProfile()["silver"]);
 			host.Execute("tap MoreGold(Clone)/btn_ok");
 			host.Execute("wait 1");
 			ShopUI shop = OutUIMgr.Instance.shopUI;
 			Assert.Equal(OutUIMgr.Instance.FocusPosition, shop.transform.position);
 			Assert.Equal(1f, ((UIScrollList)typeof(ShopUI).GetField("scrollList", System.Reflection.BindingFlags.NonPublic |
 				System.Reflection.BindingFlags.Instance).GetValue(shop)).ScrollPosition);
-			Assert.Equal(Status(30, 400), host.Status());
+			Assert.Equal(Status(30, 1000), host.Status());
 		}
 	}
 
@@ -206,13 +228,13 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void AFirstPlaneEarnsAStarWhoseRewardIsClaimedOnce() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3",
-			"tap upgradeUI/btn_achieveBtn", "wait 3")) {
+		// A new player owns the scout plane AF1.
+		using (GameHost host = Run("tap upgradeUI/btn_achieveBtn", "wait 3")) {
 			AchievementItem planes = UnityEngine.Object.FindObjectsOfType<AchievementItem>().Single(i => i.name == "item4");
 			Assert.Equal("1/1", planes.capText.Text);
 			host.Execute("tap item4/recieveBtn");
 			host.Execute("wait 2");
-			Assert.Equal(Status(35, 400), host.Status());
+			Assert.Equal(Status(35, 3000), host.Status());
 			Assert.False(planes.recieveBtn.gameObject.activeSelf);
 			Assert.Equal(35, (int)ServerProfile()["gold"]);
 			Assert.Contains("\"planes\":\"1,1\"", (string)ServerProfile()["achievementRec"]);
@@ -338,22 +360,12 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void BuyingEarlyCostsEightHundredSilverPerMissingLevel() {
-		using (GameHost host = Run("tap btn_tank", "wait 1")) {
-			// AT1: 1500 silver, unlocked at level 2; the player is level 1.
-			Assert.Equal("2300", GameHost.TextOf("UnitLockArea/text_cost_early"));
+		using (GameHost host = Run(Infantry)) {
+			// AE2: 600 silver, unlocked at level 2; the player is level 1.
+			Assert.Equal("1400", GameHost.TextOf("UnitLockArea/text_cost_early"));
 			host.Execute("tap btn_early");
 			host.Execute("wait 1");
-			Assert.Equal("2300", GameHost.TextOf("ItemInfoUI/payVal"));
-		}
-	}
-
-	[Fact]
-	public void AShortPurchasePostsNothing() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2",
-			"tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2")) {
-			JsonObject army = JsonNode.Parse((string)ServerProfile()["armyData"]).AsObject();
-			Assert.Null(army["AT1"]);
-			Assert.Equal(400, (int)ServerProfile()["silver"]);
+			Assert.Equal("1400", GameHost.TextOf("ItemInfoUI/payVal"));
 		}
 	}
 
@@ -387,24 +399,23 @@ public class MenuTests : GameTest {
 		.Concat(Enumerable.Range(0, 20).SelectMany(i => new[] { "tap AE1/button", "wait 4" }))
 		.Concat(new[] { "wait 160", "tap btn_ok", "wait 2" }).ToArray();
 
-	/// <summary>A new guest whose exp is then set in the server's store; the next start loads it.</summary>
-	void GuestWithExp(int exp, Action beforeQuit = null) {
+	/// <summary>A new guest, one of whose figures (exp, silver) is then set in the server's store; the next start loads it.</summary>
+	void GuestWith(string figure, int value, Action beforeQuit = null) {
 		using (GameHost host = StartTests.Run(data, "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3")) {
 			if (beforeQuit != null) beforeQuit();
 		}
 		string file = Path.Combine(data, "server", "server-profiles.json");
-		File.WriteAllText(file, File.ReadAllText(file).Replace("\"exp\":0,", "\"exp\":" + exp + ","));
+		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"" + figure + "\":\\d+,", "\"" + figure + "\":" + value + ","));
 	}
 
-	/// <summary>The OKs of the popups after a win that reaches level 3: level up, the achievement, the unlocked unit.</summary>
+	/// <summary>The OKs of the popups after a win that reaches level 3: level up, the achievement.</summary>
 	static void CloseLevelThreePopups(GameHost host) {
-		foreach (string c in new[] { "tap LevelUpUI(Clone)/btn_ok", "wait 1", "tap AchievementUnlocked(Clone)/btn_ok", "wait 1",
-			"tap UnitUnlockPanel(Clone)/btn_ok", "wait 1" }) host.Execute(c);
+		foreach (string c in new[] { "tap LevelUpUI(Clone)/btn_ok", "wait 1", "tap AchievementUnlocked(Clone)/btn_ok", "wait 1" }) host.Execute(c);
 	}
 
 	[Fact]
 	public void AWinThatReachesLevelThreeAsksForARatingAndRateOpensTheRatingPage() {
-		GuestWithExp(200);
+		GuestWith("exp", 200);
 		using (GameHost host = StartTests.Run(data, WinMission1)) {
 			Assert.Equal("[1] country=USA gold=32 silver=3200 exp=250 level=3", host.Status());
 			CloseLevelThreePopups(host);
@@ -421,7 +432,7 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void APlayerWhoHasRatedIsNotAskedAgain() {
-		GuestWithExp(200, () => PlayerPrefs.SetString("IsRated", "true"));
+		GuestWith("exp", 200, () => PlayerPrefs.SetString("IsRated", "true"));
 		using (GameHost host = StartTests.Run(data, WinMission1)) {
 			Assert.Equal("[1] country=USA gold=32 silver=3200 exp=250 level=3", host.Status());
 			CloseLevelThreePopups(host);

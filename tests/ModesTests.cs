@@ -89,7 +89,7 @@ public class ModesTests : GameTest {
 			Assert.Equal(new[] { "upgradeUI/btn_play", "cmUI/btn_mission", "MissionUI/mapControl", "1/btn_attack", "prepareBattleUI/btn_attack",
 				"slideArea/sourceIcon" }, Pointers(host));
 			Assert.Equal(1, PrepareBatttleManager.Instance.TotalEquipedNum);
-			// The step goes on to the attack once three units are equipped; a new player has one.
+			// The step goes on to the attack once three units are equipped; this player equips only the rifleman.
 			Assert.Null(GameHost.FindControl("prepareBattleUI/btn_attack"));
 			Assert.True(PersistentDataHelper.isCompletedGuide());
 		}
@@ -102,17 +102,13 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
-	public void Job18_WithThreeUnitsTheMenuGuideLeadsIntoTheFirstBattleAndLetsGoOfTheMenuAfterIt() {
-		GameHost host = new GameHost(data) { Out = TextWriter.Null };
-		// A server whose new profiles start with three units, the lineup the guide's equip step asks for.
-		host.Server.StarterArmy[1] = "{\"AE1\":\"0,1\",\"AT1\":\"0,1\",\"AF1\":\"0,1\"}";
-		host.Boot();
-		using (host) {
-			// The equip step counts the lineup as a tap lands, before the card takes it: the third unit's tap sees two, so a
-			// further tap goes on to the attack (and takes that unit off again).
-			foreach (string c in Concat(ToMainMenu, new[] { "wait 1", "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose",
-				"wait 2", "tap 1/btn_attack", "wait 2", "tap btn_attack", "wait 2", "tap AE1", "tap AT1", "tap AF1", "tap AF1", "wait 2",
-				"tap btn_attack", "wait 8" })) host.Execute(c);
+	public void Job18_TheMenuGuideLeadsANewPlayerIntoTheFirstBattleAndLetsGoOfTheMenuAfterIt() {
+		// A new profile owns one unit of each category, the lineup the guide's equip step asks for. The step counts the lineup
+		// as a tap lands, before the card takes it: the third unit's tap sees two, so a further tap goes on to the attack (and
+		// takes that unit off again).
+		using (GameHost host = StartTests.Run(data, Concat(ToMainMenu, new[] { "wait 1", "tap btn_play", "wait 2", "tap btn_mission", "wait 2",
+			"tap 1/btn_choose", "wait 2", "tap 1/btn_attack", "wait 2", "tap btn_attack", "wait 2", "tap AE1", "tap AT1", "tap AF1", "tap AF1",
+			"wait 2", "tap btn_attack", "wait 8" }))) {
 			Assert.Equal(new[] { "upgradeUI/btn_play", "cmUI/btn_mission", "MissionUI/mapControl", "1/btn_attack", "prepareBattleUI/btn_attack",
 				"slideArea/sourceIcon", "prepareBattleUI/btn_attack" }, Pointers(host));
 			Assert.StartsWith("[1]", host.Status());

@@ -87,7 +87,7 @@ public class ShopTests : GameTest {
 			host.Execute("tap BundlePackUI/btn_buy");
 			host.Execute("wait 1");
 			Assert.Equal("[Main_New] country=USA gold=80 silver=8000 exp=0 level=1", host.Status());
-			Assert.Equal(1, Player.Instance.UnitCapacity("AT1"));
+			Assert.Equal(1, Player.Instance.UnitCapacity("AE2"));
 			Assert.Equal(IAPProductName.Null, UnityEngine.Object.FindObjectOfType<Push>().currentProductName);
 			Assert.Equal("Tap on btn_push ignored", Tap(host, "btn_push"));
 		}
@@ -113,7 +113,7 @@ public class ShopTests : GameTest {
 		}
 		using (GameHost host = StartTests.Run(data, "wait 5")) {
 			Push push = UnityEngine.Object.FindObjectOfType<Push>();
-			Assert.Equal("AT1", push.CurrentUnitNameWithContry);
+			Assert.Equal("AE2", push.CurrentUnitNameWithContry);
 			Assert.Equal("1", PlayerPrefs.GetString("LastUnitName"));
 			Assert.Equal("3 Days", push.GetTimeLeft());
 			// It shows by itself on the unit's info panel, at its gold price.

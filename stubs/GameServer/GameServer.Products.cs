@@ -9,7 +9,7 @@ public partial class GameServer {
 		JsonObject p = new JsonObject();
 		double[] prices = { 0.99, 4.99, 9.99, 19.99, 49.99 };
 		int[] golds = { 10, 55, 120, 250, 650 };
-		string[] units = { "AT1", "AF1", "AF5", "GT1", "GF1", "GF5" };
+		string[] units = { "AE2", "AF1", "AF5", "GE2", "GF1", "GF5" };
 		IAPProductManager skus = IAPProductManager.Inst;
 		Country[] nations = { Country.USA, Country.DE };
 		for (int n = 0; n < 2; n++) {
@@ -28,7 +28,7 @@ public partial class GameServer {
 		for (int i = 0; i < 3; i++) {
 			p[skus.GetExchangeProducIdentifier(ExchangePack.SilverPack1 + i)] = new JsonObject { ["gold"] = exchangeGold[i], ["silver"] = exchangeSilver[i] };
 		}
-		string[] offers = { "T1", "F1", "F5", "E1" };
+		string[] offers = { "E2", "F1", "F5", "E1" };
 		for (int i = 0; i < 4; i++) p[(i + 1).ToString()] = new JsonObject { ["Unit"] = offers[i], ["gold"] = 80 + 20 * i };
 		return p;
 	}

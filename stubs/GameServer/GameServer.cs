@@ -27,8 +27,9 @@ public partial class GameServer {
 
 	/// <summary>The client version this server serves; any other gets error -32002.</summary>
 	public string Version;
-	/// <summary>Profile values of a new country profile; armyData per country code gets the starter unit.</summary>
-	public Dictionary<int, string> StarterArmy = new Dictionary<int, string> { { 1, "{\"AE1\":\"0,1\"}" }, { 3, "{\"GE1\":\"0,1\"}" } };
+	/// <summary>Profile values of a new country profile; armyData per country code gets the starter units, one of each category.</summary>
+	public Dictionary<int, string> StarterArmy = new Dictionary<int, string> {
+		{ 1, "{\"AE1\":\"0,1\",\"AT1\":\"0,1\",\"AF1\":\"0,1\"}" }, { 3, "{\"GE1\":\"0,1\",\"GT1\":\"0,1\",\"GF1\":\"0,1\"}" } };
 	public int StartGold = 30, StartSilver = 3000;
 	/// <summary>Product table answered to profile:GetProductInfo and used by profile:validationReceipt: id → {price, gold, …} (GameServer.Products.cs).</summary>
 	public JsonObject Products = DefaultProducts();
