@@ -65,7 +65,11 @@ public static partial class Scenes {
 		GamePanelUI panel = Make<GamePanelUI>("GamePanelUI", ui.transform);
 		Bind(panel, "btn_pause", "OnTapPause");
 		Bind(panel, "btn_speedUp", "OnTapSpeedUp");
-		Make<BuildBarControl>("BuildBarControl", ui.transform, b => b.sourceItemObj = (GameObject)Resources.Load("Prefab/UI/InGame/BuildItem"));
+		// The build bar lies deeper than the masks that the battle's panels spread 21 behind the point they come in at.
+		Make<BuildBarControl>("BuildBarControl", ui.transform, b => {
+			b.sourceItemObj = (GameObject)Resources.Load("Prefab/UI/InGame/BuildItem");
+			b.transform.localPosition = new Vector3(0, 0, 30);
+		});
 		new GameObject("BattleLog").AddComponent<BattleLog>();
 		GameObject opp = new GameObject("OppositeCommander");
 		opp.SetActive(false);

@@ -165,6 +165,18 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
+	public void Job17_ThePausePanelsMaskKeepsTheBuildCardFromBuilding() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap btn_pause", "tap AE1/button", "wait 1" }))) {
+			// The mask lies between the camera and the build bar: the card takes no tap until a tap on the mask resumes.
+			Assert.Null(GameHost.FindControl("AE1/button"));
+			Assert.False(Logged(host, "player AE1 enters"));
+			foreach (string c in new[] { "tap btn_mask", "wait 1", "tap AE1/button" }) host.Execute(c);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(Logged(host, "player AE1 enters"));
+		}
+	}
+
+	[Fact]
 	public void TheResultScreensButtonsWaitOutOfReachUntilTheFightEnds() {
 		using (GameHost host = StartTests.Run(data, Start("1"))) {
 			StringWriter shown = new StringWriter();

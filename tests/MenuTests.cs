@@ -87,7 +87,8 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void TheAchievementBadgeKeepsItsCountWhenTheFocusMoves() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3", "tap btn_soldier", "wait 1")) {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3", "tap PurchaseSuccessUI(Clone)/btn_close",
+			"wait 1", "tap GainAchievementPanel(Clone)/btn_ok", "wait 1", "tap btn_soldier", "wait 1")) {
 			Assert.Equal("1", GameHost.TextOf("upgradeUI/achieveAlert/myText"));
 			Assert.Equal("0", GameHost.TextOf("upgradeUI/soldierAlert/myText"));
 		}
@@ -188,8 +189,8 @@ public class MenuTests : GameTest {
 	[Fact]
 	public void AUnitTooDearLeadsToTheShopsSilverTab() {
 		using (GameHost host = Run("tap banner/btn_silver", "wait 3", "tap shopUI/btn_close", "wait 1",
-			"tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2",
-			"tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 1")) {
+			"tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2", "tap PurchaseSuccessUI(Clone)/btn_close", "wait 1",
+			"tap GainAchievementPanel(Clone)/btn_ok", "wait 1", "tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 1")) {
 			Assert.Equal("NOT ENOUGH GOLD", GameHost.TextOf("MoreGold(Clone)/text_title"));
 			Assert.True(Player.GetUnitCapacity("AT1") < 0);
 			host.Execute("tap MoreGold(Clone)/btn_ok");
@@ -206,8 +207,8 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void AFirstPlaneEarnsAStarWhoseRewardIsClaimedOnce() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3",
-			"tap upgradeUI/btn_achieveBtn", "wait 3")) {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 3", "tap PurchaseSuccessUI(Clone)/btn_close",
+			"wait 1", "tap GainAchievementPanel(Clone)/btn_ok", "wait 1", "tap upgradeUI/btn_achieveBtn", "wait 3")) {
 			AchievementItem planes = UnityEngine.Object.FindObjectsOfType<AchievementItem>().Single(i => i.name == "item4");
 			Assert.Equal("1/1", planes.capText.Text);
 			host.Execute("tap item4/recieveBtn");
@@ -342,8 +343,8 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void AShortPurchasePostsNothing() {
-		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2",
-			"tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2")) {
+		using (GameHost host = Run("tap btn_super", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2", "tap PurchaseSuccessUI(Clone)/btn_close",
+			"wait 1", "tap GainAchievementPanel(Clone)/btn_ok", "wait 1", "tap btn_tank", "wait 1", "tap btn_early", "wait 1", "tap buyBtn", "wait 2")) {
 			JsonObject army = JsonNode.Parse((string)ServerProfile()["armyData"]).AsObject();
 			Assert.Null(army["AT1"]);
 			Assert.Equal(400, (int)ServerProfile()["silver"]);

@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>Jobs 21 (buy gold), 23 (offers), 33 (ads and analytics), 34 (version and session guard); through the start.</summary>
 public class ShopTests : GameTest {
-	static readonly string[] ShopMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5" };
+	static readonly string[] ShopMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5", "tap closeButton", "wait 1" };
 
 	public ShopTests() {
 		ChartBoostAndroid.Calls.Clear();

@@ -31,10 +31,10 @@ public abstract class TestHost : IDisposable {
 public abstract class GameTest : IDisposable {
 	protected readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-	/// <summary>A new guest picks USA and reaches the main menu.</summary>
-	protected static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3" };
-	/// <summary>The same, then the first visit's two questions answered (the guest name kept, no tutorial).</summary>
-	protected static readonly string[] ToMainMenu = Guest.Concat(new[] { "tap closeButton", "tap AskTutorialsPanel(Clone)/btn_close", "wait 1" }).ToArray();
+	/// <summary>A new guest picks USA, reaches the main menu and keeps the guest name offered there (its panel lies over the menu).</summary>
+	protected static readonly string[] Guest = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3", "tap closeButton", "wait 1" };
+	/// <summary>The same, then the first visit's other question answered (no tutorial).</summary>
+	protected static readonly string[] ToMainMenu = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_close", "wait 1" }).ToArray();
 
 	/// <summary>
 	/// The main menu of a returning player: the first visit (ToMainMenu) ends in the menu guide, which holds every button

@@ -77,14 +77,45 @@ public class UIManager : MonoBehaviour {
 	public void RemoveCamera(int index) { cameras.RemoveAt(index); }
 
 	// Whether a touch can reach the object: a UI camera of the loaded scene holds its layer in its mask and has it
-	// in view. The cameras of an unloaded scene are gone, and see nothing.
+	// in view, and the nearest collider on that camera's ray through it (on a layer the camera takes) lies no nearer
+	// than the object. The cameras of an unloaded scene are gone, and see nothing.
 	public bool Sees(GameObject go) {
 		foreach (UICamera c in cameras) {
 			if (c.camera == null || (c.mask.value & (1 << go.layer)) == 0) continue;
 			Vector3 v = c.camera.WorldToViewportPoint(go.transform.position);
-			if (v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f) return true;
+			if (v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f) return Nearest(c, go.transform.position) >= v.z;
 		}
 		return false;
+	}
+
+	// The distance from the camera's plane to the nearest collider that its ray through the point meets.
+	static float Nearest(UICamera c, Vector3 point) {
+		Transform cam = c.camera.transform;
+		Vector3 dir = cam.forward;
+		Vector3 origin = point - dir * Vector3.Dot(point - cam.position, dir);
+		float nearest = float.PositiveInfinity;
+		foreach (Collider col in FindObjectsOfType<Collider>()) {
+			if (!col.enabled || (c.mask.value & (1 << col.gameObject.layer)) == 0) continue;
+			float enter = float.NegativeInfinity, leave = float.PositiveInfinity;
+			Bounds b = col.bounds;
+			Slab(origin.x, dir.x, b.min.x, b.max.x, ref enter, ref leave);
+			Slab(origin.y, dir.y, b.min.y, b.max.y, ref enter, ref leave);
+			Slab(origin.z, dir.z, b.min.z, b.max.z, ref enter, ref leave);
+			if (enter <= leave && enter <= c.rayDepth) nearest = Mathf.Min(nearest, enter);
+		}
+		return nearest;
+	}
+
+	// One axis of the slab test: narrows the stretch of the ray that lies between the box's two faces on that axis.
+	// A box with no extent across the ray (a panel's, sized by sprites that have no size) has no face to enter.
+	static void Slab(float origin, float dir, float lo, float hi, ref float enter, ref float leave) {
+		if (dir == 0f) {
+			if (origin <= lo || origin >= hi) enter = float.PositiveInfinity;
+			return;
+		}
+		float t1 = (lo - origin) / dir, t2 = (hi - origin) / dir;
+		enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+		leave = Mathf.Min(leave, Mathf.Max(t1, t2));
 	}
 
 	// Runs the action after the given real time, at the earliest on the next frame, unless the owner is destroyed.
