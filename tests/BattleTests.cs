@@ -106,6 +106,14 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
+	public void Job13_ALongDragMovesTheCameraItsFullWay() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "drag 900 500 100 500", "wait 2" }))) {
+			// The view follows the finger a field unit a screen pixel, from x=-396 up to the field's right edge (x=395).
+			Assert.InRange(Camera.main.transform.position.x, 393f, 397f);
+		}
+	}
+
+	[Fact]
 	public void Job13_ABoughtFighterIsEquippedAndCalledInWhereItIsReleased() {
 		// A level-8 guest (exp set in the server's store) is offered the bundle with the fighter AF5; the test pays for it.
 		StartTests.Run(data, Guest).Dispose();

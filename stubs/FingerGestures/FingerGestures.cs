@@ -23,11 +23,21 @@ public static class FingerGestures {
 		Raise(new TapGesture { Position = screenPos, StartPosition = screenPos, Taps = 1, Fingers = Count(1) });
 	}
 
-	// A drag from one point to another: Started at the first point, one Updated move, Ended at the second point.
+	// Distance in pixels a fed drag's finger moves in one frame.
+	const float DragStep = 20f;
+
+	// A drag from one point to another as a moving finger gives it: Started at the first point, then an Updated move
+	// of at most DragStep pixels and a frame of the engine, until the finger is at the second point; it rests there a
+	// frame (the plug-in reports the stop as one more Updated, with no move) and Ended lifts it.
 	public static void FeedDrag(Vector2 from, Vector2 to) {
 		IFingerList one = Count(1);
 		Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = from, StartPosition = from, Fingers = one });
-		Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = to, StartPosition = from, DeltaMove = to - from, Fingers = one });
+		int steps = Mathf.Max(1, Mathf.CeilToInt(Vector2.Distance(from, to) / DragStep));
+		for (int i = 1; i <= steps + 1; i++) {
+			Vector2 at = Vector2.Lerp(from, to, (float)i / steps), last = Vector2.Lerp(from, to, (float)(i - 1) / steps);
+			Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = at, StartPosition = from, DeltaMove = at - last, Fingers = one });
+			EngineHost.Frame();
+		}
 		Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = to, StartPosition = from, Fingers = one });
 	}
 
