@@ -61,6 +61,9 @@ public static partial class Scenes {
 		uiMgr.gameEndUI.subMissions = Enumerable.Range(0, 3)
 			.Select(i => Make<SubMissionResult>("subMission" + i, uiMgr.gameEndUI.transform)).ToArray();
 		Park(ui.transform, uiMgr.DisappearPosition);
+		// The result screen's rating panel waits beside it off screen, where its own dismissal parks it, until
+		// GameEndUI.TryAskComment brings it in.
+		uiMgr.gameEndUI.commentUI.transform.position = new Vector3(1000, 2000, 0);
 		ui.SetActive(true);
 		GamePanelUI panel = Make<GamePanelUI>("GamePanelUI", ui.transform);
 		Bind(panel, "btn_pause", "OnTapPause");

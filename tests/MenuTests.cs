@@ -419,8 +419,18 @@ public class MenuTests : GameTest {
 		using (GameHost host = StartTests.Run(data, WinMission1)) {
 			Assert.Equal("[1] country=USA gold=32 silver=3200 exp=250 level=3", host.Status());
 			CloseLevelThreePopups(host);
-			GameEndUI end = GameUIMgr.Instance.gameEndUI;
-			Assert.Equal(end.transform.position, end.commentUI.transform.position);
+			Assert.Null(GameHost.FindControl("commentUI/rateBtn"));
+		}
+	}
+
+	[Fact]
+	public void RateTakesNoTapUntilTheGameAsks() {
+		using (GameHost host = Run("tap btn_play", "wait 1", "tap btn_mission", "wait 1", "tap 1/btn_choose", "wait 1", "tap 1/btn_attack",
+			"wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 8", "tap btn_pause", "tap btn_Quit", "wait 8", "tap btn_ok", "wait 2", "tap rateBtn", "wait 1")) {
+			// The result screen is up, its rating panel parked off screen: a lost level-1 battle asks for no rating.
+			Assert.NotNull(GameHost.FindControl("gameEndUI/btn_home"));
+			Assert.False(PlayerPrefs.HasKey("IsRated"));
+			Assert.DoesNotContain(host.Log, l => l.StartsWith("OpenURL:"));
 		}
 	}
 }
