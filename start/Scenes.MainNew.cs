@@ -40,6 +40,9 @@ public static partial class Scenes {
 		MainNewPrepare(mgr);
 		MainNewShop(mgr);
 		Make<ChangeGuestName>("ChangeGuestName");
+		// The interstitial ad after OutUIMgr and ChangeGuestName: its Start checks the flag theirs set when they show a
+		// first visit's panels.
+		Make<AD>("AD");
 		Make<AndroidBack>("AndroidBack");
 		new GameObject("ButtonSound").AddComponent<AudioSource>();
 		MainNewGuide(mgr);

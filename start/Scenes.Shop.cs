@@ -4,14 +4,13 @@ using UnityEngine;
 
 public static partial class Scenes {
 	/// <summary>
-	/// The main menu's offer object (Push), its button on the main screen ("btn_push") and the interstitial ad,
-	/// made before the scene's other objects: several of those look Push up in their Awake (a scene's objects all
-	/// exist before any Awake runs), and the offer button must be set up before the product list arrives.
+	/// The main menu's offer object (Push) and its button on the main screen ("btn_push"), made before the scene's
+	/// other objects: several of those look Push up in their Awake (a scene's objects all exist before any Awake runs),
+	/// and the offer button must be set up before the product list arrives.
 	/// </summary>
 	static void MainNewOffers() {
 		Make<Push>("Push");
 		Make<PushButtonControl>("PushButton");
-		Make<AD>("AD");
 	}
 
 	/// <summary>

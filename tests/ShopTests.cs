@@ -124,8 +124,12 @@ public class ShopTests : GameTest {
 	// ---- job 33: ads and analytics ----
 
 	[Fact]
-	public void TheMainMenuShowsTheCachedInterstitialAndAnalyticsHearTheLaunch() {
-		using (GameHost host = Run(data)) {
+	public void TheMainMenuShowsTheCachedInterstitialOnALaterVisitAndAnalyticsHearTheLaunch() {
+		using (GameHost host = Return(h => {
+			// A first visit's name panel and tutorial question come first: no interstitial over them.
+			Assert.DoesNotContain("showInterstitial()", ChartBoostAndroid.Calls);
+			ChartBoostAndroid.Calls.Clear();
+		})) {
 			Assert.Equal(new[] { "init(YOUR_CHARTBOOST_APP_ID, YOUR_CHARTBOOST_APP_SIGNATURE)", "onStart()", "cacheInterstitial()",
 				"hasCachedInterstitial()", "showInterstitial()" }, ChartBoostAndroid.Calls);
 			Assert.Contains("ChartBoost: interstitial shown", host.Log);
@@ -137,6 +141,7 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void NoAdForAPlayerWhoseProfileTurnsAdsOff() {
 		using (GameHost host = Run(data)) {
+			PersistentDataHelper.RecordTryTutorial();
 		}
 		string file = Path.Combine(data, "server", "server-profiles.json");
 		File.WriteAllText(file, File.ReadAllText(file).Replace("\"adShow\":1", "\"adShow\":0"));
