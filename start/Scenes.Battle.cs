@@ -61,11 +61,18 @@ public static partial class Scenes {
 		uiMgr.gameEndUI.subMissions = Enumerable.Range(0, 3)
 			.Select(i => Make<SubMissionResult>("subMission" + i, uiMgr.gameEndUI.transform)).ToArray();
 		Park(ui.transform, uiMgr.DisappearPosition);
+		// The result screen's rating panel waits beside it off screen, where its own dismissal parks it, until
+		// GameEndUI.TryAskComment brings it in.
+		uiMgr.gameEndUI.commentUI.transform.position = new Vector3(1000, 2000, 0);
 		ui.SetActive(true);
 		GamePanelUI panel = Make<GamePanelUI>("GamePanelUI", ui.transform);
 		Bind(panel, "btn_pause", "OnTapPause");
 		Bind(panel, "btn_speedUp", "OnTapSpeedUp");
-		Make<BuildBarControl>("BuildBarControl", ui.transform, b => b.sourceItemObj = (GameObject)Resources.Load("Prefab/UI/InGame/BuildItem"));
+		// The build bar lies deeper than the masks that the battle's panels spread 21 behind the point they come in at.
+		Make<BuildBarControl>("BuildBarControl", ui.transform, b => {
+			b.sourceItemObj = (GameObject)Resources.Load("Prefab/UI/InGame/BuildItem");
+			b.transform.localPosition = new Vector3(0, 0, 30);
+		});
 		new GameObject("BattleLog").AddComponent<BattleLog>();
 		GameObject opp = new GameObject("OppositeCommander");
 		opp.SetActive(false);

@@ -106,6 +106,14 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
+	public void Job13_ALongDragMovesTheCameraItsFullWay() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "drag 900 500 100 500", "wait 2" }))) {
+			// The view follows the finger a field unit a screen pixel, from x=-396 up to the field's right edge (x=395).
+			Assert.InRange(Camera.main.transform.position.x, 393f, 397f);
+		}
+	}
+
+	[Fact]
 	public void Job13_ABoughtFighterIsEquippedAndCalledInWhereItIsReleased() {
 		// A level-8 guest (exp set in the server's store) is offered the bundle with the fighter AF5; the test pays for it.
 		StartTests.Run(data, Guest).Dispose();
@@ -162,6 +170,18 @@ public class BattleTests : GameTest {
 		Assert.Equal(1, (int)p["loseOffline"]);
 		// A loss records no mission result: mission 1 is still to be won.
 		Assert.NotEqual(2, MissionState(p, "1"));
+	}
+
+	[Fact]
+	public void Job17_ThePausePanelsMaskKeepsTheBuildCardFromBuilding() {
+		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap btn_pause", "tap AE1/button", "wait 1" }))) {
+			// The mask lies between the camera and the build bar: the card takes no tap until a tap on the mask resumes.
+			Assert.Null(GameHost.FindControl("AE1/button"));
+			Assert.False(Logged(host, "player AE1 enters"));
+			foreach (string c in new[] { "tap btn_mask", "wait 1", "tap AE1/button" }) host.Execute(c);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(Logged(host, "player AE1 enters"));
+		}
 	}
 
 	[Fact]

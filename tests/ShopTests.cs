@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>Jobs 21 (buy gold), 23 (offers), 33 (ads and analytics), 34 (version and session guard); through the start.</summary>
 public class ShopTests : GameTest {
-	static readonly string[] ShopMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5" };
+	static readonly string[] ShopMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5", "tap closeButton", "wait 1" };
 
 	public ShopTests() {
 		ChartBoostAndroid.Calls.Clear();
@@ -124,8 +124,12 @@ public class ShopTests : GameTest {
 	// ---- job 33: ads and analytics ----
 
 	[Fact]
-	public void TheMainMenuShowsTheCachedInterstitialAndAnalyticsHearTheLaunch() {
-		using (GameHost host = Run(data)) {
+	public void TheMainMenuShowsTheCachedInterstitialOnALaterVisitAndAnalyticsHearTheLaunch() {
+		using (GameHost host = Return(h => {
+			// A first visit's name panel and tutorial question come first: no interstitial over them.
+			Assert.DoesNotContain("showInterstitial()", ChartBoostAndroid.Calls);
+			ChartBoostAndroid.Calls.Clear();
+		})) {
 			Assert.Equal(new[] { "init(YOUR_CHARTBOOST_APP_ID, YOUR_CHARTBOOST_APP_SIGNATURE)", "onStart()", "cacheInterstitial()",
 				"hasCachedInterstitial()", "showInterstitial()" }, ChartBoostAndroid.Calls);
 			Assert.Contains("ChartBoost: interstitial shown", host.Log);
@@ -137,6 +141,7 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void NoAdForAPlayerWhoseProfileTurnsAdsOff() {
 		using (GameHost host = Run(data)) {
+			PersistentDataHelper.RecordTryTutorial();
 		}
 		string file = Path.Combine(data, "server", "server-profiles.json");
 		File.WriteAllText(file, File.ReadAllText(file).Replace("\"adShow\":1", "\"adShow\":0"));
