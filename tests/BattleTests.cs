@@ -116,9 +116,7 @@ public class BattleTests : GameTest {
 	[Fact]
 	public void Job13_ABoughtFighterIsEquippedAndCalledInWhereItIsReleased() {
 		// A level-8 guest (exp set in the server's store) is offered the bundle with the fighter AF5; the test pays for it.
-		StartTests.Run(data, Guest).Dispose();
-		string file = Path.Combine(data, "server", "server-profiles.json");
-		File.WriteAllText(file, File.ReadAllText(file).Replace("\"exp\":0,", "\"exp\":1900,"));
+		GuestWith("exp", 1900);
 		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_push", "wait 1")) {
 			GoogleIAB.TestCompleteNextPurchase("order-af5", "signature");
 			foreach (string c in Concat(new[] { "tap BundlePackUI/btn_buy", "wait 2" }, Prepare("1"),

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -64,9 +63,7 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void TheSwitchPanelShowsThePlayTimesTheServerStored() {
-		StartTests.Run(data, Guest).Dispose();
-		string file = Path.Combine(data, "server", "server-profiles.json");
-		File.WriteAllText(file, File.ReadAllText(file).Replace("\"gameTime\":0,", "\"gameTime\":3725,"));
+		GuestWith("gameTime", 3725);
 		using (GameHost host = StartTests.Run(data, "wait 3", "tap banner/btn_profile", "wait 1", "tap switchCountry", "wait 2")) {
 			Assert.Equal("01:02:05", GameHost.TextOf("USA/text_time"));
 			Assert.Equal("00:00:00", GameHost.TextOf("DE/text_time"));
@@ -398,15 +395,6 @@ public class MenuTests : GameTest {
 		"wait 1", "tap 1/btn_attack", "wait 1", "tap AE1", "wait 1", "tap btn_attack", "wait 5" }
 		.Concat(Enumerable.Range(0, 20).SelectMany(i => new[] { "tap AE1/button", "wait 4" }))
 		.Concat(new[] { "wait 160", "tap btn_ok", "wait 2" }).ToArray();
-
-	/// <summary>A new guest, one of whose figures (exp, silver) is then set in the server's store; the next start loads it.</summary>
-	void GuestWith(string figure, int value, Action beforeQuit = null) {
-		using (GameHost host = StartTests.Run(data, "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3")) {
-			if (beforeQuit != null) beforeQuit();
-		}
-		string file = Path.Combine(data, "server", "server-profiles.json");
-		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"" + figure + "\":\\d+,", "\"" + figure + "\":" + value + ","));
-	}
 
 	/// <summary>The OKs of the popups after a win that reaches level 3: level up, the achievement.</summary>
 	static void CloseLevelThreePopups(GameHost host) {

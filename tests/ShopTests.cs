@@ -81,6 +81,17 @@ public class ShopTests : GameTest {
 	}
 
 	[Fact]
+	public void ALevelFourGuestIsOfferedTheVeteranBundleWithTheFighter() {
+		GuestWith("exp", 450);
+		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_push", "wait 1")) {
+			BundlePackUI bundle = UnityEngine.Object.FindObjectOfType<BundlePackUI>();
+			Assert.Equal("Veteran Bundle", bundle.titleText.Text);
+			Assert.Equal("$4.99", bundle.priceText.Text);
+			Assert.Equal(LanguageManager.Inst.GetText("AF5"), bundle.bundleName.Text);
+		}
+	}
+
+	[Fact]
 	public void ABoughtBundleBringsItsUnitAndTheOfferButtonGoes() {
 		using (GameHost host = Run(data, "tap btn_push", "wait 1")) {
 			GoogleIAB.TestCompleteNextPurchase("order-3", "signature");

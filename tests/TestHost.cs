@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +44,15 @@ public abstract class GameTest : IDisposable {
 	protected GameHost MainMenu(params string[] commands) {
 		StartTests.Run(data, ToMainMenu).Dispose();
 		return StartTests.Run(data, new[] { "wait 3" }.Concat(commands).ToArray());
+	}
+
+	/// <summary>A new guest, one of whose figures (exp, silver) is then set in the server's store; the next start loads it.</summary>
+	protected void GuestWith(string figure, int value, Action beforeQuit = null) {
+		using (GameHost host = StartTests.Run(data, "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 3")) {
+			if (beforeQuit != null) beforeQuit();
+		}
+		string file = Path.Combine(data, "server", "server-profiles.json");
+		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"" + figure + "\":\\d+,", "\"" + figure + "\":" + value + ","));
 	}
 
 	public virtual void Dispose() {

@@ -9,7 +9,7 @@ public partial class GameServer {
 		JsonObject p = new JsonObject();
 		double[] prices = { 0.99, 4.99, 9.99, 19.99, 49.99 };
 		int[] golds = { 10, 55, 120, 250, 650 };
-		string[] units = { "AE2", "AF1", "AF5", "GE2", "GF1", "GF5" };
+		string[] units = { "AE2", "AF5", "AF5", "GE2", "GF5", "GF5" };
 		IAPProductManager skus = IAPProductManager.Inst;
 		Country[] nations = { Country.USA, Country.DE };
 		for (int n = 0; n < 2; n++) {
