@@ -50,7 +50,10 @@ public static partial class Scenes {
 		Park(mgr.transform, mgr.DisappearPosition);
 	}
 
-	/// <summary>The main screen under UpgradeUI: its buttons, the unit lock area, the four technology buttons and the unit stats panel.</summary>
+	/// <summary>
+	/// The main screen under UpgradeUI: its buttons, the unit lock area, the four technology buttons and the unit stats
+	/// panel. It lies deeper than the masks that the menu's panels spread up to 21 behind the point they come in at.
+	/// </summary>
 	static void MainScreen(UpgradeUI u) {
 		Button(u.transform, "btn_play", u, "OnChooseModel");
 		Button(u.transform, "btn_info", u, "OnTapInfo");
@@ -79,6 +82,7 @@ public static partial class Scenes {
 			a.proBar_withTech = Slots<UIProgressBar>(a.transform, "proBar_withTech", 6);
 			a.proBar_noTech = Slots<UIProgressBar>(a.transform, "proBar_noTech", 6);
 		});
+		u.transform.localPosition = new Vector3(0, 0, 30);
 	}
 
 	/// <summary>A row of child objects NAME0, NAME1, ... each carrying T.</summary>

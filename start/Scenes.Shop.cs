@@ -6,11 +6,11 @@ public static partial class Scenes {
 	/// <summary>
 	/// The main menu's offer object (Push) and its button on the main screen ("btn_push"), made before the scene's
 	/// other objects: several of those look Push up in their Awake (a scene's objects all exist before any Awake runs),
-	/// and the offer button must be set up before the product list arrives.
+	/// and the offer button must be set up before the product list arrives. The button lies as deep as the main screen.
 	/// </summary>
 	static void MainNewOffers() {
 		Make<Push>("Push");
-		Make<PushButtonControl>("PushButton");
+		Make<PushButtonControl>("PushButton", null, b => b.transform.position = new Vector3(0, 0, 30));
 	}
 
 	/// <summary>

@@ -14,9 +14,9 @@ public class BattleTests : GameTest {
 		return MissionMap.Concat(new[] { "tap " + mission + "/btn_choose", "wait 1", "tap " + mission + "/btn_attack", "wait 1" }).ToArray();
 	}
 
-	/// <summary>A new guest equips a rifleman for the mission and starts it; the fight begins after the loading scene.</summary>
+	/// <summary>A returning guest equips a rifleman for the mission and starts it; the fight begins after the loading scene.</summary>
 	static string[] Start(string mission) {
-		return Guest.Concat(Prepare(mission)).Concat(new[] { "tap AE1", "wait 1", "tap btn_attack", "wait 5" }).ToArray();
+		return Prepare(mission).Concat(new[] { "tap AE1", "wait 1", "tap btn_attack", "wait 5" }).ToArray();
 	}
 
 	/// <summary>Builds a rifleman every few seconds until the enemy camp falls, then the result screens.</summary>
@@ -32,7 +32,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job10_TheMapSelectsAnOpenMissionButNotALockedOne() {
-		using (GameHost host = StartTests.Run(data, Concat(Guest, MissionMap, new[] { "tap 2/btn_choose", "tap 1/btn_choose", "wait 1" }))) {
+		using (GameHost host = MainMenu(Concat(MissionMap, new[] { "tap 2/btn_choose", "tap 1/btn_choose", "wait 1" }))) {
 			Assert.Equal("1", MissionManager.Instance.CurMission);
 			Assert.True(GameHost.FindControl("1/btn_attack") != null);
 			Assert.True(GameHost.FindControl("2/btn_attack") == null);
@@ -41,7 +41,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job11_EquippingAndUnequippingAUnitIsSavedInPrefs() {
-		using (GameHost host = StartTests.Run(data, Concat(Guest, Prepare("1"), new[] { "tap AE1", "wait 1" }))) {
+		using (GameHost host = MainMenu(Concat(Prepare("1"), new[] { "tap AE1", "wait 1" }))) {
 			Assert.Equal(1, PrepareBatttleManager.Instance.TotalEquipedNum);
 			Assert.Equal("AE1,", PlayerPrefs.GetString("EquipedData_USA"));
 			host.Execute("tap 0/btn_cancel");
@@ -52,7 +52,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job12_AttackLoadsTheMissionSceneThroughLoading() {
-		using (GameHost host = StartTests.Run(data, Start("1"))) {
+		using (GameHost host = MainMenu(Start("1"))) {
 			Assert.Equal("[1] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<OppositeCommander2D>());
 			Assert.Null(UnityEngine.Object.FindObjectOfType<Loading>());
@@ -64,7 +64,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job13_BuiltUnitsAndEnemyWavesFightAndDie() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "tap btn_speedUp", "wait 40" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap AE1/button", "tap btn_speedUp", "wait 40" }))) {
 			Assert.True(Logged(host, "player AE1 enters"));
 			Assert.True(Logged(host, "game speed x2"));
 			Assert.True(Logged(host, "enemy GE1 enters"));
@@ -80,7 +80,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job13_ATwoFingerSwipeOrdersTheUnitsOnScreen() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
 			// The rifleman walks right towards the enemy; a swipe to the left turns it back.
 			float x = Rifleman().transform.position.x;
 			host.Execute("swipe Left");
@@ -91,7 +91,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job13_DraggingAUnitGivesItAPathEndingAtItsTargetCircle() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
 			// The rifleman is dragged from where it shows on the screen to (600, 350), the field's (-276, 30).
 			Vector3 at = Camera.main.WorldToScreenPoint(Rifleman().transform.position);
 			host.Execute(string.Format("drag {0:0} {1:0} 600 350", at.x, at.y));
@@ -107,7 +107,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job13_ALongDragMovesTheCameraItsFullWay() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "drag 900 500 100 500", "wait 2" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "drag 900 500 100 500", "wait 2" }))) {
 			// The view follows the finger a field unit a screen pixel, from x=-396 up to the field's right edge (x=395).
 			Assert.InRange(Camera.main.transform.position.x, 393f, 397f);
 		}
@@ -131,7 +131,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job14_15_16_AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
 			Assert.True(Logged(host, "enemy GB1 destroyed"));
 			Assert.True(Logged(host, "the fight ends: VICTORY!"));
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3200 exp=50 level=1", host.Status());
@@ -153,7 +153,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job16_17_PauseResumeSurrenderAndPlayAgain() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap btn_pause", "wait 1" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap btn_pause", "wait 1" }))) {
 			Assert.Equal(0f, Time.timeScale);
 			host.Execute("tap btn_Resume");
 			Assert.Equal(1f, Time.timeScale);
@@ -172,7 +172,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void Job17_ThePausePanelsMaskKeepsTheBuildCardFromBuilding() {
-		using (GameHost host = StartTests.Run(data, Concat(Start("1"), new[] { "tap btn_pause", "tap AE1/button", "wait 1" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap btn_pause", "tap AE1/button", "wait 1" }))) {
 			// The mask lies between the camera and the build bar: the card takes no tap until a tap on the mask resumes.
 			Assert.Null(GameHost.FindControl("AE1/button"));
 			Assert.False(Logged(host, "player AE1 enters"));
@@ -184,7 +184,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void TheResultScreensButtonsWaitOutOfReachUntilTheFightEnds() {
-		using (GameHost host = StartTests.Run(data, Start("1"))) {
+		using (GameHost host = MainMenu(Start("1"))) {
 			StringWriter shown = new StringWriter();
 			host.Out = shown;
 			host.Execute("tap btn_ok");
@@ -204,7 +204,7 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void TheFallenCampBreaksIntoDebrisThatFliesApartAndReturnsToThePool() {
-		using (GameHost host = StartTests.Run(data, Start("1"))) {
+		using (GameHost host = MainMenu(Start("1"))) {
 			for (int i = 0; i < 20; i++) {
 				host.Execute("tap AE1/button");
 				host.Execute("wait 4");

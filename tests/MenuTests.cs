@@ -178,12 +178,26 @@ public class MenuTests : GameTest {
 	public void ThePlayModesSetTheNetworkModeAndOpenTheirPanels() {
 		using (GameHost host = Run("tap upgradeUI/btn_play", "wait 1", "tap cmUI/btn_photon", "wait 1")) {
 			Assert.Equal(GameController.NetworkMode.Photon, GameController.Instance.networkMode);
+			// The prepare panel's mask covers the main screen; a tap on it closes the panel.
+			host.Execute("tap btn_mask");
+			host.Execute("wait 1");
 			host.Execute("tap upgradeUI/btn_play");
 			host.Execute("wait 1");
 			host.Execute("tap cmUI/btn_mission");
 			host.Execute("wait 1");
 			Assert.Equal(GameController.NetworkMode.None, GameController.Instance.networkMode);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(MissionUI)));
+		}
+	}
+
+	[Fact]
+	public void AnOpenPanelsMaskKeepsPlayFromATapUntilTheMaskIsTapped() {
+		using (GameHost host = Run("tap btn_gold", "wait 1")) {
+			// The shop's mask lies between the camera and the main screen; a tap on it closes the shop.
+			Assert.Null(GameHost.FindControl("btn_play"));
+			foreach (string c in new[] { "tap btn_mask", "wait 1", "tap btn_play", "wait 1" }) host.Execute(c);
+			Assert.Equal(OutUIMgr.Instance.DisappearPosition, OutUIMgr.Instance.shopUI.transform.position);
+			Assert.Equal(OutUIMgr.Instance.FocusPosition, OutUIMgr.Instance.cmUI.transform.position);
 		}
 	}
 

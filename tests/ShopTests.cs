@@ -71,7 +71,7 @@ public class ShopTests : GameTest {
 
 	[Fact]
 	public void TheOfferButtonShowsTheStarterBundleWhoseUnpaidPurchaseAddsNothing() {
-		using (GameHost host = Run(data, "tap btn_push", "wait 1", "tap BundlePackUI/btn_buy", "wait 1")) {
+		using (GameHost host = MainMenu("tap btn_push", "wait 1", "tap BundlePackUI/btn_buy", "wait 1")) {
 			BundlePackUI bundle = UnityEngine.Object.FindObjectOfType<BundlePackUI>();
 			Assert.Equal("Starter Bundle", bundle.titleText.Text);
 			Assert.Equal("$2.99", bundle.priceText.Text);
@@ -93,7 +93,7 @@ public class ShopTests : GameTest {
 
 	[Fact]
 	public void ABoughtBundleBringsItsUnitAndTheOfferButtonGoes() {
-		using (GameHost host = Run(data, "tap btn_push", "wait 1")) {
+		using (GameHost host = MainMenu("tap btn_push", "wait 1")) {
 			GoogleIAB.TestCompleteNextPurchase("order-3", "signature");
 			host.Execute("tap BundlePackUI/btn_buy");
 			host.Execute("wait 1");
