@@ -68,10 +68,10 @@ public static partial class Scenes {
 		GamePanelUI panel = Make<GamePanelUI>("GamePanelUI", ui.transform);
 		Bind(panel, "btn_pause", "OnTapPause");
 		Bind(panel, "btn_speedUp", "OnTapSpeedUp");
-		// The build bar lies deeper than the masks that the battle's panels spread 21 behind the point they come in at.
+		// The build bar lies behind the battle panels' masks.
 		Make<BuildBarControl>("BuildBarControl", ui.transform, b => {
 			b.sourceItemObj = (GameObject)Resources.Load("Prefab/UI/InGame/BuildItem");
-			b.transform.localPosition = new Vector3(0, 0, 30);
+			b.transform.localPosition = BehindMasks;
 		});
 		new GameObject("BattleLog").AddComponent<BattleLog>();
 		GameObject opp = new GameObject("OppositeCommander");

@@ -52,7 +52,7 @@ public static partial class Scenes {
 
 	/// <summary>
 	/// The main screen under UpgradeUI: its buttons, the unit lock area, the four technology buttons and the unit stats
-	/// panel. It lies deeper than the masks that the menu's panels spread up to 21 behind the point they come in at.
+	/// panel, placed behind the menu panels' masks once its children are made (they move with it).
 	/// </summary>
 	static void MainScreen(UpgradeUI u) {
 		Button(u.transform, "btn_play", u, "OnChooseModel");
@@ -82,7 +82,7 @@ public static partial class Scenes {
 			a.proBar_withTech = Slots<UIProgressBar>(a.transform, "proBar_withTech", 6);
 			a.proBar_noTech = Slots<UIProgressBar>(a.transform, "proBar_noTech", 6);
 		});
-		u.transform.localPosition = new Vector3(0, 0, 30);
+		u.transform.localPosition = BehindMasks;
 	}
 
 	/// <summary>A row of child objects NAME0, NAME1, ... each carrying T.</summary>

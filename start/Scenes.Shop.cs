@@ -10,7 +10,7 @@ public static partial class Scenes {
 	/// </summary>
 	static void MainNewOffers() {
 		Make<Push>("Push");
-		Make<PushButtonControl>("PushButton", null, b => b.transform.position = new Vector3(0, 0, 30));
+		Make<PushButtonControl>("PushButton", null, b => b.transform.position = BehindMasks);
 	}
 
 	/// <summary>

@@ -98,6 +98,12 @@ public static partial class Scenes {
 		return cam;
 	}
 
+	/// <summary>
+	/// The depth of a scene's screen controls under their UI root (the battle's build bar, the main screen, the offer
+	/// button): deeper than the masks that the panels spread up to 21 behind the point they come in at.
+	/// </summary>
+	static readonly Vector3 BehindMasks = new Vector3(0, 0, 30);
+
 	/// <summary>A manager's panels as the scene holds them: parked out of view at the given point until they are brought in.</summary>
 	static void Park(Transform manager, Vector3 at) {
 		foreach (Transform child in manager) {
