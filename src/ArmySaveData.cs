@@ -26,7 +26,7 @@ public class ArmySaveData
         catch
         {
             Debug.Log("Index Out of ");
-            _capacity = 1;
+            _capacity = EncodeNumber.encode(1);
         }
         
         _exp = EncodeNumber.encode(int.Parse(array[0]));
