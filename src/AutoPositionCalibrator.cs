@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Periodically asks the opponent for the true positions of hidden idle or attacking ground units
@@ -101,7 +102,7 @@ public class AutoPositionCalibrator : MonoBehaviour
 
     bool TryParseCoord(string _str, out float _value)
     {
-        return float.TryParse(_str, out _value) && !float.IsNaN(_value) && !float.IsInfinity(_value);
+        return float.TryParse(_str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _value) && !float.IsNaN(_value) && !float.IsInfinity(_value);
     }
 
     /// <summary>
@@ -298,14 +299,14 @@ public class AutoPositionCalibrator : MonoBehaviour
                         }
                         dataToSend.Append(idList[i]);
                         dataToSend.Append(",");
-                        dataToSend.Append(curPos.x.ToString("F1"));
+                        dataToSend.Append(curPos.x.ToString("F1", CultureInfo.InvariantCulture));
                         dataToSend.Append(',');
-                        dataToSend.Append(curPos.y.ToString("F1"));
+                        dataToSend.Append(curPos.y.ToString("F1", CultureInfo.InvariantCulture));
 
                         dataToSend.Append(",");
-                        dataToSend.Append(nextPos.x.ToString("F1"));
+                        dataToSend.Append(nextPos.x.ToString("F1", CultureInfo.InvariantCulture));
                         dataToSend.Append(',');
-                        dataToSend.Append(nextPos.y.ToString("F1"));
+                        dataToSend.Append(nextPos.y.ToString("F1", CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -446,9 +447,9 @@ public class AutoPositionCalibrator : MonoBehaviour
                 }
                 dataToSend.Append(idList[i]);
                 dataToSend.Append(",");
-                dataToSend.Append(curPos.x.ToString("F1"));
+                dataToSend.Append(curPos.x.ToString("F1", CultureInfo.InvariantCulture));
                 dataToSend.Append(',');
-                dataToSend.Append(curPos.y.ToString("F1"));
+                dataToSend.Append(curPos.y.ToString("F1", CultureInfo.InvariantCulture));
             }
         }
         // Same envelope as the waypoint reply, but each entry is "id,x,y", so three fields after
