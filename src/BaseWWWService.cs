@@ -25,16 +25,16 @@ public abstract class BaseWWWService : MonoBehaviour
     }
 
     /// <summary>
-    /// Blocks UI input and shows a spinner for the whole request; every path below must clear both
+    /// Unless isBackground, blocks UI input and shows a spinner for the whole request; every path below must clear both
     /// again.
     /// </summary>
     protected IEnumerator WaitForRequest(string url, Dictionary<string, string> post, bool isBackground, int requestId)
     {
-        if (UIManager.Exists())
+        if (!isBackground && UIManager.Exists())
         {
             UIManager.instance.blockInput = true;
         }
-        Util.ShowActivityIndicator();
+        if (!isBackground) Util.ShowActivityIndicator();
         // show the waiting spinning UI
         WWWForm form = new WWWForm();
 
@@ -75,15 +75,15 @@ public abstract class BaseWWWService : MonoBehaviour
         {
             if (OutUIMgr.Exit()) OutUIMgr.Instance.ShowConnectFailedBox();
             // Very important, ui will blocked before
-            if (UIManager.Exists()) UIManager.instance.blockInput = false;
-            Handheld.StopActivityIndicator();
+            if (!isBackground && UIManager.Exists()) UIManager.instance.blockInput = false;
+            if (!isBackground) Handheld.StopActivityIndicator();
             OnHTTPResponseTimeout(requestId);
         }
         else
         {
             // Unblock the input, maybe  should not do this here in case of overlap with other web requests
-            if (UIManager.Exists()) UIManager.instance.blockInput = false;
-            Handheld.StopActivityIndicator();
+            if (!isBackground && UIManager.Exists()) UIManager.instance.blockInput = false;
+            if (!isBackground) Handheld.StopActivityIndicator();
             // Print Error
             if (www.error != null)
             {
