@@ -137,9 +137,9 @@ public class BasicAttrManager
 		foreach (System.Xml.XmlNode oneUnit in rootNode.ChildNodes)
 		{
 			unitCode = oneUnit.Attributes["code"].Value;
-			unitScale = float.Parse(oneUnit.Attributes["scale"].Value);
-			unitPos.x = float.Parse(oneUnit.Attributes["x"].Value);
-			unitPos.y = float.Parse(oneUnit.Attributes["y"].Value);
+			unitScale = float.Parse(oneUnit.Attributes["scale"].Value, System.Globalization.CultureInfo.InvariantCulture);
+			unitPos.x = float.Parse(oneUnit.Attributes["x"].Value, System.Globalization.CultureInfo.InvariantCulture);
+			unitPos.y = float.Parse(oneUnit.Attributes["y"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			
 			// Add throws on a repeated code, so codes in UnitScaleData must be unique.
 			unitScaleDic.Add(unitCode,unitScale);
@@ -213,13 +213,13 @@ public class BasicAttrManager
 				switch(nodeNameArr[i])
 				{
 				case "atkRate":
-					atkAttr.rate = float.Parse(generalAttr);
+					atkAttr.rate = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "bulletCount":
 					atkAttr.bulletCountPerInterval = int.Parse(generalAttr);
 					break;
 				case "bulletInterval":
-					atkAttr.sparkOneBulletInterval = float.Parse(generalAttr);
+					atkAttr.sparkOneBulletInterval = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "atkRange":
 					atkAttr.attackRange = int.Parse(generalAttr);
@@ -228,29 +228,29 @@ public class BasicAttrManager
 					atkAttr.hitRange = int.Parse(generalAttr);
 					break;
 				case "apt":
-					atkAttr.apt = float.Parse(generalAttr);
+					atkAttr.apt = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "toSoldierHit":
-					atkAttr.power[0]=float.Parse(generalAttr);
+					atkAttr.power[0]=float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "toArmorHit":
-					atkAttr.power[1]=float.Parse(generalAttr);
+					atkAttr.power[1]=float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "toAirHit":
-					atkAttr.power[2] =float.Parse(generalAttr);
+					atkAttr.power[2] =float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "hp":
 					basicAttr.HP = int.Parse(generalAttr);
 					break;
 				case "speed":
-					basicAttr.moveSpeed = float.Parse(generalAttr);
+					basicAttr.moveSpeed = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "buildCost":
 					// Parsed as float then truncated, so "120.7" costs 120.
-					basicAttr.buildCoint =(int)(float.Parse(generalAttr)) ;
+					basicAttr.buildCoint =(int)(float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture)) ;
 					break;
 				case "coolTime":
-					basicAttr.coolingTime = float.Parse(generalAttr);
+					basicAttr.coolingTime = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "category":
 
@@ -268,13 +268,13 @@ public class BasicAttrManager
 					}
 					break;
 				case "armor":
-					basicAttr.armor = float.Parse(generalAttr);
+					basicAttr.armor = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "avoid":
-					basicAttr.avoid = float.Parse(generalAttr);
+					basicAttr.avoid = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "cri":
-					basicAttr.cri = float.Parse(generalAttr);
+					basicAttr.cri = float.Parse(generalAttr, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				}
 				// Set inside the loop, so a row shorter than the category column still records the
@@ -300,7 +300,7 @@ public class BasicAttrManager
 		foreach(DictionaryEntry item in hashtableLevelUpData)
 		{
 			string name = item.Key.ToString() ;
-			float num =float.Parse(item.Value.ToString());
+			float num =System.Convert.ToSingle(item.Value, System.Globalization.CultureInfo.InvariantCulture);
 			// Add throws on duplicate keys in InGameLevelUp.
 			InGameLevelUpFactorDic.Add( name , num );
 		}

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -47,5 +49,27 @@ public class CommanderLevelTests : TestHost {
 		Assert.Equal(BasicAttrManager.instance.GetTotalCmdExpAtLevel(4) - level3, DataUtil.GetCmdLevelUpExp(3));
 		player.AddExp(DataUtil.GetMaxCmdExp() * 2);
 		Assert.Equal(DataUtil.GetCmdLevel(DataUtil.GetMaxCmdExp()), player.Level);
+	}
+}
+
+public class UnitDataTests : TestHost {
+	/// <summary>A device whose culture writes a decimal comma reads the units' figures as any other device.</summary>
+	[Fact]
+	public void UnitFiguresReadTheSameUnderADecimalCommaCulture() {
+		BasicAttrManager attrs = BasicAttrManager.instance;
+		string Figures() => string.Join(";", attrs.GetCodeList(Country.USA).Concat(attrs.GetCodeList(Country.DE)).Select(code => {
+			AttackAttr a = attrs.GetAttackAttr(code);
+			BasicAttr b = attrs.GetBasicAttr(code);
+			return System.FormattableString.Invariant($"{a.rate} {a.sparkOneBulletInterval} {a.apt} {a.power[0]} {a.power[1]} {a.power[2]} {b.moveSpeed} {b.coolingTime} {b.armor} {b.avoid} {b.cri}");
+		}));
+		string figures = Figures();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try {
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			attrs.LoadUnitGeneralData();
+			Assert.Equal(figures, Figures());
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
