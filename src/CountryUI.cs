@@ -238,6 +238,8 @@ public class CountryUI : BasePanel
 	{
 		if(result.GetType() == typeof(string)) {
 			Debug.LogError(result.GetType().Name + " / " + result);
+			UIManager.instance.blockInput = false;
+			return;
 		}
 		
 		Hashtable array = (Hashtable)result;
@@ -256,11 +258,13 @@ public class CountryUI : BasePanel
 	void OnUserInfoUpdateError(object result)
 	{
 		Debug.LogError("Update Error");
+		UIManager.instance.blockInput = false;
 	}
 	
 	void OnUserInfoUpdateTimeout()
 	{
 		Debug.LogError("UserInfo Update Timeout!");
+		UIManager.instance.blockInput = false;
 	}
 	
 	void CreateUserData(Country _country)
