@@ -35,7 +35,7 @@ public class DefIcon : MonoBehaviour
 		if (!_isHide)
 			_transform.localPosition = DisplayAttributeManager.Instance.MapWorldPointToUI(_owner.position) + offset;
 
-		if (isVisible == false)
+		if (_isHide || isVisible)
 			_sprite.Hide(_isHide);
 	}
 
