@@ -45,21 +45,26 @@ public class EffectSpeedArea : MonoBehaviour {
 			return;
 		}
 
-		// A unit already inside another zone is ignored here, so overlapping zones never send a
-		// second enter for it.
-		if (unitsInSpeedArea.Contains (_unit)) {
-			return;
-		} 
-			
-		if (exsitUnit.Add (_unit)) {
+		// A unit already inside another zone is recorded here without a new enter, so overlapping
+		// zones never send a second enter for it.
+		if (exsitUnit.Add (_unit) && unitsInSpeedArea.Add (_unit)) {
 			GroupManager.Instance.GroupEnterSpeedArea (_unit);
-			unitsInSpeedArea.Add (_unit);
 		}
+	}
+
+	private static bool InAnyArea (BasicUnit _unit)
+	{
+		foreach (EffectSpeedArea area in FindObjectsOfType<EffectSpeedArea> ()) {
+			if (area.exsitUnit.Contains (_unit)) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	void UnitExit (BasicUnit _unit)
 	{
-		if (exsitUnit.Remove (_unit)) {
+		if (exsitUnit.Remove (_unit) && !InAnyArea (_unit)) {
 			GroupManager.Instance.GroupExitSpeedArea (_unit);
 			unitsInSpeedArea.Remove (_unit);
 		}
@@ -87,7 +92,7 @@ public class EffectSpeedArea : MonoBehaviour {
 	/// </summary>
 	void OnUnitDestroy (BasicUnit _unit)
 	{
-		if (exsitUnit.Remove (_unit)) {
+		if (exsitUnit.Remove (_unit) && !InAnyArea (_unit)) {
 			GroupManager.Instance.GroupExitSpeedArea (_unit);
 			unitsInSpeedArea.Remove (_unit);
 		}
