@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Tuning values read once, in the static constructor, from the EtceteraValue JSON resource, where
@@ -145,9 +146,9 @@ public class EtceteraValue
 	
 	public static float GetFloat( string _key )
 	{
-        // float.Parse uses the current culture, so the decimal separator in the data must match
-        // it.
-        return float.Parse( (string) dataTable[_key] );
+        // float.Parse uses the invariant culture, so the data uses a dot as the decimal
+        // separator.
+        return float.Parse( (string) dataTable[_key], CultureInfo.InvariantCulture );
     }
 
     public static string GetString(string _key)
