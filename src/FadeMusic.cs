@@ -16,10 +16,10 @@ public class FadeMusic : MonoBehaviour {
 		ap.delay = 0.0f;
 		ap.duration = 5.0f;
 		ap.easing = EZAnimation.EASING_TYPE.Linear;
-		// By mode adds floatVal2 (0.5) to the volume over 5 seconds rather than setting an
+		// By mode adds floatVal (0.5) to the volume over 5 seconds rather than setting an
 		// absolute target.
 		ap.mode = EZAnimation.ANIM_MODE.By;
-		ap.floatVal = 0.0f;
+		ap.floatVal = 0.5f;
 		ap.floatVal2 = 0.5f;
 		trans.animParams[0] = ap;
 
