@@ -153,7 +153,7 @@ public class GameController : MonoBehaviour{
             }
         }
 
-        if (Time.time < waitTime + 2.0f)
+        if (Time.time < waitTime + 2.0f && ping.time >= 0)
         {
             ifConnect = true;
         }
