@@ -39,7 +39,7 @@ public class GameEtceteraData
 		XmlDocument categoryDoc = new XmlDocument();
 		string doc = Util.GetRecourceText("UnitCategory");
         categoryDoc.LoadXml(doc);           
-		XmlNode categoryRoot = categoryDoc.ChildNodes[0];
+		XmlNode categoryRoot = categoryDoc.DocumentElement;
 		foreach (XmlNode categoryNode in categoryRoot.ChildNodes)
 		{
 			ArmyCategory category = ArmyCategory.SOLDIERS;
@@ -61,6 +61,10 @@ public class GameEtceteraData
 			}
 			foreach (XmlNode unitNode in categoryNode.ChildNodes)
 			{
+				if (unitNode.NodeType != XmlNodeType.Element)
+				{
+					continue;
+				}
 				// Every unit node needs a code attribute. If a code appears more than once, the
 				// later category wins.
 				categoryDic[unitNode.Attributes["code"].Value] = category;
