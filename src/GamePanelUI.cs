@@ -170,7 +170,7 @@ public class GamePanelUI : MonoBehaviour
 
         if (_paused)    // record the time
         {
-            enterPauseTime = Time.timeSinceLevelLoad;
+            enterPauseTime = Time.realtimeSinceStartup;
         }
         if (isFight)
         {
@@ -233,8 +233,7 @@ public class GamePanelUI : MonoBehaviour
             {
                 Debug.LogError("isOnline && isRobot :" + _paused +"enterPauseTime " + enterPauseTime+"    "+Time.realtimeSinceStartup);
                 // Against a robot, a background stay longer than 8 s ends the robot wait on
-                // resume. The pause time comes from time since level load, while the check uses
-                // real time since startup.
+                // resume. The pause time and the check both use real time since startup.
                 if (!_paused && Time.realtimeSinceStartup - enterPauseTime > 8)
                 {
                     Debug.LogError("now :" + Time.realtimeSinceStartup+"                        enterPauseTime: "+ enterPauseTime);

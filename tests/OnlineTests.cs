@@ -94,6 +94,15 @@ public class OnlineTests : GameTest {
 		}
 	}
 
+	/// <summary>A short stay in the background during the robot battle pauses it; the battle goes on.</summary>
+	[Fact]
+	public void AShortBackgroundStayInTheRobotBattleDoesNotEndIt() {
+		using (GameHost host = Run(QuickMatch.Concat(new[] { "wait 46", "pause 2", "wait 2" }).ToArray())) {
+			Assert.Equal("NetLevel01", host.Scene);
+			Assert.False(Logged(host, "the fight ends"));
+		}
+	}
+
 	/// <summary>Leaving the room before the countdown ends stops it: no robot is added afterwards.</summary>
 	[Fact]
 	public void LeavingTheRoomBeforeTheRobotComesCancelsIt() {
