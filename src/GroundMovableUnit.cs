@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SmoothMoves;
 using System.Text;
+using System.Globalization;
 
 /// <summary>
 /// Ground unit that searches, attacks and follows drawn paths; path points drawn on the owning side
@@ -743,7 +744,7 @@ public class GroundMovableUnit : MovableUnit
 		lastSynPathPointsTime = Time.time;
 		
 		// The message is name|time|points. The queue is emptied while it is formatted.
-		string _msg = gameObject.name + "|" + Time.realtimeSinceStartup + "|" + FormatPathPointQueue();
+		string _msg = gameObject.name + "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture) + "|" + FormatPathPointQueue();
 		NetworkManager_F.Instance.SendAddPathPoints(_msg);
 	}
 	
@@ -754,13 +755,14 @@ public class GroundMovableUnit : MovableUnit
 		{
 			this.CancelInvoke("SynAddPathPoints");
 		}
+		isWaitingSynAddPath = false;
 		
 		if(this.pathPointQueue.Count < 1)
 			return;
 		
 		lastSynPathPointsTime = Time.time;
 		
-		string _msg = gameObject.name + "|" + Time.realtimeSinceStartup + "|" + FormatPathPointQueue();
+		string _msg = gameObject.name + "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture) + "|" + FormatPathPointQueue();
 		NetworkManager_F.Instance.SendSetPathPoints(_msg);
 	}
 	
@@ -781,9 +783,9 @@ public class GroundMovableUnit : MovableUnit
 			isFirst = false;
 			
 			Vector3 _point = this.pathPointQueue.Dequeue();
-			sb.Append(_point.x.ToString("F1"));
+			sb.Append(_point.x.ToString("F1", CultureInfo.InvariantCulture));
 			sb.Append(",");
-			sb.Append(_point.y.ToString("F1"));
+			sb.Append(_point.y.ToString("F1", CultureInfo.InvariantCulture));
 		}
 		return sb.ToString();
 	}
