@@ -272,9 +272,8 @@ public class GroundMoveComponent : MoveComponent2D
 		}
 		else
 		{
-			// Assumes nextWaypointIndex is still inside the list; after arrival it equals Count
-			// and this indexing throws.
-			_nextPathPoint = pathPoints[nextWaypointIndex];
+			// After arrival nextWaypointIndex equals Count, so the last point is reported instead.
+			_nextPathPoint = pathPoints[Mathf.Min( nextWaypointIndex, pathPoints.Count - 1 )];
 			_curPos = _transform.position;
 			ret = true;
 		}
@@ -317,10 +316,9 @@ public class GroundMoveComponent : MoveComponent2D
 	
 	public override Vector3 GetNextWayPoint()
 	{
-		if( isMoving )
+		if( isMoving && !AtEndOfPath )
 		{
-			// Same bound as above: this throws if isMoving is still true after the end of the path
-			// has been reached.
+			// Once the end of the path is reached, the current position is returned instead.
 			return pathPoints[nextWaypointIndex];
 		}
 		else
