@@ -300,7 +300,7 @@ public class GroundMoveComponent2 : MoveComponent2D
 		}
 		else
 		{
-			_nextPathPoint = pathPoints[nextWaypointIndex];
+			_nextPathPoint = pathPoints[Mathf.Min( nextWaypointIndex, pathPoints.Count - 1 )];
 			_curPos = _transform.position;
 			ret = true;
 		}
@@ -339,7 +339,7 @@ public class GroundMoveComponent2 : MoveComponent2D
 	
 	public override Vector3 GetNextWayPoint()
 	{
-		if( isMoving )
+		if( isMoving && !AtEndOfPath )
 		{
 			return pathPoints[nextWaypointIndex];
 		}
