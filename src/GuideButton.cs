@@ -88,7 +88,7 @@ public class GuideButton:MonoBehaviour
 			NextStep();
 	}
 	void InouteDelegate(ref POINTER_INFO ptr){
-		if(ptr.evt == POINTER_INFO.INPUT_EVENT.TAP){
+		if(ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && !this.IsInvoking("NextStep")){
 			// Tapping the equip button advances only once at least three items are equipped; fewer
 			// taps keep the step active.
 			if(this.stepName=="EquipButton"){
