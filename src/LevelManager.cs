@@ -38,7 +38,7 @@ public class LevelManager : MonoBehaviour
     }
 
     void AlertButtonClickedEvent(string str) {
-        if (str == LanguageManager.Inst.GetText("Try again"))
+        if (str == "Try again")
         {
             Start();
         }
