@@ -65,13 +65,12 @@ public class LoadingUtil : MonoBehaviour {
 		if (!pause) {
 			if (Application.platform == RuntimePlatform.Android) {
 				// 如果连接的话则不弹check
-				if (GPGSController.inst._isConnected) {
-					return;
-				}
-				// 战斗关卡的话也不弹check
-				var inBattle = SceneManager.IsInBattleScene(toLoadScene);
-				if (!inBattle && !GPGManager._inst.IsSignedIn()) {
-					GPGManager._inst.ConnectToGooglePlayGames();
+				if (!GPGSController.inst._isConnected) {
+					// 战斗关卡的话也不弹check
+					var inBattle = SceneManager.IsInBattleScene(toLoadScene);
+					if (!inBattle && !GPGManager._inst.IsSignedIn()) {
+						GPGManager._inst.ConnectToGooglePlayGames();
+					}
 				}
 			}
 			//暂停时间超过10分钟时，进游戏时检查登录
