@@ -285,9 +285,9 @@ public class MapControl2 : MonoBehaviour
 			return;
 
 		}
-		// Drags that begin or pass outside the view camera's viewport are ignored in every phase,
-		// so a drag leaving the viewport never reaches OnDragEnd and isDraging stays set.
-		if( ! IsInField(gesture.Position) )
+		// Drags that begin or pass outside the view camera's viewport are ignored, except the end
+		// of a drag already in progress, so a drag leaving the viewport still reaches OnDragEnd.
+		if( !(gesture.Phase == ContinuousGesturePhase.Ended && isDraging) && ! IsInField(gesture.Position) )
 		{
 			return;
 		}
