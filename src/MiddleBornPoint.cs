@@ -163,7 +163,7 @@ public class MiddleBornPoint : MonoBehaviour
 		{
 			/// send bind message to other;
 			string pos_x, w_name;
-			pos_x = transform.position.x.ToString();
+			pos_x = transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			
 			w_name = _unit.gameObject.name;
 			NetworkManager_F.Instance.SendTowerBind( w_name, pos_x );
@@ -276,7 +276,7 @@ public class MiddleBornPoint : MonoBehaviour
 	{
 		BasicUnit triggerUnit = other.GetComponent<BasicUnit>();
 		
-		if( buildingUnit != null && triggerUnit != null && buildingUnit.name == triggerUnit.name )
+		if( buildingUnit != null && triggerUnit != null && buildingUnit.name == triggerUnit.name && buildingUnit.IsA == triggerUnit.IsA )
 		{
 			CancelBuilding();
 		}
