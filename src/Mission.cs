@@ -131,11 +131,17 @@ public class Mission : MonoBehaviour {
 	
 	void Refresh()
 	{
-		// Clears open, completed and attack markers first. Only the per-type refresh turns the
-		// matching ones back on.
+		// Clears open and completed markers first and keeps the attack button only for a selected,
+		// unlocked mission. Only the per-type refresh turns the matching markers back on.
 		ps_open.gameObject.SetActive(false);
 		ps_complated.gameObject.SetActive(false);
-		btn_attack.gameObject.SetActive(false);
+		btn_attack.gameObject.SetActive(isSelected && !timeLocked);
+		text_name.gameObject.SetActive(true);
+		foreach(GameObject obj in lines)
+		{
+			if(obj != null)
+				obj.SetActive(true);
+		}
 		
 		MissionRecord missionRecord = MissionManager.Instance.GetMissionRecord(missionID);
 
@@ -178,9 +184,10 @@ public class Mission : MonoBehaviour {
 		if(missionType == MissionType.Normal)
 		{
 			
-			// This reads missionRelation.CityID, which needs a relation entry for every Normal
+			// This reads missionRelation.CityID when a relation entry exists for this Normal
 			// mission.
-			title = MissionRelation.GetCityName(missionRelation.CityID);
+			if(missionRelation != null)
+				title = MissionRelation.GetCityName(missionRelation.CityID);
 		}
 		else
 		{
@@ -362,9 +369,9 @@ public class Mission : MonoBehaviour {
 			if(!isSelected)
 				return;
 			
-			Refresh();
-			
 			isSelected = false;
+			
+			Refresh();
 
 			text_name.SetColor(unSelectedColor);
 			
