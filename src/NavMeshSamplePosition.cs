@@ -13,8 +13,8 @@ public class NavMeshSamplePosition : MonoBehaviour
     void Sam() {
         NavMeshHit hit;
 
-        // Looks for a point within 15 units. The layer index is passed as the area mask argument.
-        if( NavMesh.SamplePosition(transform.position,out hit,15.0f,LayerManager.Ground_Layer)) {
+        // Looks for a point within 15 units. All nav areas are passed as the area mask argument.
+        if( NavMesh.SamplePosition(transform.position,out hit,15.0f,NavMesh.AllAreas)) {
             samPos.position = hit.position;
         }
 

@@ -8,6 +8,8 @@ namespace UnityEngine {
 	}
 
 	public class NavMesh {
+		public const int AllAreas = -1;
+
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask) {
 			hit = new NavMeshHit();
 			hit.position = sourcePosition;
