@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -90,7 +91,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     public void SendUnitState_StartIdle(BasicUnit _unit)
     {
         string _ID = _unit.gameObject.name;
-        string _data = _ID + '|' + Time.realtimeSinceStartup;
+        string _data = _ID + '|' + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitState_StartIdle", _data);
     }
 
@@ -99,7 +100,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string[] _dataArr = _data.Split('|');
         string _ID = _dataArr[0];
-        float _timestamp = float.Parse(_dataArr[1]);
+        float _timestamp = float.Parse(_dataArr[1], CultureInfo.InvariantCulture);
         BasicUnit _unit = null;
         if (UnitManager2D.Instance.ObjectPoolB.TryGetValue(_ID, out _unit))
         {
@@ -119,7 +120,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     public void SendUnitState_StartMove(BasicUnit _unit)
     {
         string _ID = _unit.gameObject.name;
-        string _data = _ID + '|' + Time.realtimeSinceStartup;
+        string _data = _ID + '|' + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitState_StartMove", _data);
     }
     [RPC]
@@ -133,7 +134,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         yield return null;
         string[] _dataArr = _data.Split('|');
         string _ID = _dataArr[0];
-        float _timestamp = float.Parse(_dataArr[1]);
+        float _timestamp = float.Parse(_dataArr[1], CultureInfo.InvariantCulture);
         BasicUnit _unit = null;
         if (UnitManager2D.Instance.ObjectPoolB.TryGetValue(_ID, out _unit))
         {
@@ -157,7 +158,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         string _ID = _unit.gameObject.name;
         string _tarId = _target.gameObject.name;
         string _data = _ID + '|' + _tarId;
-        _data += "|" + Time.realtimeSinceStartup;
+        _data += "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitState_StartAttack", _data);
     }
 
@@ -168,7 +169,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
         string _ID = _dataArr[0];
         string _tarId = _dataArr[1];
-        float _timestamp = float.Parse(_dataArr[2]);
+        float _timestamp = float.Parse(_dataArr[2], CultureInfo.InvariantCulture);
 
         BasicUnit _unit = null;
         BasicUnit _tarUnit = null;
@@ -194,7 +195,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     public void SendUnitSpeed(BasicUnit _unit)
     {
         string _ID = _unit.gameObject.name;
-        string _data = _ID + '|' + _unit.Speed + '|' + Time.realtimeSinceStartup;
+        string _data = _ID + '|' + _unit.Speed.ToString(CultureInfo.InvariantCulture) + '|' + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitSpeed", _data);
     }
 
@@ -203,8 +204,8 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string[] _dataArr = _data.Split('|');
         string _ID = _dataArr[0];
-        float _value = float.Parse(_dataArr[1]);
-        float _timestamp = float.Parse(_dataArr[2]);
+        float _value = float.Parse(_dataArr[1], CultureInfo.InvariantCulture);
+        float _timestamp = float.Parse(_dataArr[2], CultureInfo.InvariantCulture);
 
         BasicUnit _unit = null;
         if (UnitManager2D.Instance.ObjectPoolB.TryGetValue(_ID, out _unit))
@@ -296,7 +297,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         //_data=unitCode+armyLevel+startPos+armyUniqueName
-        string _data = _unitCode + "|" + _armyLevel + "|" + _startPos.x + "|" + _startPos.y + "|" + _startPos.z + "|" + _armyUniqueName;
+        string _data = _unitCode + "|" + _armyLevel + "|" + _startPos.x.ToString(CultureInfo.InvariantCulture) + "|" + _startPos.y.ToString(CultureInfo.InvariantCulture) + "|" + _startPos.z.ToString(CultureInfo.InvariantCulture) + "|" + _armyUniqueName;
         SendMessageToAllPeersReliably("GetCreateUnit", _data);
     }
 
@@ -319,7 +320,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
         //_data=unitCode+armyLevel+startPos+tarPos++armyUniqueName
-        string _data = _unitCode + "|" + _armyLevel + "|" + _startPos.x + "|" + _startPos.y + "|" + _startPos.z + "|" + _tarPos.x + "|" + _tarPos.y + "|" + _tarPos.z + "|" + _armyUniqueName;
+        string _data = _unitCode + "|" + _armyLevel + "|" + _startPos.x.ToString(CultureInfo.InvariantCulture) + "|" + _startPos.y.ToString(CultureInfo.InvariantCulture) + "|" + _startPos.z.ToString(CultureInfo.InvariantCulture) + "|" + _tarPos.x.ToString(CultureInfo.InvariantCulture) + "|" + _tarPos.y.ToString(CultureInfo.InvariantCulture) + "|" + _tarPos.z.ToString(CultureInfo.InvariantCulture) + "|" + _armyUniqueName;
         SendMessageToAllPeersReliably("GCUWTP", _data);
     }
 
@@ -343,7 +344,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         if (!GlobalStateKeeper.Instance.IsInState(GameState.IS_IN_FIGHT))
             return;
-        string _data = _tarPos.x + "|" + _tarPos.y + "|" + _tarPos.z;
+        string _data = _tarPos.x.ToString(CultureInfo.InvariantCulture) + "|" + _tarPos.y.ToString(CultureInfo.InvariantCulture) + "|" + _tarPos.z.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetCreateSupportMark", _data);
     }
 
@@ -352,9 +353,9 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string[] _dataArr = _data.Split('|');
         Vector3 _tarPos = Vector3.zero;
-        _tarPos.x = float.Parse(_dataArr[0]);
-        _tarPos.y = float.Parse(_dataArr[1]);
-        _tarPos.z = float.Parse(_dataArr[2]);
+        _tarPos.x = float.Parse(_dataArr[0], CultureInfo.InvariantCulture);
+        _tarPos.y = float.Parse(_dataArr[1], CultureInfo.InvariantCulture);
+        _tarPos.z = float.Parse(_dataArr[2], CultureInfo.InvariantCulture);
         ExplosionManager.instance.MakeMarkSmoke(_tarPos.GetVisableZ());
     }
     #endregion
@@ -429,7 +430,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string _data = _isA ? "1" : "0";
         //_data=  A/B  + number+NetworkTime
-        _data += "|" + _ID + "|" + _health + "|" + _instance.NetWorkTime;
+        _data += "|" + _ID + "|" + _health.ToString(CultureInfo.InvariantCulture) + "|" + _instance.NetWorkTime.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("RemoteHealth", _data);
     }
 
@@ -439,8 +440,8 @@ public class NetworkManager_F : Photon.MonoBehaviour
         string[] datas = _data.Split('|');
         bool _isA = (datas[0] == "1") ? true : false;
         string _ID = datas[1];
-        float _currHealth = float.Parse(datas[2]);
-        double _synTime = double.Parse(datas[3]);
+        float _currHealth = float.Parse(datas[2], CultureInfo.InvariantCulture);
+        double _synTime = double.Parse(datas[3], CultureInfo.InvariantCulture);
         BasicUnit _unit = null;
         Dictionary<string, BasicUnit> _pool = _isA ? UnitManager2D.Instance.ObjectPoolB : UnitManager2D.Instance.ObjectPoolA;
 
@@ -581,7 +582,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
     public void SendClearPath(string _ID)
     {
-        string _data = _ID + "|" + Time.realtimeSinceStartup;
+        string _data = _ID + "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetClearPath", _data);
     }
 
@@ -592,7 +593,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     }
     public void SendNextWayPoint()
     {
-        string _data = OnlinePathPointCollector.Inst.CollectNextPointsData() + '^' + NetWorkTime;
+        string _data = OnlinePathPointCollector.Inst.CollectNextPointsData() + '^' + NetWorkTime.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersUnreliably("GetNextWayPoint", _data);
     }
 
@@ -604,7 +605,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
             string[] _datas = _data.Split('^');
             if (_datas.Length == 2)
             {
-                double _timeStamp = double.Parse(_datas[1]);
+                double _timeStamp = double.Parse(_datas[1], CultureInfo.InvariantCulture);
                 OnlinePathPointCollector.Inst.DispatchNextPointData(_datas[0], _timeStamp);
             }
         }
