@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Streams this side's next waypoints and recent health changes through the Photon view, sent
@@ -183,9 +184,9 @@ public class OnlinePathPointCollector
                 //拼接数据
                 data.Append(up.id);
                 data.Append('|');
-                data.Append(point.x.ToString("F1"));
+                data.Append(point.x.ToString("F1", CultureInfo.InvariantCulture));
                 data.Append(',');
-                data.Append(point.y.ToString("F1"));
+                data.Append(point.y.ToString("F1", CultureInfo.InvariantCulture));
                 data.Append('&');
                 idx++;
             }
@@ -281,9 +282,9 @@ public class OnlinePathPointCollector
                 MovableUnit mUnit = (MovableUnit)bUnit;
                 data.Append(target.Key);
                 data.Append('|');
-                data.Append(mUnit.CurPosition.x.ToString("F1"));
+                data.Append(mUnit.CurPosition.x.ToString("F1", CultureInfo.InvariantCulture));
                 data.Append(',');
-                data.Append(mUnit.CurPosition.y.ToString("F1"));
+                data.Append(mUnit.CurPosition.y.ToString("F1", CultureInfo.InvariantCulture));
                 data.Append('&');
             }
         }
@@ -450,7 +451,7 @@ public class OnlinePathPointCollector
 
     string ParsePoint(Vector3 _point)
     {
-        return _point.x.ToString("F1") + "," + _point.y.ToString("F1");
+        return _point.x.ToString("F1", CultureInfo.InvariantCulture) + "," + _point.y.ToString("F1", CultureInfo.InvariantCulture);
     }
 
     bool TryParsePointStr(string _pointStr, out Vector3 _point)
@@ -464,7 +465,7 @@ public class OnlinePathPointCollector
         float x, y;
         // Rejects entries with fewer than two fields, text that does not parse and NaN or infinite
         // values, so bad input is skipped instead of throwing.
-        if (pointStr.Length < 2 || !float.TryParse(pointStr[0], out x) || !float.TryParse(pointStr[1], out y)
+        if (pointStr.Length < 2 || !float.TryParse(pointStr[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(pointStr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)
             || float.IsNaN(x) || float.IsInfinity(x) || float.IsNaN(y) || float.IsInfinity(y))
         {
             return false;
