@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class OnlineUserCommander2D : MonoBehaviour {
 
@@ -53,9 +54,9 @@ public class OnlineUserCommander2D : MonoBehaviour {
         int _levelID = int.Parse(Root_split[1]);
 
         Vector3 _bornP = Vector3.zero;
-        _bornP.x = float.Parse(Root_split[2]);
-        _bornP.y = float.Parse(Root_split[3]);
-        _bornP.z = float.Parse(Root_split[4]);
+        _bornP.x = float.Parse(Root_split[2],CultureInfo.InvariantCulture);
+        _bornP.y = float.Parse(Root_split[3],CultureInfo.InvariantCulture);
+        _bornP.z = float.Parse(Root_split[4],CultureInfo.InvariantCulture);
 
         string _teamType = Root_split[5];
 
@@ -69,14 +70,14 @@ public class OnlineUserCommander2D : MonoBehaviour {
         int _levelID = int.Parse(Root_split[1]);
 
         Vector3 _bornP = Vector3.zero;
-        _bornP.x = float.Parse(Root_split[2]);
-        _bornP.y = float.Parse(Root_split[3]);
-        _bornP.z = float.Parse(Root_split[4]);
+        _bornP.x = float.Parse(Root_split[2],CultureInfo.InvariantCulture);
+        _bornP.y = float.Parse(Root_split[3],CultureInfo.InvariantCulture);
+        _bornP.z = float.Parse(Root_split[4],CultureInfo.InvariantCulture);
 
         Vector3 _tarP = Vector3.zero;
-        _tarP.x = float.Parse(Root_split[5]);
-        _tarP.y = float.Parse(Root_split[6]);
-        _tarP.z = float.Parse(Root_split[7]);
+        _tarP.x = float.Parse(Root_split[5],CultureInfo.InvariantCulture);
+        _tarP.y = float.Parse(Root_split[6],CultureInfo.InvariantCulture);
+        _tarP.z = float.Parse(Root_split[7],CultureInfo.InvariantCulture);
 
         string _teamType = Root_split[8];
 
@@ -87,7 +88,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
         string[] data = _data.Split('|');
         if( data.Length < 2 ) return;
         string unitID = data[0];
-        float timeStampF = float.Parse(data[1]);
+        float timeStampF = float.Parse(data[1],CultureInfo.InvariantCulture);
         Dictionary<string,BasicUnit> active = UnitManager2D.Instance.ObjectPoolB;
 
         BasicUnit unit = null;
@@ -108,7 +109,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
         string[] data = _data.Split('|');
         if( data.Length < 3 ) return;
         string unitID = data[0];
-        float _timeStampF = float.Parse(data[1]);
+        float _timeStampF = float.Parse(data[1],CultureInfo.InvariantCulture);
         string pointsStr = data[2];
         Dictionary<string,BasicUnit> active = UnitManager2D.Instance.ObjectPoolB;
         BasicUnit unit = null;
@@ -133,7 +134,7 @@ public class OnlineUserCommander2D : MonoBehaviour {
         string[] data = _data.Split('|');
         if( data.Length < 3 ) return;
         string unitID = data[0];
-        float _timeStampF = float.Parse(data[1]);
+        float _timeStampF = float.Parse(data[1],CultureInfo.InvariantCulture);
         string pointsStr = data[2];
         Dictionary<string,BasicUnit> _dic = UnitManager2D.Instance.ObjectPoolB;
         BasicUnit unit = null;
@@ -157,15 +158,15 @@ public class OnlineUserCommander2D : MonoBehaviour {
             string _str = strArr[i];
             string[] pointData = _str.Split(',');
             if( pointData.Length < 2 ) continue;
-            float x = float.Parse(pointData[0]);
-            float y = float.Parse(pointData[1]);
+            float x = float.Parse(pointData[0],CultureInfo.InvariantCulture);
+            float y = float.Parse(pointData[1],CultureInfo.InvariantCulture);
             retList.Add(new Vector3(x,y,0));
         }
         return retList.ToArray();
     }
 
     public void HandleTowerBindData(BasicUnit _unit,string _middleBornPointID) {
-        float middleBornPointPosX = float.Parse(_middleBornPointID);
+        float middleBornPointPosX = float.Parse(_middleBornPointID,CultureInfo.InvariantCulture);
 
         MiddleBornPoint p = null;
         float minDiff = float.MaxValue;
