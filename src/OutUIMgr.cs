@@ -259,7 +259,8 @@ public class OutUIMgr : MonoBehaviour {
 		connectingPanel = null;
 		gainAchPanel = null;
 
-		Instance = null;
+		if(Instance == this)
+			Instance = null;
 	}
 
 	public void OnInit()
