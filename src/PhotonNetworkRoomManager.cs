@@ -328,7 +328,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 	IEnumerator TimingSur (float time)
 	{
 		// StartTiming draws 30 to 49 seconds, so this check always passes for it.
-		if (time < 45) {
+		if (time < 50) {
 			while (time > 0) {
 				yield return new WaitForSeconds (1f);
 				if (PhotonNetwork.room == null) {

@@ -94,6 +94,16 @@ public class OnlineTests : GameTest {
 		}
 	}
 
+	/// <summary>A countdown drawn near the top of its range (46 s, as a join a few frames later draws) still ends in the robot.</summary>
+	[Fact]
+	public void ACountdownDrawnFromTheTopOfItsRangeStillBringsTheRobot() {
+		string[] lateJoin = QuickMatch.Take(8).Concat(new[] { "wait 0.1" }).Concat(QuickMatch.Skip(8)).ToArray();
+		using (GameHost host = Run(lateJoin.Concat(new[] { "wait 48" }).ToArray())) {
+			Assert.True(InState(GameState.ROBOT));
+			Assert.True(PhotonNetworkRoomManager.inst.OtherPlayer.IsReady);
+		}
+	}
+
 	/// <summary>A short stay in the background during the robot battle pauses it; the battle goes on.</summary>
 	[Fact]
 	public void AShortBackgroundStayInTheRobotBattleDoesNotEndIt() {
