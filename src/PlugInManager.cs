@@ -17,6 +17,9 @@ public class PlugInManager : MonoBehaviour
         PlugInManager.Instance = this;
         DontDestroyOnLoad(gameObject);
 
-        Destroy(this.iOS);
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+            Destroy(this.Android);
+        else
+            Destroy(this.iOS);
     }
 }
