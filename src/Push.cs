@@ -27,6 +27,7 @@ public class Push : MonoBehaviour
     public int bundleAutoShowIntervalInMinutes = 30;
 
     int count = 0;
+    int unitRetryOffset = 0;
     public int unitShowDataFromFirstPlay = 20;             //分钟
     public int unitShowTimeInMiuntesInterval = 10;     //分钟
     /// <summary>
@@ -223,11 +224,12 @@ public class Push : MonoBehaviour
                         {
                             nextIndex = 0;
                         }
-                        needShowUnitName = unitNames[nextIndex];
+                        needShowUnitName = unitNames[(nextIndex + unitRetryOffset) % unitNames.Count];
                     }
                     else
                     {
-                        needShowUnitName = PlayerPrefs.GetString("LastUnitName");
+                        int lastIndex = unitNames.IndexOf(PlayerPrefs.GetString("LastUnitName"));
+                        needShowUnitName = unitRetryOffset == 0 ? PlayerPrefs.GetString("LastUnitName") : unitNames[(lastIndex + unitRetryOffset) % unitNames.Count];
                     }
                 }
                 count++;
@@ -269,7 +271,9 @@ public class Push : MonoBehaviour
                 }
                 else
                 {
+                    unitRetryOffset++;
                     UnitPush();
+                    unitRetryOffset--;
                 }
             }
         }
