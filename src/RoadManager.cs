@@ -192,7 +192,7 @@ public class RoadManager : MonoBehaviour
     public static bool IsValid_Y(float _y)
     {
 
-        if (_y > roadUpY || roadUpY < roadBottomY)
+        if (_y > roadUpY || _y < roadBottomY)
         {
             return false;
         }
@@ -208,7 +208,7 @@ public class RoadManager : MonoBehaviour
     {
 
         // Dragging allows up to 30 units above the road top.
-        if (_y > roadUpY + 30f || roadUpY < roadBottomY)
+        if (_y > roadUpY + 30f || _y < roadBottomY)
         {
             return false;
         }
