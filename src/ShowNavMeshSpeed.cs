@@ -10,6 +10,7 @@ public class ShowNavMeshSpeed : MonoBehaviour {
 	// Use this for initialization
     void Start() {
         agent = GetComponent<NavMeshAgent>();
+        preLowVelTime = Time.time;
 
         _preVelocity = Vector3.one;
     }
