@@ -204,6 +204,7 @@ public class TechItem : MonoBehaviour
                 data.Add("silver", (Player.Instance.Silver - curBuyTechCost.Value).ToString());
             }
             upgradedAchieve = null;
+            achiementCnt = AchievementMgr.Inst.GetAchievementCount("tech");
             if(unitTechRecord.IsAllTechFullLevel())
             {
                 string id = "tech";
