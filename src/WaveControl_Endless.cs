@@ -42,7 +42,7 @@ public class WaveControl_Endless : MonoBehaviour
     {
         // If CreateSupport finds no target, the timer is set 10 seconds short of the interval, so
         // the next attempt comes about 10 seconds later rather than after a full interval.
-        if (this.supportWaitTime > this.createSupportInterval)
+        if (waveData != null && this.supportWaitTime > this.createSupportInterval)
         {
             if (this.CreateSupport())
             {
@@ -168,9 +168,9 @@ public class WaveControl_Endless : MonoBehaviour
         Vector3 initPos = _bornPoint.position;
         int unitLevel = waveData.UnitLevel;
 
-        // If the wave spawns no normal units the flag is cleared here, but no death event follows,
-        // so WaveComplated is never triggered.
-        if (waveData.NormalAmount == 0) isCreating = false;
+        // If the wave spawns no normal units the flag is cleared here. No death event follows,
+        // so WaveComplated is triggered directly.
+        if (waveData.NormalAmount == 0) { isCreating = false; Invoke("WaveComplated", 1f); }
         for (int i = 0; i < waveData.NormalAmount; i++)
         {
             string unitCode = waveData.GetNormalCode();
