@@ -483,9 +483,8 @@ public class WaveControl_Robot : MonoBehaviour
             tmp_rList = new List<string>();
             foreach (string keyShort in strArr)
             {
-                // Unlock codes carry the country prefix, so each short key is prefixed before the
-                // lookup.
-                if (unitLockList.Contains(countryHead + keyShort))
+                // Unlock codes are short codes, so each short key is looked up as it is.
+                if (unitLockList.Contains(keyShort))
                 {
                     tmp_rList.Add(keyShort);
                 }
@@ -527,7 +526,7 @@ public class WaveControl_Robot : MonoBehaviour
             {
                 foreach (string shortKey in normalEditList)
                 {
-                    if (unitLockList.Contains(countryHead + shortKey))
+                    if (unitLockList.Contains(shortKey))
                     {
                         tmp_rList.Add(shortKey);
                     }
@@ -537,7 +536,7 @@ public class WaveControl_Robot : MonoBehaviour
             {
                 foreach (string shortKey in supportEditList)
                 {
-                    if (unitLockList.Contains(countryHead + shortKey))
+                    if (unitLockList.Contains(shortKey))
                     {
                         tmp_rList.Add(shortKey);
                     }
