@@ -133,7 +133,7 @@ public class WelcomeManager : MonoBehaviour
                 EtceteraPlatformBinding.ShowAlertWithTitleMessageAndButton(
                 "Update Required",
                 "An updated version is required to continue playing.",
-                "Get It Now!"
+                LanguageManager.Inst.GetText("Get It Now!")
                 );
             }
             else
@@ -461,11 +461,15 @@ public class WelcomeManager : MonoBehaviour
     {
         // Clearing the flag lets a later sign-in attempt download countries again.
         isPlayerAuenticated = false;
+        if (curPanel != sigin)
+            BringInSignin();
     }
 
     private void OnPlayerCountrysTimeout()
     {
         isPlayerAuenticated = false;
+        if (curPanel != sigin)
+            BringInSignin();
     }
 
     #endregion player
