@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class MineManager : MonoBehaviour {
 	/// <summary>
@@ -182,8 +183,8 @@ public class MineManager : MonoBehaviour {
 	{
 		// Message format is x|y|rx|ry|rz|rw|power|id, with floats rounded to one decimal.
 		// GetCreateMineMessage expects these 8 fields.
-		string ret = _pos.x.ToString("F1") + "|" + _pos.y.ToString("F1") + "|" + _rot.x.ToString("F1") + "|" 
-			+ _rot.y.ToString("F1") + "|" + _rot.z.ToString("F1") + "|" + _rot.w.ToString("F1") + "|" 
+		string ret = _pos.x.ToString("F1", CultureInfo.InvariantCulture) + "|" + _pos.y.ToString("F1", CultureInfo.InvariantCulture) + "|" + _rot.x.ToString("F1", CultureInfo.InvariantCulture) + "|" 
+			+ _rot.y.ToString("F1", CultureInfo.InvariantCulture) + "|" + _rot.z.ToString("F1", CultureInfo.InvariantCulture) + "|" + _rot.w.ToString("F1", CultureInfo.InvariantCulture) + "|" 
 			+ _power.ToString() + "|" + _uniqueID;
 		
 		return ret;
@@ -217,9 +218,9 @@ public class MineManager : MonoBehaviour {
 		
 		float px, py, rx, ry, rz, rw;
 		int power;
-		if( !float.TryParse(value[0], out px) || !float.TryParse(value[1], out py)
-			|| !float.TryParse(value[2], out rx) || !float.TryParse(value[3], out ry)
-			|| !float.TryParse(value[4], out rz) || !float.TryParse(value[5], out rw)
+		if( !float.TryParse(value[0], NumberStyles.Float, CultureInfo.InvariantCulture, out px) || !float.TryParse(value[1], NumberStyles.Float, CultureInfo.InvariantCulture, out py)
+			|| !float.TryParse(value[2], NumberStyles.Float, CultureInfo.InvariantCulture, out rx) || !float.TryParse(value[3], NumberStyles.Float, CultureInfo.InvariantCulture, out ry)
+			|| !float.TryParse(value[4], NumberStyles.Float, CultureInfo.InvariantCulture, out rz) || !float.TryParse(value[5], NumberStyles.Float, CultureInfo.InvariantCulture, out rw)
 			|| !int.TryParse(value[6], out power) )
 		{
 			return ;
