@@ -117,7 +117,7 @@ public class GUIDataManager
         Hashtable xmlHash = MiniJsonExtensions.hashtableFromJson(xmlStr);
         foreach (DictionaryEntry entry in xmlHash)
         {
-            guiHitRngScaleDic[entry.Key.ToString()] = float.Parse(entry.Value.ToString());
+            guiHitRngScaleDic[entry.Key.ToString()] = System.Convert.ToSingle(entry.Value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

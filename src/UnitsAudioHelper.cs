@@ -36,7 +36,7 @@ public class UnitsAudioHelper
 			audioNameDic[unitCode] = nameVolumes[0] ;
 			// Each entry needs a comma; a value without a volume throws, stopping static init and
 			// making this type unusable.
-			audioVolumeDic[unitCode] = float.Parse(nameVolumes[1]) ;
+			audioVolumeDic[unitCode] = float.Parse(nameVolumes[1], System.Globalization.CultureInfo.InvariantCulture) ;
 		}
 	}
 	

@@ -580,15 +580,15 @@ public class WaveDataManager
 				XmlAttribute decPVAttr = item.Attributes["decPV"];
 				if (decCIDAttr != null)
 				{
-					waveDataItem.DecreaseCreateIntervalDelay = float.Parse(decCIDAttr.Value);
+					waveDataItem.DecreaseCreateIntervalDelay = float.Parse(decCIDAttr.Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (decIAttr != null)
 				{
-					waveDataItem.DecreaseInterval = float.Parse(decIAttr.Value);
+					waveDataItem.DecreaseInterval = float.Parse(decIAttr.Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (decPVAttr != null)
 				{
-					waveDataItem.DecreasePercenValue = float.Parse(decPVAttr.Value);
+					waveDataItem.DecreasePercenValue = float.Parse(decPVAttr.Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				// A duplicate id overwrites the earlier item.
