@@ -123,7 +123,8 @@ public class ModelCamera : MonoBehaviour {
 
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
         while (listenNum > 0)
         {
             StopListen();
