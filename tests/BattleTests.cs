@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10-17: a normal mission from the mission map to the rewards, through the start's scenes.</summary>
+/// <summary>A normal mission from the mission map to the rewards, through the start's scenes.</summary>
 public class BattleTests : GameTest {
 	static readonly string[] MissionMap = { "tap btn_play", "wait 1", "tap btn_mission", "wait 1" };
 
@@ -31,7 +31,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job10_TheMapSelectsAnOpenMissionButNotALockedOne() {
+	public void TheMapSelectsAnOpenMissionButNotALockedOne() {
 		using (GameHost host = MainMenu(Concat(MissionMap, new[] { "tap 2/btn_choose", "tap 1/btn_choose", "wait 1" }))) {
 			Assert.Equal("1", MissionManager.Instance.CurMission);
 			Assert.True(GameHost.FindControl("1/btn_attack") != null);
@@ -40,7 +40,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job11_EquippingAndUnequippingAUnitIsSavedInPrefs() {
+	public void EquippingAndUnequippingAUnitIsSavedInPrefs() {
 		using (GameHost host = MainMenu(Concat(Prepare("1"), new[] { "tap AE1", "wait 1" }))) {
 			Assert.Equal(1, PrepareBatttleManager.Instance.TotalEquipedNum);
 			Assert.Equal("AE1,", PlayerPrefs.GetString("EquipedData_USA"));
@@ -51,7 +51,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job12_AttackLoadsTheMissionSceneThroughLoading() {
+	public void AttackLoadsTheMissionSceneThroughLoading() {
 		using (GameHost host = MainMenu(Start("1"))) {
 			Assert.Equal("[1] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<OppositeCommander2D>());
@@ -63,7 +63,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job13_BuiltUnitsAndEnemyWavesFightAndDie() {
+	public void BuiltUnitsAndEnemyWavesFightAndDie() {
 		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap AE1/button", "tap btn_speedUp", "wait 40" }))) {
 			Assert.True(Logged(host, "player AE1 enters"));
 			Assert.True(Logged(host, "game speed x2"));
@@ -79,7 +79,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job13_ATwoFingerSwipeOrdersTheUnitsOnScreen() {
+	public void ATwoFingerSwipeOrdersTheUnitsOnScreen() {
 		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
 			// The rifleman walks right towards the enemy; a swipe to the left turns it back.
 			float x = Rifleman().transform.position.x;
@@ -90,7 +90,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job13_DraggingAUnitGivesItAPathEndingAtItsTargetCircle() {
+	public void DraggingAUnitGivesItAPathEndingAtItsTargetCircle() {
 		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap AE1/button", "wait 5" }))) {
 			// The rifleman is dragged from where it shows on the screen to (600, 350), the field's (-276, 30).
 			Vector3 at = Camera.main.WorldToScreenPoint(Rifleman().transform.position);
@@ -106,7 +106,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job13_ALongDragMovesTheCameraItsFullWay() {
+	public void ALongDragMovesTheCameraItsFullWay() {
 		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "drag 900 500 100 500", "wait 2" }))) {
 			// The view follows the finger a field unit a screen pixel, from x=-396 up to the field's right edge (x=395).
 			Assert.InRange(Camera.main.transform.position.x, 393f, 397f);
@@ -114,7 +114,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job13_ABoughtFighterIsEquippedAndCalledInWhereItIsReleased() {
+	public void ABoughtFighterIsEquippedAndCalledInWhereItIsReleased() {
 		// A level-8 guest (exp set in the server's store) is offered the bundle with the fighter AF5; the test pays for it.
 		GuestWith("exp", 1900);
 		using (GameHost host = StartTests.Run(data, "wait 3", "tap btn_push", "wait 1")) {
@@ -130,7 +130,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job14_15_16_AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
+	public void AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
 		using (GameHost host = MainMenu(Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
 			Assert.True(Logged(host, "enemy GB1 destroyed"));
 			Assert.True(Logged(host, "the fight ends: VICTORY!"));
@@ -152,7 +152,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job16_17_PauseResumeSurrenderAndPlayAgain() {
+	public void PauseResumeSurrenderAndPlayAgain() {
 		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap btn_pause", "wait 1" }))) {
 			Assert.Equal(0f, Time.timeScale);
 			host.Execute("tap btn_Resume");
@@ -171,7 +171,7 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void Job17_ThePausePanelsMaskKeepsTheBuildCardFromBuilding() {
+	public void ThePausePanelsMaskKeepsTheBuildCardFromBuilding() {
 		using (GameHost host = MainMenu(Concat(Start("1"), new[] { "tap btn_pause", "tap AE1/button", "wait 1" }))) {
 			// The mask lies between the camera and the build bar: the card takes no tap until a tap on the mask resumes.
 			Assert.Null(GameHost.FindControl("AE1/button"));

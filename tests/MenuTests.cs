@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Main-menu jobs 4-9, 22, 24-27, 29, 30 and 32, through the start: a guest reaches the main menu, answers the
+/// The main menu through the start: a guest reaches the main menu, answers the
 /// first visit's two questions (the tutorial offer and the guest-name panel), then taps through the menu's panels.
 /// </summary>
 public class MenuTests : GameTest {
@@ -24,7 +24,7 @@ public class MenuTests : GameTest {
 		return "[Main_New] country=USA gold=" + gold + " silver=" + silver + " exp=0 level=1";
 	}
 
-	// ---- job 4: switch account type ----
+	// ---- switch account type ----
 
 	[Fact]
 	public void SigningInWithGoogleFromTheMenuRewritesTheAccountTypeAndReloadsWelcome() {
@@ -41,7 +41,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 5: switch nation ----
+	// ---- switch nation ----
 
 	[Fact]
 	public void ANationBoughtThroughBillingIsStillOwnedAfterARestartAndSwitchedTo() {
@@ -70,7 +70,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 6: browse own units ----
+	// ---- browse own units ----
 
 	[Fact]
 	public void TheStatsPanelShowsTheFocusedUnitsFigures() {
@@ -131,7 +131,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 7: unlock a unit ----
+	// ---- unlock a unit ----
 
 	/// <summary>The soldier tab's second model, the infantry AE2 (a new player owns the rifleman AE1 beside it).</summary>
 	static readonly string[] Infantry = { "tap btn_soldier", "wait 1", "touch 700 300", "wait 1" };
@@ -157,7 +157,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 8: upgrade a technology ----
+	// ---- upgrade a technology ----
 
 	[Fact]
 	public void UpgradingATechnologyRaisesItsLevelAndPostsTheCost() {
@@ -172,7 +172,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 9: choose a play mode ----
+	// ---- choose a play mode ----
 
 	[Fact]
 	public void ThePlayModesSetTheNetworkModeAndOpenTheirPanels() {
@@ -201,7 +201,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 22: exchange gold for silver ----
+	// ---- exchange gold for silver ----
 
 	[Fact]
 	public void ExchangingGoldForSilverPostsBothTotals() {
@@ -213,7 +213,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 24: not enough currency ----
+	// ---- not enough currency ----
 
 	[Fact]
 	public void AUnitTooDearPostsNothingAndLeadsToTheShopsSilverTab() {
@@ -235,7 +235,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 25: achievements ----
+	// ---- achievements ----
 
 	[Fact]
 	public void AFirstPlaneEarnsAStarWhoseRewardIsClaimedOnce() {
@@ -252,7 +252,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 26: profile and VS-rating table ----
+	// ---- profile and VS-rating table ----
 
 	[Fact]
 	public void TheProfileShowsThePlayerAndTheRatingTableListsEveryTier() {
@@ -267,7 +267,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 27: leaderboard ----
+	// ---- leaderboard ----
 
 	[Fact]
 	public void TheLeaderboardRanksTheServersStoredProfiles() {
@@ -281,7 +281,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 28: VS-points reward tiers ----
+	// ---- VS-points reward tiers ----
 
 	[Fact]
 	public void TheFirstVSRewardTierIsClaimedOnceAndNotOnceTheDayIsOver() {
@@ -319,7 +319,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 29: change name ----
+	// ---- change name ----
 
 	[Fact]
 	public void ANewNameIsStoredOnTheServerAndShownAfterARestart() {
@@ -343,7 +343,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 30: sound and music ----
+	// ---- sound and music ----
 
 	[Fact]
 	public void TheOptionPanelTurnsMusicAndSoundOff() {
@@ -356,7 +356,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 32: back key ----
+	// ---- back key ----
 
 	[Fact]
 	public void TheBackKeyQuitsOnlyAfterYes() {
@@ -401,7 +401,7 @@ public class MenuTests : GameTest {
 		}
 	}
 
-	// ---- job 31: rate the game ----
+	// ---- rate the game ----
 
 	/// <summary>From the stored profile: mission 1 attacked with a rifleman, one built every few seconds until the enemy
 	/// camp falls (a win gives 50 exp), then the result screen's exp counter closed.</summary>

@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 18 (the tutorial) and the other offline modes (endless, time limit, resource limit), through the start.</summary>
+/// <summary>The tutorial and the other offline modes (endless, time limit, resource limit), through the start.</summary>
 public class ModesTests : GameTest {
 	static readonly string[] Tutorial = Guest.Concat(new[] { "tap AskTutorialsPanel(Clone)/btn_continue", "wait 10" }).ToArray();
 
@@ -38,7 +38,7 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
-	public void Job18_ContinuingPlaysTheTutorialToItsEndAndGoesHome() {
+	public void ContinuingPlaysTheTutorialToItsEndAndGoesHome() {
 		using (GameHost host = StartTests.Run(data, WholeTutorial())) {
 			Assert.True(Logged(host, "tutorial panel \"Welcome, Commander!"));
 			foreach (string step in new[] { "Tap the soldier card", "Drag your soldier to the defence position", "Drag the battlefield",
@@ -59,7 +59,7 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
-	public void Job18_SkippingTheTutorialGoesHomeAndTheQuestionIsNotAskedAgain() {
+	public void SkippingTheTutorialGoesHomeAndTheQuestionIsNotAskedAgain() {
 		using (GameHost host = StartTests.Run(data, Concat(Tutorial, new[] { "tap btn_1", "wait 5" }))) {
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3000 exp=0 level=1", host.Status());
 			Assert.False(GlobalStateKeeper.Instance.IsInState(GameState.IS_TUTORIAL_MODE));
@@ -77,7 +77,7 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
-	public void Job18_AfterTheTutorialQuestionTheMenuGuideHoldsTheMenuAndLeadsToTheAttackOnce() {
+	public void AfterTheTutorialQuestionTheMenuGuideHoldsTheMenuAndLeadsToTheAttackOnce() {
 		string[] guide = { "tap btn_gold", "wait 1", "tap btn_play", "wait 2", "tap btn_mission", "wait 2", "tap 1/btn_choose", "wait 2",
 			"tap 1/btn_attack", "wait 2", "tap AE1", "wait 1", "tap btn_attack", "wait 2", "tap AE1", "wait 1" };
 		using (GameHost host = StartTests.Run(data, Concat(ToMainMenu, guide))) {
@@ -101,7 +101,7 @@ public class ModesTests : GameTest {
 	}
 
 	[Fact]
-	public void Job18_TheMenuGuideLeadsANewPlayerIntoTheFirstBattleAndLetsGoOfTheMenuAfterIt() {
+	public void TheMenuGuideLeadsANewPlayerIntoTheFirstBattleAndLetsGoOfTheMenuAfterIt() {
 		// A new profile owns one unit of each category, the lineup the guide's equip step asks for. The step counts the lineup
 		// as a tap lands, before the card takes it: the third unit's tap sees two, so a further tap goes on to the attack (and
 		// takes that unit off again).

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Online jobs 19 and 20 through the start: a guest reaches the main menu, chooses online PvP over Photon (nobody else
+/// Online play through the start: a guest reaches the main menu, chooses online PvP over Photon (nobody else
 /// ever joins, so the room manager's robot fills the seat) or over Google Play games (never signed in).
 /// </summary>
 public class OnlineTests : GameTest {
@@ -31,10 +31,10 @@ public class OnlineTests : GameTest {
 		return GlobalStateKeeper.Instance.IsInState(state);
 	}
 
-	// ---- job 19: Photon PvP, robot fallback ----
+	// ---- Photon PvP, robot fallback ----
 
 	[Fact]
-	public void Job19_APhotonRoomWaitsMeetsTheRobotAndTheResultIsPostedAsOnline() {
+	public void APhotonRoomWaitsMeetsTheRobotAndTheResultIsPostedAsOnline() {
 		using (GameHost host = Run(QuickMatch)) {
 			Assert.NotNull(PhotonNetwork.room);
 			Assert.Equal("FINDING MATCHES...", GameHost.TextOf("NetWaitingPanel(Clone)/titleText"));
@@ -124,10 +124,10 @@ public class OnlineTests : GameTest {
 		}
 	}
 
-	// ---- job 20: Google Play games PvP ----
+	// ---- Google Play games PvP ----
 
 	[Fact]
-	public void Job20_GooglePlayPvPWithoutSignInAsksToSignInAndOpensNoRoom() {
+	public void GooglePlayPvPWithoutSignInAsksToSignInAndOpensNoRoom() {
 		int failures = 0;
 		Action<string> failed = e => failures++;
 		GPGManager.SignInFailed += failed;

@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 21 (buy gold), 23 (offers), 33 (ads and analytics), 34 (version and session guard); through the start.</summary>
+/// <summary>Buying gold, the offers, ads and analytics, the version and session guard; through the start.</summary>
 public class ShopTests : GameTest {
 	static readonly string[] ShopMenu = { "wait 1", "tap btn_guest", "wait 1", "tap USA/btn_choose", "wait 5", "tap closeButton", "wait 1" };
 
@@ -28,7 +28,7 @@ public class ShopTests : GameTest {
 		return StartTests.Run(data, "wait 5");
 	}
 
-	// ---- job 21: buy gold ----
+	// ---- buy gold ----
 
 	[Fact]
 	public void AnUnpaidGoldPurchaseFailsAndAddsNoGold() {
@@ -67,7 +67,7 @@ public class ShopTests : GameTest {
 		}
 	}
 
-	// ---- job 23: offers ----
+	// ---- offers ----
 
 	[Fact]
 	public void TheOfferButtonShowsTheStarterBundleWhoseUnpaidPurchaseAddsNothing() {
@@ -132,7 +132,7 @@ public class ShopTests : GameTest {
 		}
 	}
 
-	// ---- job 33: ads and analytics ----
+	// ---- ads and analytics ----
 
 	[Fact]
 	public void TheMainMenuShowsTheCachedInterstitialOnALaterVisitAndAnalyticsHearTheLaunch() {
@@ -174,7 +174,7 @@ public class ShopTests : GameTest {
 		}
 	}
 
-	// ---- job 34: version and session guard ----
+	// ---- version and session guard ----
 
 	[Fact]
 	public void AnOutdatedClientGetsTheUpdateAlert() {

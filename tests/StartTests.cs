@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-/// <summary>Jobs 1-3: boot, sign in as a guest, pick a country, reach the main menu; through the start's scenes.</summary>
+/// <summary>Boot, sign in as a guest, pick a country, reach the main menu; through the start's scenes.</summary>
 public class StartTests : GameTest {
 
 	public static GameHost Run(string data, params string[] commands) {
