@@ -210,7 +210,6 @@ public class TechItem : MonoBehaviour
                 string id = "tech";
                 // 设置一下是哪个装备的全附满
                 Analytics._inst.SetCustomDimension_MaxLevelEquip(unitCode);
-                achiementCnt = AchievementMgr.Inst.GetAchievementCount(id);
                 int totalCompleted = TechnologyManager.Instance.GetCompletedTechNum();
                 if (totalCompleted != achiementCnt)
                 {
