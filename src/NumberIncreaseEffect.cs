@@ -93,7 +93,11 @@ public class NumberIncreaseEffect : MonoBehaviour
         {
             this.increaseComplated();
         }
-        Destroy(this);
+        // A callback that starts another increase on the same text reuses this component.
+        if (!IsInvoking("StartIncrease"))
+        {
+            Destroy(this);
+        }
     }
 
     public static void IncreaseAddOnSpriteText(SpriteText _spriteText, int _fromValue, int _addValue, float _sustainTime, System.Action _increaseComplated, float _delay = 0)

@@ -50,7 +50,7 @@ public class PlayerInfoUI : MonoBehaviour
 		text_skillRating.Text = LanguageManager.Inst.GetText("SKILL_RATING");
 		string games = LanguageManager.Inst.GetText("GAMES");
 		text_game_cnt.Text = Player.Instance.TotalGameTimes + games;
-		text_win_cnt.Text = games;
+		text_win_cnt.Text = (Player.Instance.WinOnline + Player.Instance.WinOffline) + games;
 		
 		text_skillRatingVal.Text = Player.Instance.RankCredit.ToString();
 		

@@ -20,6 +20,7 @@ public class SubMissionResult : MonoBehaviour
 	public void Init(MissionEndSubResult _mesr, int index)
 	{
 		this.ps_star.PlayAnim("Off");
+		this.ps_star.Hide(false);
 		this.ps_newIcon.Hide(true);
 		base.StopAllCoroutines();
 		// The coroutines are stopped first, so calling Init again on a reused row cancels the
@@ -27,6 +28,7 @@ public class SubMissionResult : MonoBehaviour
 		base.StartCoroutine(this.Init_delay(0.3f + (this.moveTime + 0.2f) * (float)index, _mesr));
 		if (_mesr != null)
 		{
+			this.text_description.Hide(false);
 			if (_mesr.subtask.subtaskType == SubtaskType.KillNumber)
 			{
 				this.text_description.Text = LanguageManager.Inst.GetText(string.Concat(new object[]

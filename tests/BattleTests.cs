@@ -131,7 +131,10 @@ public class BattleTests : GameTest {
 
 	[Fact]
 	public void AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
-		using (GameHost host = MainMenu(Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5", "tap btn_home", "wait 5" }))) {
+		using (GameHost host = MainMenu(Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5" }))) {
+			// The result screen's counters end on the rewards.
+			Assert.Equal("200", GameUIMgr.Instance.gameEndUI.Text_SilverAdd.Text);
+			foreach (string c in new[] { "tap btn_home", "wait 5" }) host.Execute(c);
 			Assert.True(Logged(host, "enemy GB1 destroyed"));
 			Assert.True(Logged(host, "the fight ends: VICTORY!"));
 			Assert.Equal("[Main_New] country=USA gold=30 silver=3200 exp=50 level=1", host.Status());

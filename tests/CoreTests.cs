@@ -73,3 +73,25 @@ public class UnitDataTests : TestHost {
 		}
 	}
 }
+
+/// <summary>The result screen's counters and sub-mission rows.</summary>
+public class ResultScreenTests : TestHost {
+	[Fact]
+	public void ACounterStartedFromTheLastOnesCallbackRunsToItsEnd() {
+		SpriteText text = new GameObject("Text_ExpAdd").AddComponent<SpriteText>();
+		NumberIncreaseEffect.IncreaseAddOnSpriteText(text, 0, 10, 1f, () => NumberIncreaseEffect.IncreaseToOnSpriteText(text, 10, 30, 1f, null));
+		EngineHost.Run(3);
+		Assert.Equal("30", text.Text);
+	}
+
+	[Fact]
+	public void ARowClearedByANullResultShowsALaterResult() {
+		SubMissionResult row = new GameObject("subMission0").AddComponent<SubMissionResult>();
+		row.Init(null, 0);
+		EngineHost.Run(1);
+		row.Init(new MissionEndSubResult { subtask = new MissionSubtask { subtaskType = SubtaskType.KillNumber, _value = 5 }, isCompleted = true }, 0);
+		EngineHost.Run(1);
+		Assert.False(row.text_description.IsHidden());
+		Assert.False(row.ps_star.IsHidden());
+	}
+}
