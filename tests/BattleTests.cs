@@ -132,7 +132,7 @@ public class BattleTests : GameTest {
 	[Fact]
 	public void AWinPaysTheRewardsStoresThemAndOpensTheNextMission() {
 		using (GameHost host = MainMenu(Concat(Start("1"), Win(), new[] { "wait 10", "tap btn_ok", "wait 5" }))) {
-			// The result screen's counters end on the rewards.
+			// The result screen's silver counter ends on the reward.
 			Assert.Equal("200", GameUIMgr.Instance.gameEndUI.Text_SilverAdd.Text);
 			foreach (string c in new[] { "tap btn_home", "wait 5" }) host.Execute(c);
 			Assert.True(Logged(host, "enemy GB1 destroyed"));
